@@ -1,0 +1,41 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class AffixData : ScriptableObject
+{
+	public AffixStat affixStat;
+
+	public AffixStatData statData;
+
+	public int rolledMinValue;
+
+	public int rolledMaxValue;
+
+	public int itemTier;
+
+	public void init(int _tier, int savedValue = -1)
+	{
+		itemTier = _tier;
+		affixStat = statData.affixStat;
+		rolledMinValue = statData.GetLowRoll(itemTier);
+		if (savedValue == -1)
+		{
+			rolledMaxValue = statData.GetHighRoll(itemTier);
+		}
+		else
+		{
+			rolledMaxValue = savedValue;
+		}
+	}
+
+	public AffixSaveData GetAffixSaveData()
+	{
+		AffixSaveData affixSaveData = new AffixSaveData();
+		affixSaveData.affixStat = affixStat;
+		affixSaveData.minRoll = rolledMinValue;
+		affixSaveData.maxRoll = rolledMaxValue;
+		affixSaveData.prefixSuffix = statData.prefixSuffix;
+		affixSaveData.affixIndex = statData.affixIndex;
+		return affixSaveData;
+	}
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class AffixStatData : ScriptableObject
+{
+	public int affixIndex;
+
+	public string affixName;
+
+	public AffixStat affixStat;
+
+	public int lowRangeMin;
+
+	public int lowRangeMax;
+
+	public int highRangeMin;
+
+	public int highRangeMax;
+
+	public PrefixOrSuffix prefixSuffix;
+
+	public string[] words;
+
+	public float tierExponent = 1f;
+
+	public float tierMultiplier = 1f;
+
+	public string nameFormat = "{0}";
+
+	public string displayFormat = "{0} {1}";
+
+	public bool scaleWithItemTier = true;
+
+	public int GetLowRoll(int itemTier)
+	{
+		int num = Random.Range(lowRangeMin, lowRangeMax);
+		if (scaleWithItemTier)
+		{
+			num *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);
+		}
+		return num;
+	}
+
+	public int GetHighRoll(int itemTier)
+	{
+		int num = Random.Range(highRangeMin, highRangeMax);
+		if (scaleWithItemTier)
+		{
+			num *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);
+		}
+		return num;
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CounterAttackAction : AbilityAction
+{
+    public override void Init()
+    {
+        DoAction();
+    }
+
+    private void DoAction()
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+public class CharacterState_Crafting : State
+{
+	public override void Behave()
+	{
+	}
+}

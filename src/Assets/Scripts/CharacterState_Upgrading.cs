@@ -1,0 +1,4 @@
+public class CharacterState_Upgrading : TimedState
+{
+	public override string StateText => "Upgrading";
+}

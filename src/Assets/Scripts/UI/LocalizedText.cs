@@ -1,0 +1,32 @@
+using UnityEngine;
+using TMPro;
+
+public class LocalizedText : MonoBehaviour
+{
+        public string[] keys;
+        public bool capitalize = false;
+        public bool capitalizeAll = false;
+        public string format = "{0}";
+
+        void Start()
+        {
+                SetText();
+                ApplicationManager.instance.listenerManager.StartListening(ListenerName.LoadedLanguage, SetText);
+        }
+
+        void SetText()
+        {
+                TextMeshProUGUI text = GetComponent<TextMeshProUGUI>();
+                string [] formattedKeys = new string[keys.Length];
+                int i = 0;
+                foreach (string key in keys)
+                {
+                    formattedKeys[i] = ApplicationManager.instance.localizationManager.GetLocalizedValue(key);
+                    if (capitalize)
+                        formattedKeys[i] = UIManager.Capitalize(formattedKeys[i], capitalizeAll);
+                    i++;
+                }
+                text.text = string.Format(format, formattedKeys).Replace("\\n", "\n").Trim();
+        }
+
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PortraitButtonMarker : MonoBehaviour {
+    Image marker;
+    Character character;
+    // Start is called before the first frame update
+    void Start() {
+        marker = GetComponent<Image>();
+    }
+
+    // Update is called once per frame
+    void Update() {
+        bool mark = false;
+        character = this.transform.parent.gameObject.GetComponent<CharacterDetailButton>().character;
+        if (character.experienceRequiredThisLevel < ApplicationManager.instance.gameManager.resourceManager.CurrentResources[ResourceType.Food]) {
+            mark = true;
+        }
+        if (character.characterData.attributePoints > 0) {
+            mark = true;
+        }
+        if (character.characterData.talentPoints > 0) {
+            mark = true;
+        }
+
+
+        if (mark) {
+            marker.color = Color.magenta;
+        }
+        else {
+            marker.color = new Color(0, 0, 0, 0);
+        }
+    }
+}

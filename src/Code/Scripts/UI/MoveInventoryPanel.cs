@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MoveInventoryPanel : MonoBehaviour {
+    public Button btn;
+    Transform target;
+    public Transform destination;
+
+    // Start is called before the first frame update
+    void Start() {
+        target = ApplicationManager.instance.gameManager.uiManager.InventoryPanel.transform;
+        if (btn == null) {
+            btn = GetComponent<Button>();
+        }
+        btn.onClick.AddListener(Clicked);
+    }
+
+    void Clicked() {
+        target.SetParent(destination, false);
+    }
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class PotionButton : MonoBehaviour
+{
+    public Button btn;
+    public PotionType type;
+    public TextMeshProUGUI potionCountText;
+    public Sprite FullSprite;
+    public Sprite EmptySprite;
+    public Image potionIcon;
+
+    void Start()
+    {
+        btn = GetComponent<Button> ();
+        btn.onClick.AddListener (Clicked);
+    }
+
+    public void UpdatePotionCount(int num)
+    {
+        btn = GetComponent<Button>();
+        if (num >= 1)
+        {
+            potionIcon.sprite = FullSprite;
+            btn.interactable = true;
+        } else
+        {
+            potionIcon.sprite = EmptySprite;
+            btn.interactable = false;
+        }
+        potionCountText.text = num.ToString();
+    }
+
+    void Clicked()
+    {
+        if (ApplicationManager.instance.gameManager.potionManager.potionCounts[type] >= 1)
+        {
+            if (type == PotionType.Health)
+            {
+                ApplicationManager.instance.listenerManager.TriggerEvent(ListenerName.UsedHealthPotion, null);
+            }
+            else if (type == PotionType.Mana)
+            {
+                ApplicationManager.instance.listenerManager.TriggerEvent(ListenerName.UsedManaPotion, null);
+            }
+        }
+        
+    }
+}
