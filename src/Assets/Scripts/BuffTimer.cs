@@ -9,7 +9,7 @@ public class BuffTimer : MonoBehaviour
 
     public void SetData(PartyBuffData data)
     {
-        iconImage.sprite = data.buffIcon;
+        iconImage.sprite = data.sprite;
     }
     
     public void SetTimer(float timer, float totalTime) {

@@ -27,7 +27,7 @@ public class CharacterState_Selling : TimedState
 				{
 					num += character.EquippedItems[item.slot].Quality * 2;
 				}
-				character.EquipItem(item, playSound: true);
+				character.EquipItem(item, saveToCharacterData: true);
 			}
 			else if (character.EquippedItems.ContainsKey(item.slot) && !item.wasCrafted)
 			{

@@ -37,7 +37,7 @@ public class SaveManager : MonoBehaviour {
                 affixCreation.rolledMaxValue = (int)affix.maxRoll;
                 affixCreation.rolledMinValue = (int)affix.minRoll;
                 affixCreation.affixStat = affix.affixStat;
-                if (affix.prefixSuffix == PrefixSuffixEnum.PREFIX) {
+                if (affix.prefixSuffix == PrefixOrSuffix.Prefix) {
                     affixCreation.statData = ApplicationManager.instance.gameManager.itemManager.prefixList[affix.affixIndex];
                 } else {
                     affixCreation.statData = ApplicationManager.instance.gameManager.itemManager.suffixList[affix.affixIndex];

@@ -152,7 +152,7 @@ public class InventoryItemButton : MonoBehaviour
 
 		// remove the item from the list if it is from inventory
 
-		if (IsAnEquippedSlot == false || ((equipmentPanel != null) && (equipmentPanel.source == InventoryItemPanel.CharacterInventory)))
+		if (IsAnEquippedSlot == false || ((equipmentPanel != null) && (equipmentPanel.source == InventoryEquipmentPanel.InventorySource.Backpack)))
 
 			ApplicationManager.instance.gameManager.playerManager.InventoryItems.Remove(itemData);
 

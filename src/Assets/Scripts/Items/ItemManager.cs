@@ -135,7 +135,7 @@ public class ItemManager : MonoBehaviour
       }
       else
       {
-        ApplicationManager.instance.gameManager.playerManager.AddItemToMule(itemData);     
+        ApplicationManager.instance.gameManager.playerManager.AddItemToMule(itemData, null, false);     
       }
     }
 
@@ -499,7 +499,7 @@ public class ItemManager : MonoBehaviour
       pricing.GetPrices(0);
 
     // can we afford this price level 0
-    if (ApplicationManager.instance.gameManager.resourceManager.CanAfford(pricing))
+    if (ApplicationManager.instance.gameManager.resourceManager.CanAfford(pricing, 0))
     {
       if (ApplicationManager.instance.gameManager.playerManager.InventoryItems.Count < 20)
       {
@@ -584,7 +584,7 @@ public class ItemManager : MonoBehaviour
       int prefixCount = 0;
       foreach (AffixData data in item.affixList)
       {
-        if (data.statData.prefixSuffix == PrefixSuffix.Prefix)
+        if (data.statData.prefixSuffix == PrefixOrSuffix.Prefix)
         {
           prefixCount++;
         }

@@ -12,7 +12,11 @@ public enum CharacterAttribute
     Intelligence,
     Conservation,
     Dexterity,
-    Constitution
+    Constitution,
+    Strength,
+    Endurance,
+    Agility,
+    Wisdom
 }
 
 [System.Serializable]

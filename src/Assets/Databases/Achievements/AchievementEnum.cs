@@ -1,0 +1,5 @@
+public enum AchievementEnum
+{
+    FullyEquipped,
+    FullParty
+}

@@ -1,0 +1,12 @@
+public enum AdReward
+{
+    IdleReward,
+    HealthPotion,
+    ManaPotion,
+    DPS,
+    FoodIncome,
+    GoldIncome,
+    WoodIncome,
+    CrystalIncome,
+    GemIncome
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class LocationData : ScriptableObject
+{
+    public BaseLocationData baseLocationData;
+    public bool hasEvent;
+    public string prefix;
+    public string suffix;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class TextureData : ScriptableObject
+{
+    public float[] baseStartHeights;
+}

@@ -1,0 +1,5 @@
+public enum InventoryItemPanel
+{
+    CharacterInventory,
+    ModifyItem
+}

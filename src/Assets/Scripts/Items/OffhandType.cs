@@ -1,0 +1,5 @@
+public enum OffhandType
+{
+    Shield,
+    Quiver
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class LocalizationData
+{
+    public LocalizationItem[] items;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class LocalizationItem
+{
+    public string key;
+    public string value;
+}

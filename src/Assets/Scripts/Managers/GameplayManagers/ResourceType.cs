@@ -1,0 +1,10 @@
+public enum ResourceType
+{
+    Gold,
+    Food,
+    Wood,
+    Ore,
+    Gem,
+    Crystal,
+    Item
+}

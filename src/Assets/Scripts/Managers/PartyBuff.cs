@@ -1,0 +1,9 @@
+public enum PartyBuff
+{
+    Damage,
+    GoldIncome,
+    FoodIncome,
+    WoodIncome,
+    GemIncome,
+    CrystalIncome
+}

@@ -1,0 +1,5 @@
+public enum PartyModifierType
+{
+    BUFF,
+    Aura
+}

@@ -1,0 +1,6 @@
+public enum PermanentAdRewards
+{
+    healthRegen1,
+    manaRegen1,
+    damageIncrease1
+}

@@ -1,0 +1,6 @@
+public enum CharacterClass
+{
+    Warrior,
+    Archer,
+    Mage
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class TalentData : ScriptableObject
+{
+    public Talent talent;
+    public string TalentNameKey;
+    public string[] TalentDescriptionKeys;
+    public string descriptionFormat;
+}

@@ -1,0 +1,25 @@
+public enum Ability
+{
+    None,
+    Stab,
+    DoubleStrike,
+    ShieldSlam,
+    BouncingShield,
+    CounterAttack,
+    Fortify,
+    Warcry,
+    Terrify,
+    Beserk,
+    FireArrow,
+    PoisonArrow,
+    RainOfArrows,
+    ToxicCloud,
+    BurningTips,
+    PoisonTips,
+    Fury,
+    Shock,
+    SnowBall,
+    FireBomb,
+    LightningStorm,
+    MeteorShower
+}

@@ -1,0 +1,7 @@
+public enum CastType
+{
+    Projectile,
+    Target,
+    Channel,
+    Trigger
+}

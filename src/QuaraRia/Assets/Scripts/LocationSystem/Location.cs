@@ -1,0 +1,9 @@
+public class Location
+{
+    public LocationData data;
+
+    public Location(LocationData _data)
+    {
+        data = _data;
+    }
+}

@@ -1,0 +1,5 @@
+public enum BarType
+{
+    Health,
+    Mana
+}

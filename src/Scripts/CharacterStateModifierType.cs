@@ -1,0 +1,5 @@
+public enum CharacterStateModifierType
+{
+    BUFF,
+    STUN
+}

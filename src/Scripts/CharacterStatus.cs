@@ -1,0 +1,9 @@
+public enum CharacterStatus
+{
+    Fortified,
+    Haste,
+    Terrified,
+    ThermalWeapons,
+    PoisonedWeapons,
+    Stunned
+}

@@ -1,0 +1,7 @@
+public enum UpgradeType
+{
+    Bed,
+    Kitchen,
+    Study,
+    Portal
+}

@@ -1,0 +1,8 @@
+[System.Serializable]
+public class ResourceCollectionTaskData
+{
+    public ResourceType resourceType;
+    public int GoalAmount;
+    public string WhereToFind;
+    public string resourceInfo;
+}

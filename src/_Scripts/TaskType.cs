@@ -1,0 +1,7 @@
+public enum TaskType
+{
+    Cottage,
+    CollectResource,
+    KillCreatureType,
+    AttackCastle
+}

@@ -1,0 +1,39 @@
+// Stand-in for Unity's UnityEngine.Color: an RGBA colour with float channels.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public Color(float r, float g, float b) : this(r, g, b, 1f)
+        {
+        }
+
+        public static Color black => new Color(0f, 0f, 0f);
+        public static Color white => new Color(1f, 1f, 1f);
+        public static Color red => new Color(1f, 0f, 0f);
+        public static Color green => new Color(0f, 1f, 0f);
+        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f);
+        public static Color magenta => new Color(1f, 0f, 1f);
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+        public override string ToString()
+        {
+            return $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+        }
+    }
+}

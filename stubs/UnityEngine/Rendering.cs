@@ -1,0 +1,40 @@
+// Stand-in for Unity's drawing assets and components (Sprite, Renderer, SpriteRenderer, TrailRenderer, ParticleSystemRenderer, Light, animator controllers): they keep their fields and draw nothing.
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public class TrailRenderer : Renderer
+    {
+    }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+    }
+
+    public class Light : Behaviour
+    {
+    }
+}
