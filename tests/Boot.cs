@@ -1,4 +1,84 @@
+using System.Collections.Generic;
+using System.IO;
+using GameSparks;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The engine and the game keep static state: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Boots the game as the host does (the preload scene on a data folder), and drives it through its buttons.
+public static class Boot
+{
+    public static readonly List<string> Errors = new List<string>();
+    public static readonly List<string> Log = new List<string>();
+
+    static Boot()
+    {
+        Application.logMessageReceived += (condition, stackTrace, type) =>
+        {
+            Log.Add(condition);
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                Errors.Add(condition);
+            }
+        };
+    }
+
+    public static ApplicationManager App => ApplicationManager.instance;
+    public static GameManager Game => ApplicationManager.instance.gameManager;
+
+    public static string Start(string data = null)
+    {
+        Engine.Reset();
+        Backend.Reset();
+        Errors.Clear();
+        Log.Clear();
+        Time.timeScale = 1;
+        Application.persistentDataPath = data ?? Directory.CreateTempSubdirectory("idle-rpg-").FullName;
+        Assert.True(Engine.LoadFirstScene("preload"));
+        Engine.Run(1);
+        return Application.persistentDataPath;
+    }
+
+    public static GameObject Find(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        Assert.True(go != null, "no active object at " + path);
+        return go;
+    }
+
+    public static void Click(string path)
+    {
+        Assert.True(EventSystem.Click(Find(path)), "nothing to click at " + path);
+        Engine.Run(0.5f);
+    }
+
+    public static void Set(string path, string value)
+    {
+        Assert.True(EventSystem.SetValue(Find(path), value), "cannot set " + path);
+        Engine.Run(0.5f);
+    }
+
+    // A new player: device sign-in, the privacy policy, play; the game's first frames.
+    public static string NewGame(string data = null)
+    {
+        data = Start(data);
+        Click("Canvas/LoginPanel/DeviceLoginButton");
+        if (GameObject.Find("Canvas/PrivacyPolicy/PrivacyPanel") != null)
+        {
+            Set("Canvas/PrivacyPolicy/PrivacyPanel/Checkbox", "on");
+            Click("Canvas/PrivacyPolicy/PrivacyPanel/AgreeButton");
+        }
+        Click("Canvas/PlayButton");
+        Engine.Run(3);
+        Assert.NotNull(Game);
+        return data;
+    }
+
+    public static void NoErrors()
+    {
+        Assert.True(Errors.Count == 0, string.Join("\n", Errors));
+    }
+}

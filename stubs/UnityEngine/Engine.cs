@@ -60,7 +60,7 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject NewPrefab(string name) => new GameObject(name, (SceneData)null);
+        public static GameObject NewPrefab(string name, params Type[] components) => new GameObject(name, (SceneData)null, components);
 
         public static bool LoadFirstScene(string name)
         {
@@ -200,6 +200,7 @@ namespace UnityEngine
             Coroutine.running.Clear();
             SceneManager.Reset();
             Time.Reset();
+            Input.Reset();
             suspended = 0;
             QuitRequested = false;
         }

@@ -14,15 +14,13 @@ public static class GameContent
     public static List<BaseActData> Acts;
     public static List<BuildingData> Buildings;
     public static ConversationData Welcome;
-    public static AudioData Blip;
 
-    // Act, fort, castle and trade post tiles instantiate these (an Image the location's detail sprite goes on).
-    public static GameObject CampPrefab;
+    // The object a fort, castle or trade post tile shows (an Image the location's detail sprite goes on).
+    static GameObject camp;
 
     public static void Build(GameObject campPrefab, GameObject buildingPrefab, GameObject purchasePrefab, GameObject cottagePurchasePrefab, GameObject panelPrefab)
     {
-        CampPrefab = campPrefab;
-        Blip = SceneBuilder.Asset<AudioData>("Blip");
+        camp = campPrefab;
 
         // One class per CharacterClass, in its order: class i fights with WeaponType i + 1 (PlayerManager.AddNewCharacter).
         Classes = new List<ClassCharacter>
@@ -193,7 +191,7 @@ public static class GameContent
         l.bossPool = new List<CreatureSpawnData> { creatures };
         l.eventPool = new List<EventSpawnData>();
         l.tappableObjectPool = new List<TappableObjectData>();
-        l.eventPrefab = CampPrefab;
+        l.eventPrefab = camp;
         return l;
     }
 

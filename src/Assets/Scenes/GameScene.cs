@@ -53,19 +53,19 @@ public static class GameScene
         KeyManager keys = game.GetComponent<KeyManager>();
         AdManager ads = game.GetComponent<AdManager>();
 
-        GameObject building = Prefab("Building", typeof(Image), typeof(Button), typeof(TogglePanelButton), typeof(EnablePanelButton));
-        building.GetComponent<EnablePanelButton>().enable = false;
-        GameObject panel = Prefab("BuildingPanel", typeof(BuildingReference));
+        GameObject building = Btn(SceneBuilder.Prefab("Building").transform).gameObject;
+        building.AddComponent<TogglePanelButton>();
+        building.AddComponent<EnablePanelButton>().enable = false;
+        GameObject panel = SceneBuilder.Prefab("BuildingPanel", typeof(BuildingReference));
         Btn(panel.transform, "Content/Main/Buttons/Exit Building");
         panel.SetActive(false);
-        GameContent.Build(Prefab("Camp", typeof(Image)), building, PurchasePrefab(true), PurchasePrefab(false), panel);
+        GameContent.Build(SceneBuilder.Prefab("Camp", typeof(Image)), building, PurchasePrefab(true), PurchasePrefab(false), panel);
 
         im.ItemList = GameContent.Items;
         im.prefixList = GameContent.Prefixes;
         im.suffixList = GameContent.Suffixes;
         im.implixitList = GameContent.Implicits;
         im.QualityColors = new List<Color> { Color.white, Color.green, new Color(0f, 0.4f, 1f), Color.magenta, Color.yellow, Color.red, new Color(0f, 1f, 1f) };
-        im.lootSound = GameContent.Blip;
         game.GetComponent<AbilityManager>().AbilityList = GameContent.Abilities;
         progress.CompletedTasks = new List<string>();
         progress.dialogHintColor = "#FFD700";
@@ -113,6 +113,7 @@ public static class GameScene
         progress.CombatButton = ui.CombatButton.gameObject;
         progress.MapButton = ui.MapButton.gameObject;
         progress.PartyButton = ui.PartyButton.gameObject;
+        Btn(g, "Options/LogoutButton", "logout").onClick.AddPersistentListener(ui.EndSession);
 
         // The village: 9 slots (BuildingManager.Init) and the purchase panel listing one entry per building.
         Transform village = At(g, "Village").transform;
@@ -122,7 +123,7 @@ public static class GameScene
         bm.PurchaseBuildingPanel = Hidden(At(village, "PurchaseBuildingPanel")).transform;
         At(bm.PurchaseBuildingPanel, "Scroll View/Viewport/Content/List");
         bm.BuildingData = GameContent.Buildings;
-        bm.VillageSlotPrefab = Prefab("VillageSlot");
+        bm.VillageSlotPrefab = SceneBuilder.Prefab("VillageSlot");
         GameObject slotButton = Btn(bm.VillageSlotPrefab.transform, "Button").gameObject;
         slotButton.AddComponent<TogglePanelButton>();
         slotButton.AddComponent<EnablePanelButton>().enable = false;
@@ -138,8 +139,8 @@ public static class GameScene
         ui.PromotionButtons = Hidden(At(g, "PromotionButtons")).transform;
         ui.BackpackPanel = Hidden(At(g, "Backpack"));
         At(ui.BackpackPanel.transform, "ItemList");
-        ui.SelectedItemPrefab = Prefab("SelectedItem");
-        ui.SelectedAbilityPrefab = Prefab("SelectedAbility");
+        ui.SelectedItemPrefab = SceneBuilder.Prefab("SelectedItem");
+        ui.SelectedAbilityPrefab = SceneBuilder.Prefab("SelectedAbility");
         pm.CharacterPrefab = CharacterPrefab();
         pm.AbilitySlotPrefab = AbilitySlot(SceneBuilder.Prefab("AbilitySlot").transform, null).gameObject;
         CharacterDetailWindow(g, ui, pm);
@@ -177,7 +178,7 @@ public static class GameScene
         Hidden(talk.gameObject);
         ui.conversationPanel = talk;
         talk.Portrait = Add<Image>(talk.transform, "Portrait");
-        talk.name = Text(talk.transform, "Name");
+        talk.name = Text(talk.transform, "Name");  // ConversationPanel's own "name" text field
         talk.text = Text(talk.transform, "Text");
         Button response = Btn(talk.transform, "ResponseButton");
         talk.responseText = Text(response.transform, "Text");
@@ -209,23 +210,20 @@ public static class GameScene
         lm.ActList = GameContent.Acts;
         lm.BaseEventLocationDataList = new List<BaseLocationData>();
         lm.EventLocationData = new List<LocationData>();
-        lm.TerrainLayerPrefab = Prefab("TerrainLayer");
-        lm.TileButtonPrefab = Prefab("Tile", typeof(Image), typeof(Button), typeof(LocationButton));
-        lm.TileGraphicPrefab = Prefab("TileGraphic", typeof(Image));
+        lm.TerrainLayerPrefab = SceneBuilder.Prefab("TerrainLayer");
+        lm.TileButtonPrefab = Btn(SceneBuilder.Prefab("Tile").transform).gameObject;
+        lm.TileButtonPrefab.AddComponent<LocationButton>();
+        lm.TileGraphicPrefab = SceneBuilder.Prefab("TileGraphic", typeof(Image));
         Add<Image>(lm.TileGraphicPrefab.transform, "Sprite");
-        lm.TileDetailPrefab = Prefab("TileDetail", typeof(Image));
+        lm.TileDetailPrefab = SceneBuilder.Prefab("TileDetail", typeof(Image));
         Add<Image>(lm.TileDetailPrefab.transform, "Sprite");
-        lm.TileCornerPrefab = Prefab("TileCorner", typeof(Image));
-        progress.TaskMarkerPrefab = Prefab("TaskMarker");
-        progress.SurrenderedPrefab = Prefab("Surrendered");
-        route.CanSelectHighlightPrefab = Prefab("CanSelectHighlight");
-        route.SelectedHighlightPrefab = Prefab("SelectedHighlight");
-        route.RouteHighlightPrefab = Prefab("RouteHighlight");
-        // RouteManager reads its RectTransform: a prefab root with one is made by parking a new object under a prefab and detaching it.
-        GameObject partyLocation = new GameObject("PartyLocation", typeof(RectTransform));
-        partyLocation.transform.SetParent(SceneBuilder.Prefab("Holder").transform, false);
-        partyLocation.transform.SetParent(null, false);
-        route.PartyLocationPrefab = partyLocation;
+        lm.TileCornerPrefab = SceneBuilder.Prefab("TileCorner", typeof(Image));
+        progress.TaskMarkerPrefab = SceneBuilder.Prefab("TaskMarker");
+        progress.SurrenderedPrefab = SceneBuilder.Prefab("Surrendered");
+        route.CanSelectHighlightPrefab = SceneBuilder.Prefab("CanSelectHighlight");
+        route.SelectedHighlightPrefab = SceneBuilder.Prefab("SelectedHighlight");
+        route.RouteHighlightPrefab = SceneBuilder.Prefab("RouteHighlight");
+        route.PartyLocationPrefab = SceneBuilder.Prefab("PartyLocation", typeof(RectTransform));
     }
 
     // The character sheet, hidden until opened: tabs Character, Equipment, Spells, Talents (UIManager.ShowCharacterDetail
@@ -271,7 +269,7 @@ public static class GameScene
         ui.ItemRequirementText = Text(item, "Body/Requirement/Text");
         Transform slots = At(equipment, "CharacterEquipment/Slots").transform;
         ui.SlotsPanel = slots;
-        GameObject affix = Prefab("Affix", typeof(TextMeshProUGUI));
+        GameObject affix = SceneBuilder.Prefab("Affix", typeof(TextMeshProUGUI));
         string[] names = { "Helm", "Cape", "Armor", "Gloves", "Boots", "Amulet", "Ring1", "Ring2", "Weapon1", "Weapon2" };
         ItemSlot[] kinds = { ItemSlot.Head, ItemSlot.Cape, ItemSlot.Chest, ItemSlot.Glove, ItemSlot.Boot, ItemSlot.Amulet, ItemSlot.Ring1, ItemSlot.Ring2, ItemSlot.Weapon1, ItemSlot.Weapon2 };
         for (int i = 0; i < names.Length; i++)
@@ -324,9 +322,10 @@ public static class GameScene
     // light and health/mana bars Character.MapReferences and LoadCharacter find.
     static GameObject CharacterPrefab()
     {
-        GameObject listItem = Prefab("CharacterListItem", typeof(Image), typeof(Button), typeof(CharacterDetailButton), typeof(ShowPanelButton));
-        listItem.GetComponent<Button>().targetGraphic = listItem.GetComponent<Image>();
-        GameObject sprite = Animate(Prefab("CharacterSprite", typeof(CharacterAnimator), typeof(Character_Retreat), typeof(Wiggle)));
+        GameObject listItem = Btn(SceneBuilder.Prefab("CharacterListItem").transform).gameObject;
+        listItem.AddComponent<CharacterDetailButton>();
+        listItem.AddComponent<ShowPanelButton>();
+        GameObject sprite = Animate(SceneBuilder.Prefab("CharacterSprite", typeof(CharacterAnimator), typeof(Character_Retreat), typeof(Wiggle)));
         sprite.GetComponent<Character_Retreat>().enabled = false;
         foreach (string part in new[] { "Base", "Head", "Chest", "Boots", "Gloves", "Weapon1", "Weapon2", "Cape" })
         {
@@ -336,7 +335,7 @@ public static class GameScene
         Add<Light>(sprite.transform, "Light");
         Bar(sprite.transform, "HealthPanel", BarType.Health);
         Bar(sprite.transform, "ManaPanel", BarType.Mana);
-        GameObject character = Prefab("Character", typeof(Character));
+        GameObject character = SceneBuilder.Prefab("Character", typeof(Character));
         Character c = character.GetComponent<Character>();
         c.CharacterListItemPrefab = listItem;
         c.CharacterSpritePrefab = sprite;
@@ -359,7 +358,7 @@ public static class GameScene
     // The Cottage's button raises the level without charging: PlayerManager.AddNewCharacter charges it when the hero is made.
     static GameObject PurchasePrefab(bool chargePrice)
     {
-        GameObject entry = Prefab("PurchaseBuilding", typeof(Incrementor));
+        GameObject entry = SceneBuilder.Prefab("PurchaseBuilding", typeof(Incrementor));
         GameObject button = Btn(entry.transform, "PurchaseButton").gameObject;
         button.AddComponent<ShowPanelButton>();
         button.AddComponent<PurchaseBuildingButton>();
@@ -420,16 +419,6 @@ public static class GameScene
             wiggle.yMovement = new AnimationCurve();
         }
         return go;
-    }
-
-    static GameObject Prefab(string name, params Type[] components)
-    {
-        GameObject prefab = SceneBuilder.Prefab(name);
-        foreach (Type type in components)
-        {
-            prefab.AddComponent(type);
-        }
-        return prefab;
     }
 
     // The object at a path under root, made (with its missing parents) if absent.

@@ -16,8 +16,8 @@ public static class MenuScene
 
         GameObject canvas = SceneBuilder.Node("Canvas", null, typeof(Canvas));
         GameObject login = SceneBuilder.Node("LoginPanel", canvas.transform);
-        Label(SceneBuilder.Button("DeviceLoginButton", login.transform, ""), "sign_in_device").gameObject.AddComponent<DeviceLoginButton>();
-        Label(SceneBuilder.Button("FacebookLoginButton", login.transform, ""), "sign_in_facebook").gameObject.AddComponent<FacebookLoginButton>();
+        SceneBuilder.Button("DeviceLoginButton", login.transform).gameObject.AddComponent<DeviceLoginButton>();
+        SceneBuilder.Button("FacebookLoginButton", login.transform).gameObject.AddComponent<FacebookLoginButton>();
 
         Button play = SceneBuilder.Button("PlayButton", canvas.transform, "");
         play.gameObject.SetActive(false);
@@ -28,9 +28,8 @@ public static class MenuScene
         GameObject panel = SceneBuilder.Node("PrivacyPanel", privacy.transform);
         panel.SetActive(false);
         privacy.AddComponent<PrivacyPolicyPanel>().PrivacyPanel = panel;
-        Label(SceneBuilder.Text("Text", panel.transform), "privacy_text");
         Toggle checkbox = SceneBuilder.Node("Checkbox", panel.transform).AddComponent<Toggle>();
-        Button agree = Label(SceneBuilder.Button("AgreeButton", panel.transform, ""), "agree");
+        Button agree = SceneBuilder.Button("AgreeButton", panel.transform);
         agree.interactable = false;
         PrivacyAgreeButton agreeButton = agree.gameObject.AddComponent<PrivacyAgreeButton>();
         agreeButton.checkbox = checkbox;
@@ -48,15 +47,6 @@ public static class MenuScene
         start.fade.fadeCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f));
 
         canvas.SetActive(true);
-    }
-
-    // A localized label: the text a button (or a text object itself) shows, looked up by key.
-    private static T Label<T>(T target, string key) where T : Component
-    {
-        LocalizedText text = target.GetComponentInChildren<TextMeshProUGUI>(true).gameObject.AddComponent<LocalizedText>();
-        text.keys = new[] { key };
-        text.capitalize = true;
-        return target;
     }
 
     private static void OnTrigger(GameObject host, ListenerName trigger, GameObject panel, bool enable)

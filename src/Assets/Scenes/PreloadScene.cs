@@ -51,6 +51,8 @@ public static class PreloadScene
         HidePanelButton hide = close.gameObject.AddComponent<HidePanelButton>();
         hide.Panel = panel.transform;
         hide.deactivate = true;
+        SceneBuilder.Button("QuitButton", panel.transform).gameObject.AddComponent<ExitGameButton>();
+        SceneBuilder.Button("PrivacyPolicyLink", panel.transform).gameObject.AddComponent<OpenUrlButton>().URL = "https://example.com/privacy-policy";
 
         root.SetActive(true);
     }

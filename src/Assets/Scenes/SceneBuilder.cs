@@ -31,9 +31,9 @@ public static class SceneBuilder
         return go;
     }
 
-    public static GameObject Prefab(string name)
+    public static GameObject Prefab(string name, params Type[] components)
     {
-        return Engine.NewPrefab(name);
+        return Engine.NewPrefab(name, components);
     }
 
     public static TextMeshProUGUI Text(string name, Transform parent, string text = "")
