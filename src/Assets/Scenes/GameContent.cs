@@ -4,7 +4,7 @@ using UnityEngine;
 
 // The ScriptableObject assets the game scene's managers read: the fewest entries that let the start, the save read
 // and the map generation run. Missing art is one blank sprite.
-public static class GameContent
+public static partial class GameContent
 {
     public static readonly Sprite Blank = new Sprite { name = "Blank" };
     public static List<ClassCharacter> Classes;

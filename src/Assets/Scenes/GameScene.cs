@@ -8,7 +8,7 @@ using UnityEngine.UI;
 // The game scene ("Root", under which ApplicationManager instantiates rootGamePrefab) and that prefab: GameManager and
 // the managers it fetches with GetComponent on one object, with the world, HUD, village, map, character sheet,
 // character creation, idle reward, tutorial and prefabs their fields and Find paths reach.
-public static class GameScene
+public static partial class GameScene
 {
     static GameObject rootPrefab;
 
