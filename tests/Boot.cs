@@ -77,6 +77,28 @@ public static class Boot
         return data;
     }
 
+    public const string Creation = "Canvas/Root/Game(Clone)/CreateCharacterScreen/CharacterCreation/";
+
+    // A hero made as J10 makes it, on a booted game: the cottage's price is given, then slot, cottage, class, spell, finalize.
+    public static Character NewHero(string className = "Warrior")
+    {
+        PlayerManager party = Game.playerManager;
+        int count = party.GetCharacters().Count;
+        foreach (KeyValuePair<ResourceType, int> price in Game.buildingManager.IncrementorDict[BuildingType.Cottage].data.prices)
+        {
+            Game.resourceManager.AddResources(price.Key, price.Value);
+        }
+        Click("Canvas/Root/Game(Clone)/Village/Slots/VillageSlot(Clone)/Button");
+        Click("Canvas/Root/Game(Clone)/Village/PurchaseBuildingPanel/Scroll View/Viewport/Content/List/PurchaseCottage(Clone)/PurchaseButton");
+        Click(Creation + "Portraits/" + className);
+        Click(Creation + "Spells/" + Game.abilityManager.AbilityList[party.SelectedClass.currentIndex].Name);
+        Click(Creation + "FinalizeButton");
+        Engine.Run(2);
+        Character hero = party.GetCharacters()[count];
+        Assert.Equal(3, hero.EquippedItems.Count);
+        return hero;
+    }
+
     public static void NoErrors()
     {
         Assert.True(Errors.Count == 0, string.Join("\n", Errors));

@@ -35,6 +35,7 @@ public static partial class GameContent
             Skill(Ability.FireArrow, WeaponType.Bow, CastType.Projectile, ElementType.Fire),
             Skill(Ability.SnowBall, WeaponType.Staff, CastType.Projectile, ElementType.Water),
         };
+        SpellPrices();
 
         Prefixes = new List<AffixStatData> { Affix(AffixStat.physicalDmg, PrefixOrSuffix.Prefix, "damage"), Affix(AffixStat.fireDmg, PrefixOrSuffix.Prefix, "fire") };
         Suffixes = new List<AffixStatData> { Affix(AffixStat.health, PrefixOrSuffix.Suffix, "health"), Affix(AffixStat.strength, PrefixOrSuffix.Suffix, "strength") };

@@ -145,6 +145,7 @@ public static partial class GameScene
         pm.AbilitySlotPrefab = AbilitySlot(SceneBuilder.Prefab("AbilitySlot").transform, null).gameObject;
         CharacterDetailWindow(g, ui, pm);
         CharacterCreation(g, gm, ui);
+        CreationPicks(ui, pm, bm, game.GetComponent<AbilityManager>());
 
         // Idle reward: shown at startup (ServerManager.OnGetServerTimers) when the idle timer ran while away.
         IdleRewardPanel idle = Add<IdleRewardPanel>(g, "IdleReward");
@@ -358,7 +359,7 @@ public static partial class GameScene
     // The Cottage's button raises the level without charging: PlayerManager.AddNewCharacter charges it when the hero is made.
     static GameObject PurchasePrefab(bool chargePrice)
     {
-        GameObject entry = SceneBuilder.Prefab("PurchaseBuilding", typeof(Incrementor));
+        GameObject entry = SceneBuilder.Prefab(chargePrice ? "PurchaseBuilding" : "PurchaseCottage", typeof(Incrementor));
         GameObject button = Btn(entry.transform, "PurchaseButton").gameObject;
         button.AddComponent<ShowPanelButton>();
         button.AddComponent<PurchaseBuildingButton>();
