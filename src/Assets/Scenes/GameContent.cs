@@ -90,6 +90,7 @@ public static partial class GameContent
         act.fortData = Location(LocationType.Fort, bandits, new Color(0.5f, 0.5f, 0.5f));
         act.tradePostData = Location(LocationType.TradePost, bandits, Color.yellow);
         Acts = new List<BaseActData> { act };
+        Map();
 
         // Indexed by BuildingType: the Cottage (1) houses a hero; the first costs the starter wood (Backend.StarterWood).
         Buildings = new List<BuildingData>

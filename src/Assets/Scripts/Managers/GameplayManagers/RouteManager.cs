@@ -226,10 +226,10 @@ public class RouteManager : MonoBehaviour
     {
         int level = ApplicationManager.instance.gameManager.locationManager.LocationLevelFromLocationIndex(locationIndex);
 
-        if (ApplicationManager.instance.gameManager.locationManager.isCastle(level))
+        if (ApplicationManager.instance.gameManager.locationManager.isCastleLevel(level))
         {
             locationIndex = ApplicationManager.instance.gameManager.locationManager.LocationIndexFromLocationLevel(level) +
-                            ApplicationManager.instance.gameManager.locationManager.startRow * ApplicationManager.instance.gameManager.locationManager.NumColumns;
+                            ApplicationManager.instance.gameManager.locationManager.NumColumns / 2;
         }
 
         if (!route.ContainsKey(level))
