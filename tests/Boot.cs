@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using GameSparks;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -98,6 +99,11 @@ public static class Boot
         Assert.Equal(3, hero.EquippedItems.Count);
         return hero;
     }
+
+    // The backend's saved store, and the (first) player's record in it.
+    public static JObject Store() => JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "backend.json")));
+
+    public static JObject Record() => (JObject)((JProperty)Store()["Players"].First).Value;
 
     public static void NoErrors()
     {

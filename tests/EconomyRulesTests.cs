@@ -8,12 +8,6 @@ using Xunit;
 // research, potion counts, and purchases with the app store answering unpaid.
 public class EconomyRulesTests
 {
-    static JObject Record()
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
-
     static PriceData Price(ResourceType type, int price, float exponent, int perLevel)
     {
         PriceData data = ScriptableObject.CreateInstance<PriceData>();
@@ -43,7 +37,7 @@ public class EconomyRulesTests
         price.ChargePrice(2);
         Engine.Run(0.5f);
         Assert.Equal(25, resources.CurrentResources[ResourceType.Wood]);
-        Assert.Equal(25, (int)Record()["Currency"]["WD"]);
+        Assert.Equal(25, (int)Boot.Record()["Currency"]["WD"]);
         Assert.False(resources.CanAfford(price, 2));
     }
 
@@ -77,7 +71,7 @@ public class EconomyRulesTests
         Engine.Run(1);
         Assert.False(incrementor.CanAfford());
         Assert.Equal(0, incrementor.data.currentLevel);
-        Assert.NotNull(Record()["Timers"]["TestResearch"]);
+        Assert.NotNull(Boot.Record()["Timers"]["TestResearch"]);
         Engine.Run(5);
         Assert.Equal(1, incrementor.data.currentLevel);
         Assert.Equal(150, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
@@ -100,14 +94,14 @@ public class EconomyRulesTests
         Engine.Run(0.5f);
         Assert.Equal(1, potions.potionCounts[PotionType.Health]);
         Assert.Equal(10, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
-        Assert.Equal(1, (int)Record()["Potions"]["numHealthPotions"]);
-        Assert.Equal(1, (int)Record()["Potions"]["numManaPotions"]);
+        Assert.Equal(1, (int)Boot.Record()["Potions"]["numHealthPotions"]);
+        Assert.Equal(1, (int)Boot.Record()["Potions"]["numManaPotions"]);
 
         Boot.App.listenerManager.TriggerEvent(ListenerName.UsedHealthPotion);
         Boot.App.listenerManager.TriggerEvent(ListenerName.UsedHealthPotion);
         Engine.Run(0.5f);
         Assert.Equal(0, potions.potionCounts[PotionType.Health]);
-        Assert.Equal(0, (int)Record()["Potions"]["numHealthPotions"]);
+        Assert.Equal(0, (int)Boot.Record()["Potions"]["numHealthPotions"]);
     }
 
     [Fact]
@@ -123,7 +117,7 @@ public class EconomyRulesTests
         purchasing.BuyProductID(IAPurchasingManager.pet_small, purchase);
         Engine.Run(0.5f);
         Assert.DoesNotContain(IAPurchasingManager.pet_small, purchasing.PlayerOwnedPurchases);
-        Assert.Empty((JArray)Record()["Purchases"]);
+        Assert.Empty((JArray)Boot.Record()["Purchases"]);
 
         Assert.True(button.interactable);
         AppStore.PayNext = true;
@@ -131,7 +125,7 @@ public class EconomyRulesTests
         Engine.Run(0.5f);
         Assert.False(button.interactable);
         Assert.Contains(IAPurchasingManager.pet_small, purchasing.PlayerOwnedPurchases);
-        Assert.Equal(IAPurchasingManager.pet_small, (string)Record()["Purchases"][0]);
+        Assert.Equal(IAPurchasingManager.pet_small, (string)Boot.Record()["Purchases"][0]);
         Assert.False(AppStore.PayNext);
     }
 }

@@ -11,12 +11,6 @@ public class PartyTests
     const string Slot = "Canvas/Root/Game(Clone)/Village/Slots/VillageSlot(Clone)/Button";
     const string Cottage = "Canvas/Root/Game(Clone)/Village/PurchaseBuildingPanel/Scroll View/Viewport/Content/List/PurchaseCottage(Clone)/PurchaseButton";
 
-    static JObject Record(string data)
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
-
     [Fact]
     public void TheStarterWoodBuildsTheFirstCottageAndItsHeroThenASecondHeroAndTheCottageIsRefusedWithoutWood()
     {
@@ -44,7 +38,7 @@ public class PartyTests
         Assert.Equal(BuildingType.Cottage, Boot.Game.buildingManager.BuildingLocations[0]);
         Assert.Equal(0, resources.CurrentResources[ResourceType.Wood]);
         Assert.Null(GameObject.Find("Canvas/Root/Game(Clone)/CreateCharacterScreen"));
-        JObject record = Record(data);
+        JObject record = Boot.Record();
         JObject saved = (JObject)((JProperty)record["Characters"].First).Value;
         Assert.Equal(1, (int)saved["characterClass"]);
         Assert.Equal(1, (int)saved["gotFreeItem"]);
@@ -62,7 +56,7 @@ public class PartyTests
         Assert.Equal(CharacterClass.Mage, mage.characterData.characterClass);
         Assert.Equal(1, mage.characterData.cottageLocation);
         Assert.Equal(149, resources.CurrentResources[ResourceType.Wood]);
-        Assert.Equal(2, ((JObject)Record(data)["Characters"]).Count);
+        Assert.Equal(2, ((JObject)Boot.Record()["Characters"]).Count);
         Boot.NoErrors();
     }
 }

@@ -7,12 +7,6 @@ using Xunit;
 // J1–J9: from the preload scene through the menu's buttons into the game, and back out.
 public class StartTests
 {
-    static JObject Record(string data)
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
-
     [Fact]
     public void DeviceSignInOpensThePrivacyPolicyOnceThenPlayEntersTheVillageWithTheTutorial()
     {
@@ -27,7 +21,7 @@ public class StartTests
         Boot.Set("Canvas/PrivacyPolicy/PrivacyPanel/Checkbox", "on");
         Boot.Click("Canvas/PrivacyPolicy/PrivacyPanel/AgreeButton");
         Assert.Null(GameObject.Find("Canvas/PrivacyPolicy/PrivacyPanel"));
-        Assert.Equal(1, (int)Record(data)["HasAgreed"]);
+        Assert.Equal(1, (int)Boot.Record()["HasAgreed"]);
 
         Boot.Click("Canvas/PlayButton");
         Engine.Run(3);
@@ -40,7 +34,7 @@ public class StartTests
         Boot.Click("Canvas/LoginPanel/DeviceLoginButton");
         Assert.Null(GameObject.Find("Canvas/PrivacyPolicy/PrivacyPanel"));
         Boot.Find("Canvas/PlayButton");
-        Assert.Single((JObject)JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")))["Players"]);
+        Assert.Single((JObject)Boot.Store()["Players"]);
     }
 
     [Fact]
@@ -49,7 +43,7 @@ public class StartTests
         string data = Boot.Start();
         Boot.Click("Canvas/LoginPanel/FacebookLoginButton");
         Assert.True(Boot.App.isAuthenticated);
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
+        JObject store = Boot.Store();
         Assert.Single((JObject)store["FacebookTokens"]);
         Assert.Empty((JObject)store["Devices"]);
         Boot.NoErrors();
@@ -105,7 +99,7 @@ public class StartTests
         Boot.Set("Preload/Options/Panel/MuteSound", "on");
         Boot.Click("Preload/Options/Panel/CloseButton");
         Assert.Null(GameObject.Find("Preload/Options/Panel"));
-        JObject options = (JObject)Record(data)["Options"];
+        JObject options = (JObject)Boot.Record()["Options"];
         Assert.Equal(25, (int)options["volumeMusic"]);
         Assert.Equal(1, (int)options["muteSFX"]);
 

@@ -14,11 +14,7 @@ public static partial class GameScene
 
     public static void Build()
     {
-        GameObject camera = SceneBuilder.Node("Main Camera", null, typeof(Camera));
-        camera.tag = "MainCamera";
-        camera.SetActive(true);
-        SceneBuilder.Node("EventSystem", null, typeof(EventSystem)).SetActive(true);
-        GameObject canvas = SceneBuilder.Node("Canvas", null, typeof(Canvas));
+        GameObject canvas = SceneBuilder.ScreenCanvas();
         SceneBuilder.Node("Root", canvas.transform);
         canvas.SetActive(true);
     }

@@ -9,12 +9,7 @@ public static class MenuScene
 {
     public static void Build()
     {
-        GameObject camera = SceneBuilder.Node("Main Camera", null, typeof(Camera));
-        camera.tag = "MainCamera";
-        camera.SetActive(true);
-        SceneBuilder.Node("EventSystem", null, typeof(EventSystem)).SetActive(true);
-
-        GameObject canvas = SceneBuilder.Node("Canvas", null, typeof(Canvas));
+        GameObject canvas = SceneBuilder.ScreenCanvas();
         GameObject login = SceneBuilder.Node("LoginPanel", canvas.transform);
         SceneBuilder.Button("DeviceLoginButton", login.transform).gameObject.AddComponent<DeviceLoginButton>();
         SceneBuilder.Button("FacebookLoginButton", login.transform).gameObject.AddComponent<FacebookLoginButton>();

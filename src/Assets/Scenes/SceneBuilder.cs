@@ -1,6 +1,7 @@
 using System;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // What the Unity editor's scenes and prefabs held, built in code: a root is made inactive, its children,
@@ -29,6 +30,16 @@ public static class SceneBuilder
             go.AddComponent(type);
         }
         return go;
+    }
+
+    // What every scene has: the main camera, the event system, and its canvas (returned inactive, to be filled).
+    public static GameObject ScreenCanvas()
+    {
+        GameObject camera = Node("Main Camera", null, typeof(Camera));
+        camera.tag = "MainCamera";
+        camera.SetActive(true);
+        Node("EventSystem", null, typeof(EventSystem)).SetActive(true);
+        return Node("Canvas", null, typeof(Canvas));
     }
 
     public static GameObject Prefab(string name, params Type[] components)
