@@ -97,6 +97,8 @@ public static partial class GameContent
             Building(BuildingType.Cottage, 5, ResourceType.Wood, 100, 1.5f, buildingPrefab, cottagePurchasePrefab, panelPrefab),
         };
 
+        ItemContent();
+
         Welcome = SceneBuilder.Asset<ConversationData>("Welcome");
         Welcome.characterName = "Claire";
         Welcome.textKey = "tutorial_welcome";
@@ -164,6 +166,7 @@ public static partial class GameContent
         item.LevelRequirement = (tier - 1) * 10;
         item.possiblePrefixes = Prefixes;
         item.possibleSuffixes = Suffixes;
+        item.implicitMods = Implicits;
         return item;
     }
 

@@ -137,13 +137,12 @@ public static partial class GameScene
         ui.CharacterPortraitTabs.TabRawImages = new List<RawImage>();
         ui.CharacterPortraitTabs.UseImage = true;
         ui.PromotionButtons = Hidden(At(g, "PromotionButtons")).transform;
-        ui.BackpackPanel = Hidden(At(g, "Backpack"));
-        At(ui.BackpackPanel.transform, "ItemList");
         ui.SelectedItemPrefab = SceneBuilder.Prefab("SelectedItem");
         ui.SelectedAbilityPrefab = SceneBuilder.Prefab("SelectedAbility");
         pm.CharacterPrefab = CharacterPrefab();
         pm.AbilitySlotPrefab = AbilitySlot(SceneBuilder.Prefab("AbilitySlot").transform, null).gameObject;
         CharacterDetailWindow(g, ui, pm);
+        Items(g, ui, im);
         CharacterCreation(g, gm, ui);
 
         // Idle reward: shown at startup (ServerManager.OnGetServerTimers) when the idle timer ran while away.
