@@ -59,6 +59,13 @@ public static partial class GameScene
             panel.itemSlotDisplay = slot;
         }
 
+        // The modify buttons read the item when their panel opens: "Select" (the backpack's SelectItemButton) opens it, "Close" closes it.
+        Transform modify = Hidden(At(shop, "Modify")).transform;
+        transfer.BackpackPanel.SelectItemButton = Btn(shop, "SelectButton");
+        transfer.BackpackPanel.SelectItemButton.gameObject.AddComponent<EnablePanelButton>().Panel = modify;
+        EnablePanelButton close = Btn(modify, "CloseButton").gameObject.AddComponent<EnablePanelButton>();
+        close.Panel = modify;
+        close.enable = false;
         ImproveItemQualityButton quality = Modify<ImproveItemQualityButton>(shop, "ImproveQuality", out ResourceValue price);
         (quality.slot, quality.display, quality.priceData, quality.resourceDisplay) = (slot, display, GameContent.QualityPrice, price);
         AddPropertyToItemButton add = Modify<AddPropertyToItemButton>(shop, "AddProperty", out price);
