@@ -194,6 +194,8 @@ public static partial class GameScene
         welcome.parentTaskKey = "TutorialBuildCottage";
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
 
+        Village(game);
+
         rootPrefab = game;
         return game;
     }
