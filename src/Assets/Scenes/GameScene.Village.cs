@@ -70,9 +70,12 @@ public static partial class GameScene
         close.Panel = merchant.panel.transform;
         close.deactivate = true;
 
-        ResourceCheatButton cheat = Btn(g, "Cheats/Gold").gameObject.AddComponent<ResourceCheatButton>();
-        cheat.type = ResourceType.Gold;
-        cheat.amount = 1000;
+        foreach (ResourceType type in new[] { ResourceType.Gold, ResourceType.Wood })
+        {
+            ResourceCheatButton cheat = Btn(g, "Cheats/" + type).gameObject.AddComponent<ResourceCheatButton>();
+            cheat.type = type;
+            cheat.amount = 1000;
+        }
     }
 
     static Transform Potion(Transform hud, string name, PotionType type, PotionManager potions)
