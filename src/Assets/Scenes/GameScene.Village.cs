@@ -44,6 +44,15 @@ public static partial class GameScene
         entry.name = "Alchemist";
         GameContent.Village(entry, panel, research, potions);
 
+        // The cottage: opening it fires ClickedCottage, and its panel names the hero who lives there (CottageText).
+        BuildingData cottage = GameContent.Buildings[(int)BuildingType.Cottage];
+        cottage.prefab = Btn(SceneBuilder.Prefab("Cottage").transform).gameObject;
+        cottage.prefab.AddComponent<TogglePanelButton>().TriggerOnEnable = ListenerName.ClickedCottage;
+        cottage.prefab.AddComponent<EnablePanelButton>().enable = false;
+        CottageText owner = Add<CottageText>(cottage.panelPrefab.transform, "Content/Main/Owner");
+        owner.cottageText = Text(owner.transform, "Text");
+        owner.buildingReference = cottage.panelPrefab.GetComponent<BuildingReference>();
+
         // A server timer started by its button (J46).
         ServerTimer timer = Add<ServerTimer>(g, "Village/Timer");
         timer.timerKey = "VillageTimer";
