@@ -166,19 +166,61 @@ public class VillageTests
     }
 
     [Fact]
-    public void PotionsAreBoughtAtTheAlchemistAndDrunkFromTheHud()
+    public void PotionsAreBoughtAtTheAlchemistAndDrunkFromTheHudToRestoreTheParty()
     {
         Boot.NewGame();
+        Character hero = Boot.NewHero();
         BuildAlchemist();
         Boot.Click(Panel + "Main/Buttons/BuyHealthPotion");
         Boot.Click(Panel + "Main/Buttons/BuyManaPotion");
         Assert.Equal(700, Has(ResourceType.Gold));
         Assert.Equal("1", Boot.Find(G + "HUD/HealthPotion/Count").GetComponent<TMPro.TMP_Text>().text);
         Assert.Equal(1, (int)Record()["Potions"]["numManaPotions"]);
+
+        hero.characterData.Health = 1;
+        hero.characterData.Mana = 0;
         Boot.Click(G + "HUD/HealthPotion");
+        Boot.Click(G + "HUD/ManaPotion");
+        Assert.Equal(hero.characterData.TotalHealth, hero.characterData.Health);
+        Assert.Equal(hero.characterData.TotalMana, hero.characterData.Mana);
         Assert.Equal(0, Boot.Game.potionManager.potionCounts[PotionType.Health]);
         Assert.Equal(0, (int)Record()["Potions"]["numHealthPotions"]);
         Assert.False(Interactable(G + "HUD/HealthPotion"));
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void EachCottageNamesItsHeroAndLevelWhenOpened()
+    {
+        Boot.NewGame();
+        Character warrior = Boot.NewHero();
+        Character archer = Boot.NewHero("Archer");
+        GameObject[] slots = Boot.Game.buildingManager.ConstructedBuildings;
+        Assert.True(UnityEngine.EventSystems.EventSystem.Click(slots[1]));
+        Engine.Run(0.5f);
+        Transform panels = Boot.Game.buildingManager.VillagePanelParent;
+        string Text(int i) => panels.GetChild(i).Find("Content/Main/Owner/Text").GetComponent<TMPro.TMP_Text>().text;
+        Assert.Equal("Home of " + archer.characterData.characterName + "\r\nLevel 1", Text(1));
+
+        warrior.characterData.Level = 4;
+        Assert.True(UnityEngine.EventSystems.EventSystem.Click(slots[0]));
+        Engine.Run(0.5f);
+        Assert.Equal("Home of " + warrior.characterData.characterName + "\r\nLevel 4", Text(0));
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void TheAutosaveSavesEveryHeroAndTheCatchUpTimeEverySixtySeconds()
+    {
+        Boot.NewGame();
+        Character hero = Boot.NewHero();
+        hero.characterData.Level = 3;
+        Boot.Game.catchUpTimeManager.catchUpTime = 123;
+        Engine.Run(30);
+        Assert.Equal(1, (int)((JObject)Record()["Characters"].First.First)["level"]);
+        Engine.Run(31);
+        Assert.Equal(3, (int)((JObject)Record()["Characters"].First.First)["level"]);
+        Assert.Equal(123, (int)Record()["CatchUpTime"]);
         Boot.NoErrors();
     }
 }
