@@ -1,4 +1,3 @@
-using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,12 +10,6 @@ public class VillageTests
     const string G = "Canvas/Root/Game(Clone)/";
     const string Slot = G + "Village/Slots/VillageSlot(Clone)/";
     const string Panel = G + "Village/BuildingPanels/AlchemistPanel(Clone)/Content/";
-
-    static JObject Record()
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
 
     static int Has(ResourceType type) => Boot.Game.resourceManager.CurrentResources[type];
 
@@ -38,8 +31,8 @@ public class VillageTests
         BuildAlchemist();
         BuildingManager buildings = Boot.Game.buildingManager;
         Assert.Equal(800, Has(ResourceType.Gold));
-        Assert.Equal(800, (int)Record()["Currency"]["GD"]);
-        Assert.Equal(2, (int)Record()["BuildingLocations"][0]);
+        Assert.Equal(800, (int)Boot.Record()["Currency"]["GD"]);
+        Assert.Equal(2, (int)Boot.Record()["BuildingLocations"][0]);
         Assert.Equal(1, buildings.BuildingCounts[BuildingType.Alchemist]);
         Assert.False(buildings.PurchasePanels[BuildingType.Alchemist].activeSelf);
         Boot.Find(G + "HUD/HealthPotion");
@@ -59,7 +52,7 @@ public class VillageTests
         Assert.Equal(0, buildings.BuildingCounts[BuildingType.Alchemist]);
         Assert.Equal(0, buildings.IncrementorDict[BuildingType.Alchemist].data.currentLevel);
         Assert.True(buildings.PurchasePanels[BuildingType.Alchemist].activeSelf);
-        Assert.Equal(-1, (int)Record()["BuildingLocations"][0]);
+        Assert.Equal(-1, (int)Boot.Record()["BuildingLocations"][0]);
         Assert.Equal(9, buildings.VillageSlotParent.GetComponentsInChildren<VillageSlotButton>().Length);
         Boot.NoErrors();
     }
@@ -73,11 +66,11 @@ public class VillageTests
         Incrementor research = Boot.Find(Panel + "Train").GetComponent<Incrementor>();
         Boot.Click(Panel + "Train/ResearchButton");
         Assert.Equal(950, Has(ResourceType.Wood));
-        Assert.Equal(30, (int)Record()["Timers"]["AlchemistResearch"]["Duration"]);
+        Assert.Equal(30, (int)Boot.Record()["Timers"]["AlchemistResearch"]["Duration"]);
         Assert.False(Interactable(Panel + "Train/ResearchButton"));
         Engine.Run(30);
         Assert.Equal(1, research.data.currentLevel);
-        Assert.Null(Record()["Timers"]["AlchemistResearch"]);
+        Assert.Null(Boot.Record()["Timers"]["AlchemistResearch"]);
 
         // Finished early: the gold price is the wood price times the share of time left.
         Boot.Click(G + "Cheats/Gold");
@@ -87,7 +80,7 @@ public class VillageTests
         Assert.Equal(2, research.data.currentLevel);
         Assert.Equal(850, Has(ResourceType.Wood));
         Assert.InRange(1800 - Has(ResourceType.Gold), 48, 52);
-        Assert.Null(Record()["Timers"]["AlchemistResearch"]);
+        Assert.Null(Boot.Record()["Timers"]["AlchemistResearch"]);
 
         Boot.Click(Panel + "Train/ResearchButton");
         Boot.Click(Panel + "Train/FinishButton");
@@ -103,7 +96,7 @@ public class VillageTests
     {
         string data = Boot.NewGame();
         Boot.Click(G + "Village/Timer/StartButton");
-        Assert.Equal(60, (int)Record()["Timers"]["VillageTimer"]["Duration"]);
+        Assert.Equal(60, (int)Boot.Record()["Timers"]["VillageTimer"]["Duration"]);
         Assert.False(Interactable(G + "Village/Timer/StartButton"));
         Engine.Run(10);
 
@@ -118,7 +111,7 @@ public class VillageTests
         Engine.Run(50);
         Assert.True(timer.complete);
         Assert.True(Interactable(G + "Village/Timer/StartButton"));
-        Assert.Null(Record()["Timers"]["VillageTimer"]);
+        Assert.Null(Boot.Record()["Timers"]["VillageTimer"]);
         Boot.NoErrors();
     }
 
@@ -133,7 +126,7 @@ public class VillageTests
         Assert.Equal(0, Has(ResourceType.Ore));
         Boot.Click(G + "Village/MineStone");
         Assert.Equal(1, Has(ResourceType.Ore) + Has(ResourceType.Gem));
-        Assert.Equal(1, (int)Record()["Currency"]["OR"] + (int)Record()["Currency"]["GM"]);
+        Assert.Equal(1, (int)Boot.Record()["Currency"]["OR"] + (int)Boot.Record()["Currency"]["GM"]);
         Boot.NoErrors();
     }
 
@@ -151,8 +144,8 @@ public class VillageTests
         Boot.Click(G + "Merchant/Panel/BuyWood");
         Assert.Equal(100, Has(ResourceType.Wood));
         Assert.Equal(900, Has(ResourceType.Gold));
-        Assert.Equal(100, (int)Record()["Currency"]["WD"]);
-        Assert.Equal(900, (int)Record()["Currency"]["GD"]);
+        Assert.Equal(100, (int)Boot.Record()["Currency"]["WD"]);
+        Assert.Equal(900, (int)Boot.Record()["Currency"]["GD"]);
 
         // A client figure that drifted is overwritten by the backend's balance with the next change.
         Boot.Game.resourceManager.CurrentResources[ResourceType.Gold] = 5;
@@ -175,7 +168,7 @@ public class VillageTests
         Boot.Click(Panel + "Main/Buttons/BuyManaPotion");
         Assert.Equal(700, Has(ResourceType.Gold));
         Assert.Equal("1", Boot.Find(G + "HUD/HealthPotion/Count").GetComponent<TMPro.TMP_Text>().text);
-        Assert.Equal(1, (int)Record()["Potions"]["numManaPotions"]);
+        Assert.Equal(1, (int)Boot.Record()["Potions"]["numManaPotions"]);
 
         hero.characterData.Health = 1;
         hero.characterData.Mana = 0;
@@ -184,7 +177,7 @@ public class VillageTests
         Assert.Equal(hero.characterData.TotalHealth, hero.characterData.Health);
         Assert.Equal(hero.characterData.TotalMana, hero.characterData.Mana);
         Assert.Equal(0, Boot.Game.potionManager.potionCounts[PotionType.Health]);
-        Assert.Equal(0, (int)Record()["Potions"]["numHealthPotions"]);
+        Assert.Equal(0, (int)Boot.Record()["Potions"]["numHealthPotions"]);
         Assert.False(Interactable(G + "HUD/HealthPotion"));
         Boot.NoErrors();
     }
@@ -217,10 +210,10 @@ public class VillageTests
         hero.characterData.Level = 3;
         Boot.Game.catchUpTimeManager.catchUpTime = 123;
         Engine.Run(30);
-        Assert.Equal(1, (int)((JObject)Record()["Characters"].First.First)["level"]);
+        Assert.Equal(1, (int)((JObject)Boot.Record()["Characters"].First.First)["level"]);
         Engine.Run(31);
-        Assert.Equal(3, (int)((JObject)Record()["Characters"].First.First)["level"]);
-        Assert.Equal(123, (int)Record()["CatchUpTime"]);
+        Assert.Equal(3, (int)((JObject)Boot.Record()["Characters"].First.First)["level"]);
+        Assert.Equal(123, (int)Boot.Record()["CatchUpTime"]);
         Boot.NoErrors();
     }
 }
