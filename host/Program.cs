@@ -143,6 +143,11 @@ public static class Program
                 {
                     Console.WriteLine(PathOf(go) + (button.interactable ? " [button]" : " [button, not interactable]"));
                 }
+                else if (b is Dropdown || b is TMP_Dropdown)
+                {
+                    IEnumerable<DropdownOption> options = b is Dropdown d ? d.options : ((TMP_Dropdown)b).options;
+                    Console.WriteLine(PathOf(go) + " [dropdown: " + string.Join(" | ", options.Select(o => o.text)) + "]");
+                }
             }
         }
     }
