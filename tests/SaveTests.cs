@@ -21,9 +21,11 @@ public class SaveTests
     public void PrestigeShowsAndGrantsATenthOfTheHighestLevelInGemsAndStartsANewRun()
     {
         string data = Boot.NewGame();
+        Boot.NewHero();
         Boot.App.serverManager.SetHighestLevelReached(25);
         Engine.Run(0.5f);
         Boot.NewGame(data);
+        Assert.Single(Boot.Game.playerManager.GetCharacters());
         Boot.Click(G + "Options/Prestige");
         Assert.Equal("2", Boot.Find(G + "PrestigePanel/PrestigeButton/Reward/Value").GetComponent<TMPro.TMP_Text>().text);
         GameManager before = Boot.Game;
@@ -36,6 +38,9 @@ public class SaveTests
         Assert.Equal(2, (int)Record(data)["Currency"]["GM"]);
         Assert.Equal(0, (int)Record(data)["HighestLevelReached"]);
         Assert.Equal(2, Boot.Game.resourceManager.CurrentResources[ResourceType.Gem]);
+        Assert.Empty(Boot.Game.playerManager.GetCharacters());
+        Assert.Empty((JObject)Record(data)["Characters"]);
+        Assert.Empty((JObject)Record(data)["Items"]);
         Boot.NoErrors();
     }
 
@@ -43,6 +48,7 @@ public class SaveTests
     public void DeleteSaveResetsTheAccountAndReturnsToTheMenuWhereSigningInStartsANewGame()
     {
         string data = Boot.NewGame();
+        Boot.NewHero();
         Boot.App.serverManager.SetHighestLevelReached(25);
         Boot.Click(G + "Options/DeleteSave");
         Boot.Click(G + "DeleteSaveConfirm/DeleteSaveButton");
@@ -50,11 +56,13 @@ public class SaveTests
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.Equal(0, (int)Record(data)["HighestLevelReached"]);
         Assert.Equal(1, (int)Record(data)["HasAgreed"]);
+        Assert.Empty((JObject)Record(data)["Characters"]);
 
         Boot.Click("Canvas/LoginPanel/DeviceLoginButton");
         Boot.Click("Canvas/PlayButton");
         Engine.Run(3);
         Assert.True(Boot.Game.tutorialManager.tutorials[0].activeInHierarchy);
+        Assert.Empty(Boot.Game.playerManager.GetCharacters());
         Boot.NoErrors();
     }
 
@@ -62,6 +70,7 @@ public class SaveTests
     public void QuitWritesTheSaveFileThatReadListsAndRestoresAndClearEmpties()
     {
         string data = Boot.NewGame();
+        Boot.NewHero();
         Boot.Game.resourceManager.CurrentResources[ResourceType.Wood] = 7;
         Application.Quit();
         Assert.True(File.Exists(Path.Combine(data, "playerInfo.dat")));
@@ -69,7 +78,7 @@ public class SaveTests
         Boot.NewGame(data);
         Dropdown saves = Boot.Find(G + "SaveFile/SelectedSave").GetComponent<Dropdown>();
         Boot.Click(G + "SaveFile/ReadButton");
-        Assert.Equal(new[] { "Characters: 0" }, saves.options.Select(o => o.text));
+        Assert.Equal(new[] { "Characters: 1" }, saves.options.Select(o => o.text));
         Assert.Equal(7, Boot.Game.resourceManager.CurrentResources[ResourceType.Wood]);
 
         Boot.Click(G + "SaveFile/ClearButton");
