@@ -11,12 +11,6 @@ public class SaveTests
 {
     const string G = "Canvas/Root/Game(Clone)/";
 
-    static JObject Record(string data)
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
-
     [Fact]
     public void PrestigeShowsAndGrantsATenthOfTheHighestLevelInGemsAndStartsANewRun()
     {
@@ -35,28 +29,29 @@ public class SaveTests
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.NotSame(before, Boot.Game);
         Assert.Equal(0, Boot.Game.locationManager.highestLevelReached);
-        Assert.Equal(2, (int)Record(data)["Currency"]["GM"]);
-        Assert.Equal(0, (int)Record(data)["HighestLevelReached"]);
         Assert.Equal(2, Boot.Game.resourceManager.CurrentResources[ResourceType.Gem]);
         Assert.Empty(Boot.Game.playerManager.GetCharacters());
-        Assert.Empty((JObject)Record(data)["Characters"]);
-        Assert.Empty((JObject)Record(data)["Items"]);
+        JObject record = Boot.Record();
+        Assert.Equal(2, (int)record["Currency"]["GM"]);
+        Assert.Equal(0, (int)record["HighestLevelReached"]);
+        Assert.Empty((JObject)record["Characters"]);
+        Assert.Empty((JObject)record["Items"]);
         Boot.NoErrors();
     }
 
     [Fact]
     public void DeleteSaveResetsTheAccountAndReturnsToTheMenuWhereSigningInStartsANewGame()
     {
-        string data = Boot.NewGame();
+        Boot.NewGame();
         Boot.NewHero();
         Boot.App.serverManager.SetHighestLevelReached(25);
         Boot.Click(G + "Options/DeleteSave");
         Boot.Click(G + "DeleteSaveConfirm/DeleteSaveButton");
         Engine.Run(2);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.Equal(0, (int)Record(data)["HighestLevelReached"]);
-        Assert.Equal(1, (int)Record(data)["HasAgreed"]);
-        Assert.Empty((JObject)Record(data)["Characters"]);
+        Assert.Equal(0, (int)Boot.Record()["HighestLevelReached"]);
+        Assert.Equal(1, (int)Boot.Record()["HasAgreed"]);
+        Assert.Empty((JObject)Boot.Record()["Characters"]);
 
         Boot.Click("Canvas/LoginPanel/DeviceLoginButton");
         Boot.Click("Canvas/PlayButton");
