@@ -191,7 +191,7 @@ public static partial class GameScene
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
 
         Village(game);
-
+        Save(game);
         rootPrefab = game;
         return game;
     }
