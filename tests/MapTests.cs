@@ -11,12 +11,6 @@ public class MapTests
     const string Game = "Canvas/Root/Game(Clone)/";
     const string MapButton = Game + "Menu/MapButton";
 
-    static JObject Record(string data)
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
-
     // A returning player with a hero: the Map button shows from the start (the cottage task is done).
     static string Returning()
     {
@@ -34,7 +28,45 @@ public class MapTests
     static void Tap(int index)
     {
         Assert.True(EventSystem.Click(Tile(index).gameObject));
-        Engine.Run(0.5f);
+        Engine.Run(0.1f);
+    }
+
+    // The zone's encounters are all won: the location state completes it on its next frame, as after a fight.
+    static void Finish()
+    {
+        LocationState_Farming farming = ((LocationState)Boot.Game.locationManager.locationStateContext.state).farmingState;
+        farming.currentEncounters = farming.encountersToFinish;
+        Engine.Run(0.2f);
+    }
+
+    // The map opened, a route planned to a tile (a column nearer each level), the map closed.
+    static void Plan(int to)
+    {
+        LocationManager map = Boot.Game.locationManager;
+        Boot.Click(MapButton);
+        int column = map.currentLocationIndex % map.NumColumns;
+        for (int level = map.currentLevel + 1; level <= map.LocationLevelFromLocationIndex(to); level++)
+        {
+            column += System.Math.Sign(to % map.NumColumns - column);
+            Tap(map.LocationIndexFromLocationLevel(level) + column);
+        }
+        Boot.Click(MapButton);
+    }
+
+    // The route planned to a tile and each zone on the way finished.
+    static void Go(int to)
+    {
+        Plan(to);
+        LocationManager map = Boot.Game.locationManager;
+        while (map.currentLocationIndex != to)
+        {
+            int from = map.currentLocationIndex;
+            Finish();
+            if (map.currentLocationIndex == from)
+            {
+                break;
+            }
+        }
     }
 
     static int[] Selectable()
@@ -71,6 +103,87 @@ public class MapTests
         Assert.False(route.isProgressing);
         Boot.Click(MapButton);
         Assert.Null(GameObject.Find(Game + "Map"));
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void J30_ThePortalUpgradesAtEachTenthLevelReachedAndItsWaypointsTravel()
+    {
+        Returning();
+        LocationManager map = Boot.Game.locationManager;
+        Go(145);
+        Assert.Equal(10, map.currentLevel);
+        Assert.Equal(10, (int)Boot.Record()["HighestLevelReached"]);
+
+        Boot.Click(Game + "Village/PortalButton");
+        UnityEngine.UI.Button upgrade = Boot.Find(Game + "Village/Portal/UpgradeButton").GetComponent<UnityEngine.UI.Button>();
+        Assert.Single(Boot.Game.GetComponentInChildren<PortalManager>().ListItems);
+        Boot.Game.resourceManager.AddResources(ResourceType.Gold, 100);
+        Engine.Run(0.5f);
+        Assert.True(upgrade.interactable);
+        Boot.Click(Game + "Village/Portal/UpgradeButton");
+        Assert.Equal(1, (int)Boot.Record()["IncrementorLevels"][(int)UpgradeType.Portal]);
+        PortalManager portal = Boot.Find(Game + "Village/Portal").GetComponent<PortalManager>();
+        Assert.Equal(new[] { 10, 1 }, portal.ListItems.Select(w => w.GetComponentInChildren<TravelButton>().level));
+        Assert.Equal("Level 10 Waypoint", portal.ListItems[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        Boot.Game.resourceManager.AddResources(ResourceType.Gold, 1000);
+        Engine.Run(0.5f);
+        Assert.False(upgrade.interactable);  // level 20 not reached
+
+        Assert.True(EventSystem.Click(portal.ListItems[1].GetComponentInChildren<TravelButton>().gameObject));
+        Engine.Run(0.5f);
+        Assert.Equal(55, map.currentLocationIndex);
+        Boot.Click(Game + "Village/Portal/Waypoint(Clone)/Completed/TravelBtn");
+        Assert.Equal(145, map.currentLocationIndex);
+        Assert.Equal(145, (int)Boot.Record()["CurrentZone"]);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void J31_EachFortGivesAKeyAndThreeOpenTheCastleFewerSendThePartyBackToACheckpoint()
+    {
+        Returning();
+        LocationManager map = Boot.Game.locationManager;
+        ProgressManager progress = Boot.Game.progressManager;
+        Assert.Equal(127, progress.CampNameToLocation["Act1Fort1"]);
+        Assert.Equal(335, progress.CampNameToLocation["Act1Castle"]);
+        Go(127);
+        Assert.True(map.isFort(127));
+        Assert.True(map.MapObjects.ContainsKey(127));  // the fort's task marker
+        Finish();
+        Boot.Click(Game + "ZoneComplete/ContinueButton");
+        Assert.Equal(1, Boot.Game.keyManager.numKeys);
+        Assert.Equal(1, (int)Boot.Record()["NumKeys"]);
+        Assert.Contains("Act1Fort1", progress.CompletedTasks);
+        Assert.False(map.MapObjects.ContainsKey(127));
+        Assert.Equal("x 1", Boot.Game.keyManager.keyCountText.text);
+
+        Go(progress.CampNameToLocation["Act1Fort2"]);
+        Finish();
+        Boot.Click(Game + "ZoneComplete/ContinueButton");
+        Go(335);  // two keys: the way is locked
+        Assert.Equal(325, map.currentLocationIndex);
+        Assert.Contains("The way is locked", Boot.Find(Game + "RetreatPanel/Content/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(new[] { 0, 9, 19 }, Boot.Game.routeManager.GetRetreatOptions());
+        Assert.False(Boot.Game.playerManager.adventuring);
+        Assert.True(EventSystem.Click(Boot.Game.uiManager.RetreateButtonParent.GetChild(2).gameObject));
+        Engine.Run(0.5f);
+        Assert.Equal(245, map.currentLocationIndex);
+        Assert.Null(GameObject.Find(Game + "RetreatPanel"));
+        Assert.Empty(Boot.Game.routeManager.route);
+
+        Go(progress.CampNameToLocation["Act1Fort3"]);
+        Finish();
+        Boot.Click(Game + "ZoneComplete/ContinueButton");
+        Assert.Equal(3, Boot.Game.keyManager.numKeys);
+        Go(335);  // three keys open the castle and are used
+        Assert.Equal(335, map.currentLocationIndex);
+        Assert.Equal(0, (int)Boot.Record()["NumKeys"]);
+        Assert.Contains("CastleUnlock29", progress.CompletedTasks);
+        Finish();
+        Boot.Click(Game + "ZoneComplete/ContinueButton");
+        Assert.Contains("Act1Castle", progress.CompletedTasks);
+        Assert.Equal(345, map.currentLocationIndex);  // on into the next act
         Boot.NoErrors();
     }
 }
