@@ -186,4 +186,76 @@ public class MapTests
         Assert.Equal(345, map.currentLocationIndex);  // on into the next act
         Boot.NoErrors();
     }
+
+    [Fact]
+    public void J28_AFinishedZoneGoesOnAlongTheRouteOrByTheContinueButtonOrIsReplayed()
+    {
+        Returning();
+        LocationManager map = Boot.Game.locationManager;
+        PlayerManager party = Boot.Game.playerManager;
+        Plan(64);
+        Finish();
+        Assert.Equal(64, map.currentLocationIndex);
+        Assert.Equal(64, (int)Boot.Record()["CurrentZone"]);
+        Assert.Equal(2, (int)Boot.Record()["HighestLevelReached"]);
+
+        Finish();  // no route: the zone-complete panel, the party paused
+        Boot.Find(Game + "ZoneComplete");
+        Assert.False(party.adventuring);
+        Boot.Click(Game + "ZoneComplete/ContinueButton");
+        Assert.Equal(74, map.currentLocationIndex);
+
+        Boot.Click(MapButton);
+        Boot.Set(Game + "Map/ProgressMode", "off");
+        Boot.Click(MapButton);
+        Finish();
+        Boot.Click(Game + "ZoneComplete/ContinueButton");
+        Assert.Equal(74, map.currentLocationIndex);  // replayed
+        Assert.True(party.adventuring);
+        Assert.Equal(0, ((LocationState)map.locationStateContext.state).farmingState.currentEncounters);
+
+        Boot.Click(MapButton);
+        Boot.Set(Game + "Map/ProgressMode", "on");
+        Boot.Click(MapButton);
+        Boot.Click(Game + "Menu/CombatButton");
+        Finish();
+        Plan(85);  // planned after the zone ended: closing the map goes on
+        Assert.Equal(85, map.currentLocationIndex);
+        Assert.Equal(4, (int)Boot.Record()["HighestLevelReached"]);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void RouteTilesAreTheThreeAboveTheLastWithinTheMapAndTheCastleRowLeadsToTheCastle_CheckpointsAreEveryTenLevels()
+    {
+        Returning();
+        LocationManager map = Boot.Game.locationManager;
+        RouteManager route = Boot.Game.routeManager;
+        Boot.Click(MapButton);
+        foreach (int tile in new[] { 64, 73, 82, 91, 100 })
+        {
+            Tap(tile);
+        }
+        Assert.Equal(new[] { 110, 111 }, Selectable());  // the left edge
+        Tap(82);
+        Assert.Equal(new[] { 2, 3 }, route.route.Keys.OrderBy(k => k));
+        Assert.Equal(new[] { 82, 83, 84 }, Selectable());
+
+        Assert.Equal(new[] { 0 }, route.GetRetreatOptions());
+        map.Reset(9);
+        Assert.Equal(10, map.currentLevel);
+        Assert.Equal(new[] { 0, 9 }, route.GetRetreatOptions());
+        map.Reset(34);
+        Assert.Equal(new[] { 9, 19, 29 }, route.GetRetreatOptions());
+        map.Reset(19);
+        Assert.Equal(new[] { 0, 9, 19 }, route.GetRetreatOptions());
+        Engine.Run(0.1f);
+        Boot.Click(MapButton);
+        Plan(329);
+        Boot.Click(MapButton);
+        Assert.Equal(new[] { 338, 339 }, Selectable());  // the right edge
+        Tap(339);  // on the castle's row
+        Assert.Equal(335, route.route[29]);
+        Boot.NoErrors();
+    }
 }
