@@ -664,6 +664,7 @@ public class ProgressManager : MonoBehaviour {
 	public bool HasBuiltBuilding(BuildingType type) { return built.Contains(type); }
 	
 	public NPCTask GetTaskByNPCType(NPCType npcType) {
+		if(NPCs[npcType].currentTask == null && ActiveTasks.Count > 0) NPCs[npcType].SetTask(ActiveTasks[0]);
 		return NPCs[npcType].currentTask;
 	}
 	

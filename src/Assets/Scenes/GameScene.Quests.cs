@@ -56,6 +56,7 @@ public static partial class GameScene
         Tutorial map = Step(g, tutorials, "Map", ListenerName.MapTutorial1, ListenerName.AddedRouteTile, "Collect Wood");
         map.completeTaskOnComplete = true;
         map.ThrowOnComplete = ListenerName.TutorialComplete;
+        ui.PartyButton.gameObject.AddComponent<FireEventButton>().eventName = ListenerName.ClickedPartyButton;
         Step(g, tutorials, "LowHealth", ListenerName.CharacterAtLowHealth, ListenerName.CharacterAboveLowHealth, string.Empty);
 
         // Tips: UIManager opens the panel every 30-60 s; a tap closes it and turns to the next tip.
