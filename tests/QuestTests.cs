@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,12 +8,6 @@ public class QuestTests
     const string G = "Canvas/Root/Game(Clone)/";
     const string Maester = G + "Village/Maester";
     const string Panel = G + "TaskConversation";
-
-    static JObject Record(string data)
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
 
     // Opens the Maester's dialogue and takes the first answer n times.
     static void Talk(int n)
@@ -42,7 +34,7 @@ public class QuestTests
         Talk(5);
         Assert.Null(GameObject.Find(Panel));
         Assert.Equal(100, resources.CurrentResources[ResourceType.Wood]);
-        Assert.True((bool)Record(data)["GotStarterCurrency"]);
+        Assert.True((bool)Boot.Record()["GotStarterCurrency"]);
         Boot.Find(Maester + "/QuestionMark");
 
         // "Have you built a Cottage yet?": only "Not yet", which closes the dialogue.
@@ -101,7 +93,7 @@ public class QuestTests
         Boot.Find(G + "Menu/MapButton");
         Boot.Click(G + "Menu/PartyButton");
         Assert.Null(GameObject.Find(G + "Tutorials/UseFood"));
-        Assert.Contains("TutorialLevelUp", Record(data)["CompletedTasks"].Select(t => (string)t));
+        Assert.Contains("TutorialLevelUp", Boot.Record()["CompletedTasks"].Select(t => (string)t));
         Assert.Equal(new[] { "TutorialLevelUp", "Collect Wood", "Collect Ore", "Act1Castle" }, Boot.Game.progressManager.ActiveTasks.Select(t => t.taskKey));
 
         // The wood task's first statement shows the map step; a route on the map saves the wood task and ends the tutorial.
@@ -113,7 +105,7 @@ public class QuestTests
         Engine.Run(0.5f);
         Assert.Null(GameObject.Find(G + "Tutorials/Map"));
         Assert.True(Boot.Game.progressManager.TutorialComplete);
-        Assert.Contains("Collect Wood", Record(data)["CompletedTasks"].Select(t => (string)t));
+        Assert.Contains("Collect Wood", Boot.Record()["CompletedTasks"].Select(t => (string)t));
         events.TriggerEvent(ListenerName.CharacterAtLowHealth);
         Boot.Find(G + "Tutorials/LowHealth/Marker");
         events.TriggerEvent(ListenerName.CharacterAboveLowHealth);
@@ -154,7 +146,7 @@ public class QuestTests
         Engine.Run(0.5f);
         Talk(2);
         Assert.Equal(100, resources.CurrentResources[ResourceType.Gold]);
-        Assert.Contains("Collect Ore", Record(data)["CompletedTasks"].Select(t => (string)t));
+        Assert.Contains("Collect Ore", Boot.Record()["CompletedTasks"].Select(t => (string)t));
 
         // The castle: 200 gold for taking the task; its end waits for the castle's capture on the map (Act1Castle).
         Talk(4);
@@ -187,7 +179,7 @@ public class QuestTests
         }
         Assert.Equal(new[] { AchievementEnum.FullParty, AchievementEnum.FullyEquipped }, achievements.EarnedAchievements);
         Engine.Run(0.5f);
-        Assert.Equal(new[] { 1, 0 }, Record(data)["EarnedAchievements"].Select(a => (int)a));
+        Assert.Equal(new[] { 1, 0 }, Boot.Record()["EarnedAchievements"].Select(a => (int)a));
 
         Boot.NewGame(data);
         Assert.Equal(new[] { AchievementEnum.FullParty, AchievementEnum.FullyEquipped }, Boot.Game.achievementManager.EarnedAchievements);

@@ -14,11 +14,7 @@ public static partial class GameScene
 
     public static void Build()
     {
-        GameObject camera = SceneBuilder.Node("Main Camera", null, typeof(Camera));
-        camera.tag = "MainCamera";
-        camera.SetActive(true);
-        SceneBuilder.Node("EventSystem", null, typeof(EventSystem)).SetActive(true);
-        GameObject canvas = SceneBuilder.Node("Canvas", null, typeof(Canvas));
+        GameObject canvas = SceneBuilder.ScreenCanvas();
         SceneBuilder.Node("Root", canvas.transform);
         canvas.SetActive(true);
     }
@@ -137,13 +133,12 @@ public static partial class GameScene
         ui.CharacterPortraitTabs.TabRawImages = new List<RawImage>();
         ui.CharacterPortraitTabs.UseImage = true;
         ui.PromotionButtons = Hidden(At(g, "PromotionButtons")).transform;
-        ui.BackpackPanel = Hidden(At(g, "Backpack"));
-        At(ui.BackpackPanel.transform, "ItemList");
         ui.SelectedItemPrefab = SceneBuilder.Prefab("SelectedItem");
         ui.SelectedAbilityPrefab = SceneBuilder.Prefab("SelectedAbility");
         pm.CharacterPrefab = CharacterPrefab();
         pm.AbilitySlotPrefab = AbilitySlot(SceneBuilder.Prefab("AbilitySlot").transform, null).gameObject;
         CharacterDetailWindow(g, ui, pm);
+        Items(g, ui, im);
         CharacterCreation(g, gm, ui);
         CreationPicks(ui, pm, bm, game.GetComponent<AbilityManager>());
 
