@@ -191,6 +191,8 @@ public static partial class GameScene
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
         Quests(game, ui, progress);
 
+        Village(game);
+
         rootPrefab = game;
         return game;
     }
