@@ -192,7 +192,7 @@ public static partial class GameScene
         Quests(game, ui, progress);
 
         Village(game);
-
+        Save(game);
         rootPrefab = game;
         return game;
     }
