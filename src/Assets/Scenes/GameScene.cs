@@ -193,6 +193,7 @@ public static partial class GameScene
         welcome.CompleteTrigger = ListenerName.TalkedToMaesterInitially;
         welcome.parentTaskKey = "TutorialBuildCottage";
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
+        Party(ui, pm);
 
         rootPrefab = game;
         return game;

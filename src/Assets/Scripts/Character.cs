@@ -765,10 +765,10 @@ public class Character : MonoBehaviour
 
     private void LevelUp(int cost)
     {
+        characterData.experience = characterData.experience - experienceRequiredThisLevel;
         characterData.Level += 1;
         characterData.Health = characterData.TotalHealth;
         characterData.Mana = characterData.TotalMana;
-        characterData.experience = characterData.experience - experienceRequiredThisLevel;
         ApplicationManager.instance.gameManager.resourceManager.RemoveResources(ResourceType.Food, cost);
         ShowDetailInfo();
     }
