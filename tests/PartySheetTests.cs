@@ -1,0 +1,223 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// J11–J17: a hero's sheet, level-ups with food, attributes, talents, party order, dismissal and the cottage's rooms,
+// and what the autosave keeps of them for the next start.
+public class PartySheetTests
+{
+    const string G = "Canvas/Root/Game(Clone)/";
+    const string Tab = G + "PartyPortraits/CharacterListItem(Clone)";
+    const string Sheet = G + "CharacterDetailWindow/Character/";
+    const string Talents = G + "CharacterDetailWindow/Talents/TalentsPanel/";
+    const string Rooms = G + "Village/BuildingPanels/CottagePanel(Clone)/Content/Main/";
+
+    static JObject Hero(string data, Character hero)
+    {
+        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
+        JObject player = (JObject)((JProperty)store["Players"].First).Value;
+        return (JObject)player["Characters"][hero.characterData.characterId];
+    }
+
+    static string Text(string path) => Boot.Find(path).GetComponent<TextMeshProUGUI>().text;
+
+    static bool Interactable(string path) => Boot.Find(path).GetComponent<Button>().interactable;
+
+    static void Food(int amount)
+    {
+        Boot.Game.resourceManager.AddResources(ResourceType.Food, amount);
+        Engine.Run(0.1f);
+    }
+
+    static void LevelTo(int level)
+    {
+        while (Boot.Game.uiManager.CurrentShownCharacter.characterData.Level < level)
+        {
+            Food(Boot.Game.uiManager.CurrentShownCharacter.experienceRequiredThisLevel);
+            Boot.Click(Sheet + "LevelUpButton");
+        }
+    }
+
+    [Fact]
+    public void ThePortraitTabShowsTheSheetWithStatsEquipmentAndTheWeaponsCard()
+    {
+        Boot.NewGame();
+        Character hero = Boot.NewHero("Warrior");
+        Boot.Click(Tab);
+        Assert.Equal("Warrior", Text(Sheet + "PortraitPanel/Portrait/Name/Text"));
+        Assert.Equal("1", Text(Sheet + "AttributePanel/Content/StatPoints/Level/ValueWrap/Value"));
+        Assert.Equal("5", Text(Sheet + "AttributePanel/Content/Strength/Value"));
+        Assert.Equal("0", Text(Sheet + "AttributePanel/Content/StatPoints/Value"));
+        Assert.Equal(hero.characterData.Defense.ToString(), Text(Sheet + "DetailPanel/Content/Defense/Value"));
+        Assert.Equal("11", Text(Sheet + "LevelUpButton/Price"));
+        Boot.Click(G + "CharacterDetailWindow/Equipment/InventoryPanel/Content/CharacterEquipment/Slots/Weapon1");
+        Assert.Equal("Sword", Text(G + "CharacterDetailWindow/Equipment/InventoryPanel/Content/Mule/Item Display/Item/Header/ItemName"));
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void FoodLevelsTheHeroUpToTheBedsCapAndTheLevelIsSavedForTheNextStart()
+    {
+        string data = Boot.NewGame();
+        Character hero = Boot.NewHero();
+        Boot.Click(Tab);
+        Assert.False(Interactable(Sheet + "LevelUpButton"));
+        Food(11);
+        Boot.Click(Sheet + "LevelUpButton");
+        Assert.Equal(2, hero.characterData.Level);
+        Assert.Equal(0, Boot.Game.resourceManager.CurrentResources[ResourceType.Food]);
+        Assert.Equal("24", Text(Sheet + "LevelUpButton/Price"));
+        Assert.False(Interactable(Sheet + "LevelUpButton"));
+
+        LevelTo(15);
+        Food(1000);
+        Engine.Run(1);
+        Assert.False(Interactable(Sheet + "LevelUpButton"));
+        Assert.Equal("Max", Text(Sheet + "LevelUpButton/Price"));
+        Engine.Run(60);
+        Assert.Equal(15, (int)Hero(data, hero)["level"]);
+        Assert.Equal(1000, Boot.Game.resourceManager.CurrentResources[ResourceType.Food]);
+
+        Boot.NewGame(data);
+        Engine.Run(2);
+        Assert.Equal(15, Boot.Game.playerManager.GetCharacters()[0].characterData.Level);
+        Assert.Equal(1000, Boot.Game.resourceManager.CurrentResources[ResourceType.Food]);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void AnAttributePointPerLevelIsSpentThroughTheAttributeButtons()
+    {
+        Boot.NewGame();
+        Character hero = Boot.NewHero();
+        Boot.Click(Tab);
+        Assert.False(Interactable(Sheet + "AttributePanel/Content/Agility/Button"));
+        LevelTo(2);
+        Assert.Equal("1", Text(Sheet + "AttributePanel/Content/StatPoints/Value"));
+        Boot.Click(Sheet + "AttributePanel/Content/Agility/Button");
+        Assert.Equal(1, hero.characterData.attributes[CharacterAttribute.Agility]);
+        Assert.Equal("1", Text(Sheet + "AttributePanel/Content/Agility/Value"));
+        Assert.Equal("0", Text(Sheet + "AttributePanel/Content/StatPoints/Value"));
+        Assert.False(Interactable(Sheet + "AttributePanel/Content/Agility/Button"));
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void ATalentTierOpensAtLevelTenAndHoldsOneOfItsThreeTalents()
+    {
+        string data = Boot.NewGame();
+        Character hero = Boot.NewHero();
+        Boot.Click(Tab);
+        Assert.False(Interactable(Talents + "Tier1/DamagePerTap"));
+        LevelTo(10);
+        Assert.False(Interactable(Talents + "TalentButton"));
+        Boot.Click(Talents + "Tier1/DamagePerTap");
+        Assert.Equal("+100% Damage per tap", Text(Talents + "Description"));
+        Boot.Click(Talents + "TalentButton");
+        Boot.Click(Talents + "Tier1/ManaPerTap");
+        Boot.Click(Talents + "TalentButton");
+        Assert.Equal(new[] { 0, 0, 1 }, hero.characterData.talents.Values.Take(3));
+        Assert.Equal(0, hero.characterData.talentPoints);
+        Assert.False(Interactable(Talents + "Tier2/PhysicalResist"));
+        Engine.Run(60);
+        Assert.Equal(1, (int)Hero(data, hero)["talentLevels"][2]);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void DemoteAndPromoteSwapTheHeroesPlacesTabsAndAbilityIcons()
+    {
+        string data = Boot.NewGame();
+        Character first = Boot.NewHero("Warrior");
+        Character second = Boot.NewHero("Mage");
+        Image[] bar = { Boot.Find(G + "HUD/AbilityBar/AbilityButton0").GetComponent<Image>(), Boot.Find(G + "HUD/AbilityBar/AbilityButton1").GetComponent<Image>() };
+        Sprite firstIcon = bar[0].sprite;
+        Boot.Click(Tab);
+        Boot.Click(G + "PromotionButtons/DemoteButton");
+        Assert.Equal(new[] { second, first }, Boot.Game.playerManager.GetCharacters());
+        Assert.Equal(1, first.characterData.fightIndex);
+        Assert.Equal(0, second.characterData.fightIndex);
+        Assert.Equal(1, first.CharacterListItem.transform.GetSiblingIndex());
+        Assert.Same(firstIcon, bar[1].sprite);
+        Engine.Run(60);
+        Assert.Equal(1, (int)Hero(data, first)["fightIndex"]);
+        Boot.Click(G + "PromotionButtons/PromoteButton");
+        Assert.Equal(new[] { first, second }, Boot.Game.playerManager.GetCharacters());
+        Assert.Same(firstIcon, bar[0].sprite);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void TheConfirmedDismissalRemovesTheHeroAndItsCottageButNotTheFirstHero()
+    {
+        string data = Boot.NewGame();
+        Character first = Boot.NewHero();
+        Character second = Boot.NewHero("Archer");
+        Boot.Click(Tab);
+        Assert.False(Interactable(Sheet + "DismissButton"));
+        Assert.True(EventSystem.Click(second.CharacterListItem));
+        Engine.Run(0.5f);
+        Boot.Click(Sheet + "DismissButton");
+        Boot.Click(Sheet + "ConfirmDismiss/ConfirmButton");
+        Assert.Equal(new[] { first }, Boot.Game.playerManager.GetCharacters());
+        Assert.Null(GameObject.Find(Sheet + "ConfirmDismiss"));
+        Assert.Null(GameObject.Find(G + "PromotionButtons"));
+        Assert.False(Boot.Game.buildingManager.BuildingLocations.ContainsKey(second.characterData.cottageLocation));
+        Assert.Equal(1, Boot.Game.buildingManager.BuildingCounts[BuildingType.Cottage]);
+        Assert.Null(Hero(data, second));
+        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
+        Assert.Equal(-1, (int)((JProperty)store["Players"].First).Value["BuildingLocations"][second.characterData.cottageLocation]);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void TheCottagesKitchenBedAndStudyUpgradeItsHeroAndAreSaved()
+    {
+        string data = Boot.NewGame();
+        Character hero = Boot.NewHero();
+        Boot.Game.resourceManager.AddResources(ResourceType.Gold, 100 + 100 + 100);
+        Boot.Click(G + "Village/Slots/VillageSlot(Clone)/Building(Clone)");
+        Boot.Click(Rooms + "Kitchen/UpgradeButton");
+        Boot.Click(Rooms + "Bed/UpgradeButton");
+        Boot.Click(Rooms + "Study/UpgradeButton");
+        Assert.Equal(0, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
+        Assert.False(Interactable(Rooms + "Kitchen/UpgradeButton"));
+        Assert.Equal(10, hero.experienceRequiredThisLevel);
+        Assert.Equal(30, hero.characterData.MaxLevel);
+        Engine.Run(60);
+        Assert.Equal(new[] { 1, 1, 1, 0 }, Hero(data, hero)["cottageLevels"].Select(l => (int)l));
+        Boot.NoErrors();
+    }
+
+    // Experience Level² + 10·Level shrunk by the Kitchen, cap (Bed + 1)·15, attribute points Level + 4 less those spent
+    // (a new hero has put its 5 into its class's stat), a talent point per 10 levels and tier i open from level (i + 1)·10.
+    [Fact]
+    public void CostCapPointsAndTiersFollowTheLevelAndTheCottage()
+    {
+        Boot.NewGame();
+        Character hero = Boot.NewHero();
+        CharacterData d = hero.characterData;
+        Boot.Click(Tab);
+        d.Level = 20;
+        Assert.Equal(600, hero.experienceRequiredThisLevel);
+        d.cottageLevels[CottageCharacterIncrementor.CottageIncrementorType.Kitchen] = 5;
+        Assert.Equal(400, hero.experienceRequiredThisLevel);
+        Assert.Equal(15, d.MaxLevel);
+        d.cottageLevels[CottageCharacterIncrementor.CottageIncrementorType.Bed] = 2;
+        Assert.Equal(45, d.MaxLevel);
+        d.attributes[CharacterAttribute.Wisdom] = 3;
+        d.talents[Talent.PhysicalResist] = 1;
+        d.CalculateStats();
+        Engine.Run(0.1f);
+        Assert.Equal(16, d.attributePoints);
+        Assert.Equal(1, d.talentPoints);
+        Assert.True(Interactable(Talents + "Tier2/ElementalResist"));
+        Assert.False(Interactable(Talents + "Tier3/PhysicalDamage"));
+        Boot.NoErrors();
+    }
+}
