@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using GameSparks;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -76,6 +77,33 @@ public static class Boot
         Assert.NotNull(Game);
         return data;
     }
+
+    public const string Creation = "Canvas/Root/Game(Clone)/CreateCharacterScreen/CharacterCreation/";
+
+    // A hero made as J10 makes it, on a booted game: the cottage's price is given, then slot, cottage, class, spell, finalize.
+    public static Character NewHero(string className = "Warrior")
+    {
+        PlayerManager party = Game.playerManager;
+        int count = party.GetCharacters().Count;
+        foreach (KeyValuePair<ResourceType, int> price in Game.buildingManager.IncrementorDict[BuildingType.Cottage].data.prices)
+        {
+            Game.resourceManager.AddResources(price.Key, price.Value);
+        }
+        Click("Canvas/Root/Game(Clone)/Village/Slots/VillageSlot(Clone)/Button");
+        Click("Canvas/Root/Game(Clone)/Village/PurchaseBuildingPanel/Scroll View/Viewport/Content/List/PurchaseCottage(Clone)/PurchaseButton");
+        Click(Creation + "Portraits/" + className);
+        Click(Creation + "Spells/" + Game.abilityManager.AbilityList[party.SelectedClass.currentIndex].Name);
+        Click(Creation + "FinalizeButton");
+        Engine.Run(2);
+        Character hero = party.GetCharacters()[count];
+        Assert.Equal(3, hero.EquippedItems.Count);
+        return hero;
+    }
+
+    // The backend's saved store, and the (first) player's record in it.
+    public static JObject Store() => JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "backend.json")));
+
+    public static JObject Record() => (JObject)((JProperty)Store()["Players"].First).Value;
 
     public static void NoErrors()
     {

@@ -14,11 +14,7 @@ public static partial class GameScene
 
     public static void Build()
     {
-        GameObject camera = SceneBuilder.Node("Main Camera", null, typeof(Camera));
-        camera.tag = "MainCamera";
-        camera.SetActive(true);
-        SceneBuilder.Node("EventSystem", null, typeof(EventSystem)).SetActive(true);
-        GameObject canvas = SceneBuilder.Node("Canvas", null, typeof(Canvas));
+        GameObject canvas = SceneBuilder.ScreenCanvas();
         SceneBuilder.Node("Root", canvas.transform);
         canvas.SetActive(true);
     }
@@ -145,6 +141,7 @@ public static partial class GameScene
         pm.AbilitySlotPrefab = AbilitySlot(SceneBuilder.Prefab("AbilitySlot").transform, null).gameObject;
         CharacterDetailWindow(g, ui, pm);
         CharacterCreation(g, gm, ui);
+        CreationPicks(ui, pm, bm, game.GetComponent<AbilityManager>());
 
         // Idle reward: shown at startup (ServerManager.OnGetServerTimers) when the idle timer ran while away.
         IdleRewardPanel idle = Add<IdleRewardPanel>(g, "IdleReward");
@@ -359,7 +356,7 @@ public static partial class GameScene
     // The Cottage's button raises the level without charging: PlayerManager.AddNewCharacter charges it when the hero is made.
     static GameObject PurchasePrefab(bool chargePrice)
     {
-        GameObject entry = SceneBuilder.Prefab("PurchaseBuilding", typeof(Incrementor));
+        GameObject entry = SceneBuilder.Prefab(chargePrice ? "PurchaseBuilding" : "PurchaseCottage", typeof(Incrementor));
         GameObject button = Btn(entry.transform, "PurchaseButton").gameObject;
         button.AddComponent<ShowPanelButton>();
         button.AddComponent<PurchaseBuildingButton>();
