@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using TMPro;
@@ -17,12 +16,7 @@ public class PartySheetTests
     const string Talents = G + "CharacterDetailWindow/Talents/TalentsPanel/";
     const string Rooms = G + "Village/BuildingPanels/CottagePanel(Clone)/Content/Main/";
 
-    static JObject Hero(string data, Character hero)
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        JObject player = (JObject)((JProperty)store["Players"].First).Value;
-        return (JObject)player["Characters"][hero.characterData.characterId];
-    }
+    static JObject Hero(Character hero) => (JObject)Boot.Record()["Characters"][hero.characterData.characterId];
 
     static string Text(string path) => Boot.Find(path).GetComponent<TextMeshProUGUI>().text;
 
@@ -61,9 +55,9 @@ public class PartySheetTests
     }
 
     [Fact]
-    public void FoodLevelsTheHeroUpToTheBedsCapAndTheLevelIsSavedForTheNextStart()
+    public void FoodLevelsTheHeroUpAndIsSpentButNotWithoutFoodNorAtTheBedsCap()
     {
-        string data = Boot.NewGame();
+        Boot.NewGame();
         Character hero = Boot.NewHero();
         Boot.Click(Tab);
         Assert.False(Interactable(Sheet + "LevelUpButton"));
@@ -74,19 +68,45 @@ public class PartySheetTests
         Assert.Equal("24", Text(Sheet + "LevelUpButton/Price"));
         Assert.False(Interactable(Sheet + "LevelUpButton"));
 
-        LevelTo(15);
+        hero.characterData.Level = 14;
+        Boot.Click(Tab);
+        Food(336);
+        Boot.Click(Sheet + "LevelUpButton");
+        Assert.Equal(15, hero.characterData.Level);
         Food(1000);
-        Engine.Run(1);
         Assert.False(Interactable(Sheet + "LevelUpButton"));
         Assert.Equal("Max", Text(Sheet + "LevelUpButton/Price"));
-        Engine.Run(60);
-        Assert.Equal(15, (int)Hero(data, hero)["level"]);
-        Assert.Equal(1000, Boot.Game.resourceManager.CurrentResources[ResourceType.Food]);
+        Engine.Run(6);
+        Assert.Equal(1000, (int)Boot.Record()["Currency"]["FD"]);
+        Boot.NoErrors();
+    }
+
+    // What the heroes gained goes to the backend with the autosave (every 60 s) and comes back on the next start.
+    [Fact]
+    public void TheAutosaveKeepsWhatTheHeroesGainedForTheNextStart()
+    {
+        string data = Boot.NewGame();
+        Boot.NewHero();
+        CharacterData d = Boot.NewHero("Mage").characterData;
+        d.Level = 12;
+        d.attributes[CharacterAttribute.Wisdom] = 4;
+        d.talents[Talent.ManaPerTap] = 1;
+        d.cottageLevels[CottageCharacterIncrementor.CottageIncrementorType.Study] = 2;
+        Boot.Game.playerManager.PromoteCharacter(1);
+        Engine.Run(61);
+        JObject saved = Hero(Boot.Game.playerManager.GetCharacters()[0]);
+        Assert.Equal(0, (int)saved["fightIndex"]);
+        Assert.Equal(12, (int)saved["level"]);
 
         Boot.NewGame(data);
         Engine.Run(2);
-        Assert.Equal(15, Boot.Game.playerManager.GetCharacters()[0].characterData.Level);
-        Assert.Equal(1000, Boot.Game.resourceManager.CurrentResources[ResourceType.Food]);
+        Character mage = Boot.Game.playerManager.GetCharacters()[0];
+        Assert.Equal(CharacterClass.Mage, mage.characterData.characterClass);
+        Assert.Equal(12, mage.characterData.Level);
+        Assert.Equal(4, mage.characterData.attributes[CharacterAttribute.Wisdom]);
+        Assert.Equal(1, mage.characterData.talents[Talent.ManaPerTap]);
+        Assert.Equal(2, mage.characterData.cottageLevels[CottageCharacterIncrementor.CottageIncrementorType.Study]);
+        Assert.Equal(2, Boot.Game.playerManager.GetCharacters().Count);
         Boot.NoErrors();
     }
 
@@ -110,7 +130,7 @@ public class PartySheetTests
     [Fact]
     public void ATalentTierOpensAtLevelTenAndHoldsOneOfItsThreeTalents()
     {
-        string data = Boot.NewGame();
+        Boot.NewGame();
         Character hero = Boot.NewHero();
         Boot.Click(Tab);
         Assert.False(Interactable(Talents + "Tier1/DamagePerTap"));
@@ -124,15 +144,13 @@ public class PartySheetTests
         Assert.Equal(new[] { 0, 0, 1 }, hero.characterData.talents.Values.Take(3));
         Assert.Equal(0, hero.characterData.talentPoints);
         Assert.False(Interactable(Talents + "Tier2/PhysicalResist"));
-        Engine.Run(60);
-        Assert.Equal(1, (int)Hero(data, hero)["talentLevels"][2]);
         Boot.NoErrors();
     }
 
     [Fact]
     public void DemoteAndPromoteSwapTheHeroesPlacesTabsAndAbilityIcons()
     {
-        string data = Boot.NewGame();
+        Boot.NewGame();
         Character first = Boot.NewHero("Warrior");
         Character second = Boot.NewHero("Mage");
         Image[] bar = { Boot.Find(G + "HUD/AbilityBar/AbilityButton0").GetComponent<Image>(), Boot.Find(G + "HUD/AbilityBar/AbilityButton1").GetComponent<Image>() };
@@ -144,8 +162,6 @@ public class PartySheetTests
         Assert.Equal(0, second.characterData.fightIndex);
         Assert.Equal(1, first.CharacterListItem.transform.GetSiblingIndex());
         Assert.Same(firstIcon, bar[1].sprite);
-        Engine.Run(60);
-        Assert.Equal(1, (int)Hero(data, first)["fightIndex"]);
         Boot.Click(G + "PromotionButtons/PromoteButton");
         Assert.Equal(new[] { first, second }, Boot.Game.playerManager.GetCharacters());
         Assert.Same(firstIcon, bar[0].sprite);
@@ -155,7 +171,7 @@ public class PartySheetTests
     [Fact]
     public void TheConfirmedDismissalRemovesTheHeroAndItsCottageButNotTheFirstHero()
     {
-        string data = Boot.NewGame();
+        Boot.NewGame();
         Character first = Boot.NewHero();
         Character second = Boot.NewHero("Archer");
         Boot.Click(Tab);
@@ -169,16 +185,15 @@ public class PartySheetTests
         Assert.Null(GameObject.Find(G + "PromotionButtons"));
         Assert.False(Boot.Game.buildingManager.BuildingLocations.ContainsKey(second.characterData.cottageLocation));
         Assert.Equal(1, Boot.Game.buildingManager.BuildingCounts[BuildingType.Cottage]);
-        Assert.Null(Hero(data, second));
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        Assert.Equal(-1, (int)((JProperty)store["Players"].First).Value["BuildingLocations"][second.characterData.cottageLocation]);
+        Assert.Null(Hero(second));
+        Assert.Equal(-1, (int)Boot.Record()["BuildingLocations"][second.characterData.cottageLocation]);
         Boot.NoErrors();
     }
 
     [Fact]
     public void TheCottagesKitchenBedAndStudyUpgradeItsHeroAndAreSaved()
     {
-        string data = Boot.NewGame();
+        Boot.NewGame();
         Character hero = Boot.NewHero();
         Boot.Game.resourceManager.AddResources(ResourceType.Gold, 100 + 100 + 100);
         Boot.Click(G + "Village/Slots/VillageSlot(Clone)/Building(Clone)");
@@ -189,8 +204,6 @@ public class PartySheetTests
         Assert.False(Interactable(Rooms + "Kitchen/UpgradeButton"));
         Assert.Equal(10, hero.experienceRequiredThisLevel);
         Assert.Equal(30, hero.characterData.MaxLevel);
-        Engine.Run(60);
-        Assert.Equal(new[] { 1, 1, 1, 0 }, Hero(data, hero)["cottageLevels"].Select(l => (int)l));
         Boot.NoErrors();
     }
 
