@@ -196,7 +196,7 @@ public class PartySheetTests
         Boot.NewGame();
         Character hero = Boot.NewHero();
         Boot.Game.resourceManager.AddResources(ResourceType.Gold, 100 + 100 + 100);
-        Boot.Click(G + "Village/Slots/VillageSlot(Clone)/Building(Clone)");
+        Boot.Click(G + "Village/Slots/VillageSlot(Clone)/Cottage(Clone)");
         Boot.Click(Rooms + "Kitchen/UpgradeButton");
         Boot.Click(Rooms + "Bed/UpgradeButton");
         Boot.Click(Rooms + "Study/UpgradeButton");

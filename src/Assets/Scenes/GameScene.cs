@@ -133,13 +133,12 @@ public static partial class GameScene
         ui.CharacterPortraitTabs.TabRawImages = new List<RawImage>();
         ui.CharacterPortraitTabs.UseImage = true;
         ui.PromotionButtons = Hidden(At(g, "PromotionButtons")).transform;
-        ui.BackpackPanel = Hidden(At(g, "Backpack"));
-        At(ui.BackpackPanel.transform, "ItemList");
         ui.SelectedItemPrefab = SceneBuilder.Prefab("SelectedItem");
         ui.SelectedAbilityPrefab = SceneBuilder.Prefab("SelectedAbility");
         pm.CharacterPrefab = CharacterPrefab();
         pm.AbilitySlotPrefab = AbilitySlot(SceneBuilder.Prefab("AbilitySlot").transform, null).gameObject;
         CharacterDetailWindow(g, ui, pm);
+        Items(g, ui, im);
         CharacterCreation(g, gm, ui);
         CreationPicks(ui, pm, bm, game.GetComponent<AbilityManager>());
 
@@ -192,6 +191,8 @@ public static partial class GameScene
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
         Party(ui, pm);
 
+        Village(game);
+        Save(game);
         rootPrefab = game;
         return game;
     }
