@@ -190,6 +190,7 @@ public static partial class GameScene
         welcome.parentTaskKey = "TutorialBuildCottage";
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
         Quests(game, ui, progress);
+        Party(ui, pm);
 
         Village(game);
         Save(game);
