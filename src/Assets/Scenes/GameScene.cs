@@ -190,6 +190,8 @@ public static partial class GameScene
         welcome.CompleteTrigger = ListenerName.TalkedToMaesterInitially;
         welcome.parentTaskKey = "TutorialBuildCottage";
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
+        Quests(game, ui, progress);
+        Party(ui, pm);
 
         Village(game);
         Save(game);
