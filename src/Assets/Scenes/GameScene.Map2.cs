@@ -18,18 +18,6 @@ public static partial class GameScene
         progress.isOn = true;
         progress.onValueChanged.AddPersistentListener(route.SetProgressMode);
         lm.BaseEventLocationDataList.Add(GameContent.Cave);
-        ui.ZoneTimerText = Text(g, "HUD/ZoneTimer"); // TEMP until job08
-        ui.RetreatPanel = Hidden(At(g, "RetreatPanel")).transform; // TEMP
-        Text(ui.RetreatPanel, "Content/Text");
-        ui.RetreateButtonParent = At(ui.RetreatPanel, "Content/Buttons").transform;
-        RetreatAutoSelect autoRetreat = ui.RetreatPanel.gameObject.AddComponent<RetreatAutoSelect>();
-        autoRetreat.RetreatTime = 10;
-        autoRetreat.TimerText = Text(ui.RetreatPanel, "Content/Timer");
-        ui.RetreatButtonPrefab = Btn(SceneBuilder.Prefab("RetreatButton").transform).gameObject;
-        ui.RetreatButtonPrefab.AddComponent<RetreatButton>();
-        Text(ui.RetreatButtonPrefab.transform, "Text");
-        ui.ContinueToNextZoneButton = Btn(g, "ZoneComplete/ContinueButton").gameObject.AddComponent<FireEventButton>();
-        ui.ContinueToNextZoneButton.eventName = ListenerName.CompletedZone; // TEMP end
 
         At(ui.VillagePanel, "Content/VillagePanel");
         Btn(ui.VillagePanel, "PortalButton").gameObject.AddComponent<ShowPanelButton>().Panel = Hidden(At(ui.VillagePanel, "Portal")).transform;
