@@ -133,6 +133,8 @@ public class MapTests
         Assert.True(EventSystem.Click(portal.ListItems[1].GetComponentInChildren<TravelButton>().gameObject));
         Engine.Run(0.5f);
         Assert.Equal(55, map.currentLocationIndex);
+        Assert.True(Boot.Game.playerManager.isInWilds);  // travelling goes on through the Combat button
+        Boot.Click(Game + "Menu/VillageButton");
         Boot.Click(Game + "Village/Portal/Waypoint(Clone)/Completed/TravelBtn");
         Assert.Equal(145, map.currentLocationIndex);
         Assert.Equal(145, (int)Boot.Record()["CurrentZone"]);
@@ -256,6 +258,30 @@ public class MapTests
         Assert.Equal(new[] { 338, 339 }, Selectable());  // the right edge
         Tap(339);  // on the castle's row
         Assert.Equal(335, route.route[29]);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void J29_WhenEveryHeroRestsInACaveThePartyRetreatsAndThePanelTakesTheCheckpointInTime()
+    {
+        Returning();
+        LocationManager map = Boot.Game.locationManager;
+        Go(92);
+        Assert.Equal(LocationType.Cave, Tile(92).data.baseLocationData.type);
+        Boot.Click(Game + "Menu/CombatButton");
+        Boot.Find(Game + "HUD/ZoneTimer");  // the cave's 3 minutes
+        CatchUpTimeManager warp = Boot.Game.catchUpTimeManager;  // time warp at 100x until the retreat pauses it
+        warp.SetTime(400);
+        warp.ToggleActive();
+        Engine.Run(2.5f);
+        Assert.False(warp.activated);
+        Assert.Contains("Your party has retreated", Boot.Find(Game + "RetreatPanel/Content/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("level 1", Boot.Find(Game + "RetreatPanel/Content/Buttons/RetreatButton(Clone)/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.All(Boot.Game.playerManager.GetCharacters(), c => Assert.Equal(c.characterData.TotalHealth, c.characterData.Health));
+        Engine.Run(10);  // nobody chose: the checkpoint is taken
+        Assert.Null(GameObject.Find(Game + "RetreatPanel"));
+        Assert.Equal(55, map.currentLocationIndex);
+        Assert.True(Boot.Game.playerManager.adventuring);
         Boot.NoErrors();
     }
 }
