@@ -167,6 +167,7 @@ public static partial class GameScene
             ads.BuffRows.Add(AdRow(adRewards, reward.ToString()));
         }
 
+        Premium(g, ui, pm);
         ui.TipPanel = Hidden(At(g, "TipPanel")).transform;
         ui.ErrorMessagePanel = Hidden(At(g, "ErrorMessage")).transform;
         ui.ErrorMessageText = Text(ui.ErrorMessagePanel, "Text");

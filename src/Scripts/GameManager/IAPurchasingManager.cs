@@ -30,6 +30,10 @@ public class IAPurchasingManager : MonoBehaviour
                 return;
             }
             ApplicationManager.instance.serverManager.SavePurchase(id);
+            foreach (string s in button.bundledIds)
+            {
+                ApplicationManager.instance.serverManager.SavePurchase(s);
+            }
             button.SetPurchased();
         });
     }

@@ -261,7 +261,7 @@ public class PlayerManager : MonoBehaviour
                 continue;
             }
 
-            if (mod.type == PartyModifierType.Aura)
+            if (mod.type == PartyModifierType.BUFF)
             {
                 PartyBuffObjDictionary[mod.buffStat].GetComponent<BuffTimer>().SetTimer(mod.behaviour.timer, mod.behaviour.timeToFinish);
                 if (!ActiveBuffs.ContainsKey(mod.buffStat))

@@ -84,10 +84,6 @@ public class PurchaseButton : MonoBehaviour
     public void DoPurchase()
     {
         ApplicationManager.instance.gameManager.iaPurchasingManager.BuyProductID(purchaseId, this);
-        foreach(string s in bundledIds)
-        {
-            ApplicationManager.instance.serverManager.SavePurchase(s);
-        }
         
         ConfirmWindow.SetActive(false);
     }
