@@ -104,7 +104,8 @@ public class PremiumTests
         Assert.False(Interactable("AdRewards/healthRegen1/Visible/Incomplete/FinishButton"));
 
         Boot.Game.resourceManager.AddResources(ResourceType.Gold, 1450);
-        Engine.Run(0.5f);
+        Boot.Click(G + "Menu/AdsButton");
+        Boot.Click(G + "Menu/AdsButton");
         Boot.Click(G + "AdRewards/healthRegen1/Visible/Incomplete/FinishButton");
         Assert.Equal(1250, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
         Assert.Equal(3, (int)Record()["TotalWatched"]);
@@ -220,6 +221,7 @@ public class PremiumTests
         Boot.Click(G + "Shop/Products/time_unlimited");
         Boot.Click(G + "Shop/ConfirmWindow/ConfirmButton");
         Boot.Game.uiManager.TimeAbility.gameObject.SetActive(true);
+        Engine.Run(0.5f);
         Boot.Click(G + "HUD/TimeAbility/TimeWarpButton");
         Engine.Run(1);
         Assert.Equal(100, Time.timeScale);
