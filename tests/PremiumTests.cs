@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
@@ -11,12 +10,6 @@ using Xunit;
 public class PremiumTests
 {
     const string G = "Canvas/Root/Game(Clone)/";
-
-    static JObject Record()
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
 
     static string Label(string path) => Boot.Find(G + path).GetComponent<TMP_Text>().text;
 
@@ -34,7 +27,7 @@ public class PremiumTests
         Boot.Click(G + "Shop/ConfirmWindow/ConfirmButton");
         Assert.Null(GameObject.Find(G + "Shop/ConfirmWindow"));
         Assert.Empty(purchasing.PlayerOwnedPurchases);
-        Assert.Empty((JArray)Record()["Purchases"]);
+        Assert.Empty((JArray)Boot.Record()["Purchases"]);
         Assert.True(Interactable("Shop/Products/bundle_premium"));
 
         Boot.Click(G + "Shop/Products/multiplier_gold");
@@ -42,7 +35,7 @@ public class PremiumTests
         AppStore.PayNext = true;
         Boot.Click(G + "Shop/Products/bundle_premium");
         Boot.Click(G + "Shop/ConfirmWindow/ConfirmButton");
-        Assert.Equal(12, ((JArray)Record()["Purchases"]).Count);
+        Assert.Equal(12, ((JArray)Boot.Record()["Purchases"]).Count);
         Assert.Equal(12, purchasing.PlayerOwnedPurchases.Count);
         Assert.False(Interactable("Shop/Products/bundle_premium"));
         Assert.False(Interactable("Shop/Products/multiplier_gold"));
@@ -75,9 +68,9 @@ public class PremiumTests
         Boot.Click(G + "AdRewards/Ads/HealthPotion");
         Assert.Equal(0, ads.AvailableAds);
         Assert.False(Interactable("AdRewards/Ads/ManaPotion"));
-        Assert.Equal(2, (int)Record()["Potions"]["numHealthPotions"]);
-        Assert.Equal(1, (int)Record()["Potions"]["numManaPotions"]);
-        Assert.Equal(3, (int)Record()["TotalWatched"]);
+        Assert.Equal(2, (int)Boot.Record()["Potions"]["numHealthPotions"]);
+        Assert.Equal(1, (int)Boot.Record()["Potions"]["numManaPotions"]);
+        Assert.Equal(3, (int)Boot.Record()["TotalWatched"]);
 
         Boot.NewGame(data);
         ads = Boot.Game.adManager;
@@ -108,7 +101,7 @@ public class PremiumTests
         Boot.Click(G + "Menu/AdsButton");
         Boot.Click(G + "AdRewards/healthRegen1/Visible/Incomplete/FinishButton");
         Assert.Equal(1250, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
-        Assert.Equal(3, (int)Record()["TotalWatched"]);
+        Assert.Equal(3, (int)Boot.Record()["TotalWatched"]);
         Assert.True(ads.unlockedAdRewards[PermanentAdRewards.healthRegen1]);
         Assert.False(ads.unlockedAdRewards[PermanentAdRewards.manaRegen1]);
         Boot.Find(G + "AdRewards/healthRegen1/Visible/Complete");
@@ -122,7 +115,7 @@ public class PremiumTests
         Assert.Equal("700", Label("AdRewards/damageIncrease1/Visible/Incomplete/Cost/Value"));
         Boot.Click(G + "AdRewards/damageIncrease1/Visible/Incomplete/FinishButton");
         Assert.Equal(50, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
-        Assert.Equal(15, (int)Record()["TotalWatched"]);
+        Assert.Equal(15, (int)Boot.Record()["TotalWatched"]);
         Assert.Equal(offense * 1.1f, hero.characterData.getOffense, 3);
         Boot.NoErrors();
     }
@@ -157,8 +150,8 @@ public class PremiumTests
         reward = int.Parse(Away(300));
         Boot.Click(G + "IdleReward/Panel/WatchAdButton");
         Assert.Equal(food + 2 * reward, Boot.Game.resourceManager.CurrentResources[ResourceType.Food]);
-        Assert.Equal(food + 2 * reward, (int)Record()["Currency"]["FD"]);
-        Assert.Equal(1, (int)Record()["TotalWatched"]);
+        Assert.Equal(food + 2 * reward, (int)Boot.Record()["Currency"]["FD"]);
+        Assert.Equal(1, (int)Boot.Record()["TotalWatched"]);
         Boot.NoErrors();
     }
 
@@ -210,7 +203,7 @@ public class PremiumTests
         Boot.Click(G + "HUD/TimeAbility/TimeWarpButton");
         Assert.Equal(1, Time.timeScale);
         Engine.Run(61);
-        int saved = (int)Record()["CatchUpTime"];
+        int saved = (int)Boot.Record()["CatchUpTime"];
         Assert.Equal((int)warp.catchUpTime, saved);
 
         Boot.NewGame(data);
