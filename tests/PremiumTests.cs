@@ -188,13 +188,13 @@ public class PremiumTests
         string data = Boot.NewGame();
         Boot.NewHero();
         CatchUpTimeManager warp = Boot.Game.catchUpTimeManager;
-        Boot.Game.uiManager.TimeAbility.gameObject.SetActive(true);  // as building the Alchemist does (J42)
-        Boot.Game.resourceManager.AddResources(ResourceType.Gold, 150);
-        Engine.Run(0.5f);
+        Boot.Click(G + "Cheats/Gold");
+        Boot.Click(G + "Village/Slots/VillageSlot(Clone)/Button");
+        Boot.Click(G + "Village/PurchaseBuildingPanel/Scroll View/Viewport/Content/List/Alchemist(Clone)/PurchaseButton");
         Assert.False(Interactable("HUD/TimeAbility/TimeWarpButton"));
         Boot.Click(G + "HUD/TimeAbility/PurchaseTimeButton");
         Assert.Equal(300 * warp.catchUpSpeed, warp.catchUpTime);
-        Assert.Equal(50, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
+        Assert.Equal(700, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
         Assert.False(Interactable("HUD/TimeAbility/PurchaseTimeButton"));
 
         Boot.Click(G + "HUD/TimeAbility/TimeWarpButton");
@@ -213,8 +213,6 @@ public class PremiumTests
         Boot.Click(G + "Menu/ShopButton");
         Boot.Click(G + "Shop/Products/time_unlimited");
         Boot.Click(G + "Shop/ConfirmWindow/ConfirmButton");
-        Boot.Game.uiManager.TimeAbility.gameObject.SetActive(true);
-        Engine.Run(0.5f);
         Boot.Click(G + "HUD/TimeAbility/TimeWarpButton");
         Engine.Run(1);
         Assert.Equal(100, Time.timeScale);

@@ -67,12 +67,12 @@ public static partial class GameScene
             pm.PartyBuffList.Add(new PartyBuffData { buffType = buff, sprite = GameContent.Blank });
         }
 
-        // The time warp, shown once the Alchemist is built (BuildingManager.ConstructBuilding).
-        ui.TimeAbility = Hidden(At(hud, "TimeAbility")).transform;
-        TimeWarpButton warp = Btn(ui.TimeAbility, "TimeWarpButton").gameObject.AddComponent<TimeWarpButton>();
+        // The time warp, in UIManager.TimeAbility (GameScene.Village), shown once the Alchemist is built.
+        Transform time = Hidden(At(hud, "TimeAbility")).transform;
+        TimeWarpButton warp = Btn(time, "TimeWarpButton").gameObject.AddComponent<TimeWarpButton>();
         warp.ProgressImage = Add<Image>(warp.transform, "Progress");
         warp.gameObject.AddComponent<ButtonHighlight>().OnPrefab = SceneBuilder.Prefab("Highlight");
-        Btn(ui.TimeAbility, "PurchaseTimeButton").gameObject.AddComponent<PurchaseTimeButton>();
+        Btn(time, "PurchaseTimeButton").gameObject.AddComponent<PurchaseTimeButton>();
     }
 
     static void Product(Transform shop, string id, string[] bundledIds, string[] parentBundles, GameObject confirm, ConfirmPurchaseButton ok)
