@@ -102,6 +102,7 @@ public static partial class GameContent
         Welcome.textKey = "tutorial_welcome";
         Welcome.playerResponseKey = "tutorial_welcome_response";
         Welcome.Portrait = Blank;
+        Adventure();
     }
 
     static ClassCharacter Class(string name, CharacterClass characterClass, CharacterAttribute baseStat)

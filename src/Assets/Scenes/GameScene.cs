@@ -194,6 +194,7 @@ public static partial class GameScene
         welcome.parentTaskKey = "TutorialBuildCottage";
         game.GetComponent<TutorialManager>().tutorials = new List<GameObject> { welcome.gameObject };
 
+        Adventure(g);
         rootPrefab = game;
         return game;
     }
