@@ -36,6 +36,17 @@ public static partial class GameScene
         ui.ContinueToNextZoneButton = Btn(ui.ZoneCompletePanel, "ContinueButton").gameObject.AddComponent<FireEventButton>();
         ui.ContinueToNextZoneButton.eventName = ListenerName.CompletedZone;
 
+        // When every hero rests the party retreats: one button per checkpoint, the second (or only) taken after 10 s.
+        ui.RetreatPanel = Hidden(At(g, "RetreatPanel")).transform;
+        Text(ui.RetreatPanel, "Content/Text");
+        ui.RetreateButtonParent = At(ui.RetreatPanel, "Content/Buttons").transform;
+        RetreatAutoSelect autoRetreat = ui.RetreatPanel.gameObject.AddComponent<RetreatAutoSelect>();
+        autoRetreat.RetreatTime = 10;
+        autoRetreat.TimerText = Text(ui.RetreatPanel, "Content/Timer");
+        ui.RetreatButtonPrefab = Btn(SceneBuilder.Prefab("RetreatButton").transform).gameObject;
+        ui.RetreatButtonPrefab.AddComponent<RetreatButton>();
+        Text(ui.RetreatButtonPrefab.transform, "Text");
+
         // Creatures stand 5 above the party, loot falls 5 below it (CreatureManager and TapObjectManager positions).
         cm.CreatureParent = At(world, "Creatures").transform;
         cm.CreatureParent.localPosition = new Vector3(0, 5, 0);
