@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -10,20 +9,13 @@ public class AdventureTests
 {
     const string G = "Canvas/Root/Game(Clone)/";
 
-    static JObject Record(string data)
-    {
-        JObject store = JObject.Parse(File.ReadAllText(Path.Combine(data, "backend.json")));
-        return (JObject)((JProperty)store["Players"].First).Value;
-    }
-
     // A player with a Warrior, back in the game (the finished cottage task shows the Combat button), adventuring.
-    static string Adventuring()
+    static void Adventuring()
     {
         string data = Boot.NewGame();
         Boot.NewHero();
         Boot.NewGame(data);
         Boot.Click(G + "Menu/CombatButton");
-        return data;
     }
 
     static LocationState_Farming Zone => ((LocationState)Boot.Game.locationManager.locationStateContext.state).farmingState;
@@ -65,7 +57,7 @@ public class AdventureTests
     [Fact]
     public void TheFightKillsTheZonesCreaturesForFoodAndTheInfoControlShowsTheFoe()
     {
-        string data = Adventuring();
+        Adventuring();
         List<string> kills = new List<string>();
         Boot.App.listenerManager.StartListening(ListenerName.KilledCreature, name => kills.Add(name));
         RunUntil(() => Boot.Game.creatureManager.creatures.Count > 0);
@@ -80,7 +72,7 @@ public class AdventureTests
         Assert.Equal("Bandit", kills[0]);
         Engine.Run(1);
         Assert.True(Boot.Game.resourceManager.CurrentResources[ResourceType.Food] > 0);
-        Assert.Equal(Boot.Game.resourceManager.CurrentResources[ResourceType.Food], (int)Record(data)["Currency"]["FD"]);
+        Assert.Equal(Boot.Game.resourceManager.CurrentResources[ResourceType.Food], (int)Boot.Record()["Currency"]["FD"]);
         Assert.True(Zone.currentEncounters >= 1);
         Boot.NoErrors();
     }
@@ -88,7 +80,7 @@ public class AdventureTests
     [Fact]
     public void AHitCritsAndIsResistedAKillPaysFoodAndABossDropsLootAndAnItem()
     {
-        string data = Adventuring();
+        Adventuring();
         RunUntil(() => Boot.Game.creatureManager.creatures.Count > 0);
         Creature foe = Boot.Game.creatureManager.currentCreatures[0];
         Character hero = Boot.Game.playerManager.GetCharacters()[0];
@@ -108,14 +100,14 @@ public class AdventureTests
         Assert.Equal(food + foe.creatureData.Experience, Boot.Game.resourceManager.CurrentResources[ResourceType.Food]);
         Assert.Equal(4, Boot.Game.tapObjectManager.CurrentSpawnedObjects.Count);
         Assert.Single(Boot.Game.playerManager.InventoryItems);
-        Assert.Equal(4, ((JObject)Record(data)["Items"]).Count);
+        Assert.Equal(4, ((JObject)Boot.Record()["Items"]).Count);
         Boot.NoErrors();
     }
 
     [Fact]
     public void AZoneCompletesAfterItsEncountersWithItsRewardAndTheCompleteScreen()
     {
-        string data = Adventuring();
+        Adventuring();
         Zone.currentEncounters = Zone.encountersToFinish - 1;
         RunUntil(() => Boot.Game.creatureManager.creatures.Count > 0);
         Creature boss = Boot.Game.creatureManager.currentCreatures[0];
@@ -125,7 +117,7 @@ public class AdventureTests
         Engine.Run(1);
         int gold = Boot.Game.rewardManager.LocationRewards[Zone.locationType][ResourceType.Gold];
         Assert.Equal(gold, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
-        Assert.Equal(gold, (int)Record(data)["Currency"]["GD"]);
+        Assert.Equal(gold, (int)Boot.Record()["Currency"]["GD"]);
         Boot.Find(G + "ZoneComplete/ContinueButton");
         Assert.False(Boot.Game.playerManager.adventuring);
         Boot.NoErrors();
@@ -153,13 +145,13 @@ public class AdventureTests
     [Fact]
     public void ClickingLootCollectsItAndClickingACreatureMakesItTheTarget()
     {
-        string data = Adventuring();
+        Adventuring();
         TapObjectManager loot = Boot.Game.tapObjectManager;
         loot.QueueSpecificLoot(loot.goldTapObjectData, Vector2.zero);
         Engine.Run(1);
         Boot.Click(G + "World/Loot/Tappable(Clone)");
         Assert.Equal(5, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
-        Assert.Equal(5, (int)Record(data)["Currency"]["GD"]);
+        Assert.Equal(5, (int)Boot.Record()["Currency"]["GD"]);
 
         Engine.Run(11);
         loot.QueueSpecificLoot(loot.itemTapObjectData, Vector2.zero);

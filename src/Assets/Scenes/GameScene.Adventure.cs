@@ -11,7 +11,6 @@ public static partial class GameScene
         CreatureManager cm = g.GetComponent<CreatureManager>();
         LocationManager lm = g.GetComponent<LocationManager>();
         ResourceManager rm = g.GetComponent<ResourceManager>();
-        ItemManager im = g.GetComponent<ItemManager>();
         EventManager events = g.GetComponent<EventManager>();
         TapManager tap = g.GetComponent<TapManager>();
         TapObjectManager loot = g.GetComponent<TapObjectManager>();
@@ -80,8 +79,6 @@ public static partial class GameScene
         rm.GoldExplosion = rm.FoodExplosion = rm.WoodExplosion = rm.OreExplosion = rm.GemExplosion = rm.CrystalExplosion = explosion;
         ui.selectedCreatureHighlightPrefab = SceneBuilder.Prefab("SelectedCreatureHighlight");
         ui.MouseClickLayerMask = 1;  // the Default layer
-        im.ItemsFoundCallToAction = Hidden(At(hud, "ItemsFound"));
-        im.ItemsFoundCallToActionText = Text(hud, "ItemsFound/Text");
 
         // Tap particles fly from the tap to the heroes.
         tap.effectParent = At(world, "TapEffects").transform;
