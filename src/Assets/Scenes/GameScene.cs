@@ -195,6 +195,7 @@ public static partial class GameScene
 
         Village(game);
         Save(game);
+        Adventure(g);
         rootPrefab = game;
         return game;
     }
