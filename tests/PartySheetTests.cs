@@ -14,6 +14,8 @@ public class PartySheetTests
     const string Tab = G + "PartyPortraits/CharacterListItem(Clone)";
     const string Sheet = G + "CharacterDetailWindow/Character/";
     const string Talents = G + "CharacterDetailWindow/Talents/TalentsPanel/";
+    const string Mule = G + "CharacterDetailWindow/Equipment/InventoryPanel/Content/Mule/";
+    const string Card = Mule + "Item Display/Item/";
     const string Rooms = G + "Village/BuildingPanels/CottagePanel(Clone)/Content/Main/";
 
     static JObject Hero(Character hero) => (JObject)Boot.Record()["Characters"][hero.characterData.characterId];
@@ -51,6 +53,37 @@ public class PartySheetTests
         Assert.Equal("11", Text(Sheet + "LevelUpButton/Price"));
         Boot.Click(G + "CharacterDetailWindow/Equipment/InventoryPanel/Content/CharacterEquipment/Slots/Weapon1");
         Assert.Equal("Sword", Text(G + "CharacterDetailWindow/Equipment/InventoryPanel/Content/Mule/Item Display/Item/Header/ItemName"));
+        Boot.NoErrors();
+    }
+
+    // A backpack item's card: ATK / DEF green when better than the equipped item of its slot, red when worse; the
+    // requirement panel (instead of the equip button) while the hero is below the item's level.
+    [Fact]
+    public void ABackpackItemsCardComparesItWithTheEquippedItemAndShowsItsRequirements()
+    {
+        Boot.NewGame();
+        Character hero = Boot.NewHero("Warrior");
+        Boot.Game.resourceManager.AddResources(ResourceType.Ore, 100);
+        Boot.Click(G + "Village/WorkshopButton");
+        Boot.Set(G + "Workshop/Craft/Tier", "1");
+        Boot.Set(G + "Workshop/Craft/Slot", ((int)ItemSlot.Chest).ToString());
+        Boot.Click(G + "Workshop/Craft/CraftButton");
+        Boot.Click(Tab);
+        Boot.Click(Mule + "Backpack/ItemList/Slot0");
+        TextMeshProUGUI stats = Boot.Find(Card + "Header/Implicit/Text").GetComponent<TextMeshProUGUI>();
+        Assert.Equal(("Armor", "0 ATK / 6 DEF", Color.green), (Text(Card + "Header/ItemName"), stats.text, stats.color));
+        Assert.Equal("+" + Boot.Game.playerManager.InventoryItems[0].implicitList[0].rolledMaxValue + " Defense", Text(Card + "Body/AffixList/Affix(Clone)"));
+        Assert.Equal("Level: 10", Text(Card + "Body/Requirement/Text"));
+        Assert.Null(GameObject.Find(Card + "Body/Button Row/EquipButton"));
+        Assert.NotNull(GameObject.Find(Card + "Body/Button Row/SalvageButton"));
+
+        hero.characterData.Level = 10;
+        Boot.Click(Mule + "Backpack/ItemList/Slot0");
+        Boot.Click(Card + "Body/Button Row/EquipButton");
+        Boot.Click(Mule + "Backpack/ItemList/Slot0");
+        Assert.Equal(("0 ATK / 3 DEF", Color.red), (stats.text, stats.color));
+        Assert.Null(GameObject.Find(Card + "Body/Requirement"));
+        Assert.NotNull(GameObject.Find(Card + "Body/Button Row/EquipButton"));
         Boot.NoErrors();
     }
 
