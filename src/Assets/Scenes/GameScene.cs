@@ -164,6 +164,7 @@ public static partial class GameScene
             ads.BuffRows.Add(AdRow(adRewards, reward.ToString()));
         }
 
+        Premium(g, ui, pm);
         ui.TipPanel = Hidden(At(g, "TipPanel")).transform;
         ui.ErrorMessagePanel = Hidden(At(g, "ErrorMessage")).transform;
         ui.ErrorMessageText = Text(ui.ErrorMessagePanel, "Text");
@@ -195,6 +196,7 @@ public static partial class GameScene
 
         Village(game);
         Save(game);
+        Adventure(g);
         rootPrefab = game;
         return game;
     }
