@@ -143,7 +143,7 @@ public class LocationState_Farming : State
                 }
             }
 
-            if(canGiveRewards)
+            if(canGiveRewards && ApplicationManager.instance.gameManager.rewardManager.LocationRewards.ContainsKey(this.locationType))
             {
                 var rewards = ApplicationManager.instance.gameManager.rewardManager.LocationRewards[this.locationType];
                 foreach (var r in rewards.Keys)
