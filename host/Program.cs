@@ -98,6 +98,12 @@ public static class Program
     private static GameObject Find(string path)
     {
         GameObject go = GameObject.Find(path);
+        // "<path>#<n>": the n-th (from 0) active object of that name under the parent (e.g. the known-spell slots).
+        int hash = path.LastIndexOf('#'), slash = path.LastIndexOf('/');
+        if (go == null && hash > slash && slash > 0 && int.TryParse(path.Substring(hash + 1), out int n) && GameObject.Find(path.Substring(0, slash)) is GameObject parent)
+        {
+            go = parent.transform.Cast<Transform>().Where(t => t.name == path.Substring(slash + 1, hash - slash - 1) && t.gameObject.activeSelf).ElementAtOrDefault(n)?.gameObject;
+        }
         if (go == null)
         {
             Console.WriteLine("no active object at " + path);

@@ -35,7 +35,7 @@ public static partial class GameScene
         }
         // AbilityItemButton.Selected hands the spell to the sheet's upgrade button.
         Transform selected = ui.CharacterDetailWindow.transform.Find("Spells/SpellsPanel/Content/SelectedSpell");
-        abilities.upgradeAbilityButton = Btn(selected, "UpgradeButton").gameObject.AddComponent<UpgradeAbilityButton>();
+        abilities.upgradeAbilityButton = Btn(selected, "ConfirmUpgrade/UpgradeButton").gameObject.AddComponent<UpgradeAbilityButton>();
         abilities.upgradeAbilityButton.upgradeAbilityResourceValue = ResourceValue(abilities.upgradeAbilityButton.transform, "Cost");
     }
 }

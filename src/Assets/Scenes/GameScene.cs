@@ -192,6 +192,7 @@ public static partial class GameScene
 
         Village(game);
         Save(game);
+        Abilities(game);
         rootPrefab = game;
         return game;
     }
@@ -321,8 +322,8 @@ public static partial class GameScene
     static GameObject CharacterPrefab()
     {
         GameObject listItem = Btn(SceneBuilder.Prefab("CharacterListItem").transform).gameObject;
+        listItem.AddComponent<ShowPanelButton>();  // first: the sheet is open when the hero fills its known spells
         listItem.AddComponent<CharacterDetailButton>();
-        listItem.AddComponent<ShowPanelButton>();
         GameObject sprite = Animate(SceneBuilder.Prefab("CharacterSprite", typeof(CharacterAnimator), typeof(Character_Retreat), typeof(Wiggle)));
         sprite.GetComponent<Character_Retreat>().enabled = false;
         foreach (string part in new[] { "Base", "Head", "Chest", "Boots", "Gloves", "Weapon1", "Weapon2", "Cape" })
