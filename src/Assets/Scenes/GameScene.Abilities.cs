@@ -45,7 +45,7 @@ public static partial class GameScene
         abilities.ProjectileList = GameContent.WeaponProjectiles;
 
         // The spells tab: a known spell shows in SelectedSpell, with Equip (if the hero's weapon takes it) and Upgrade, which
-        // opens the confirmation holding the upgrade button; Unequip clears the equipped slot.
+        // opens the confirmation holding the upgrade button and rechecks its price; Unequip clears the equipped slot.
         Transform spells = ui.CharacterDetailWindow.transform.Find("Spells/SpellsPanel/Content");
         AbilityItemButton selected = spells.Find("SelectedSpell/Spell").GetComponent<AbilityItemButton>();
         AbilityItemButton equipped = spells.Find("EquippedSpell/Spell").GetComponent<AbilityItemButton>();
@@ -55,6 +55,7 @@ public static partial class GameScene
         abilities.upgradeAbilityButton.confirmWindow = confirm;
         selected.openSpellUpgradeButton = Btn(spells, "SelectedSpell/Upgrade");
         selected.openSpellUpgradeButton.gameObject.AddComponent<ShowPanelButton>().Panel = confirm;
+        selected.openSpellUpgradeButton.onClick.AddPersistentListener(abilities.upgradeAbilityButton.DoCheckEnabled);
         Hidden(selected.openSpellUpgradeButton.gameObject);
         Btn(spells, "EquippedSpell/UnequipButton").gameObject.AddComponent<UnequipAbilityButton>().selectedButton = equipped;
 
