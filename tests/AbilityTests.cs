@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -19,15 +20,42 @@ public class AbilityTests
     }
 
     // The n-th known-spell slot (the slots share one name).
-    static void Known(int n)
-    {
-        Assert.True(EventSystem.Click(Boot.Find(Spells + "KnownSpells").transform.GetChild(n).gameObject));
-        Engine.Run(0.5f);
-    }
+    static void Known(int n) => Tap(Boot.Find(Spells + "KnownSpells").transform, n);
 
     static string Shown(string path) => Boot.Find(Spells + path).GetComponent<TMPro.TMP_Text>().text;
 
     static bool Interactable(string path) => Boot.Find(Spells + path).GetComponent<Button>().interactable;
+
+    static void Tap(Transform parent, int n)
+    {
+        Assert.True(EventSystem.Click(parent.GetChild(n).gameObject));
+        Engine.Run(0.5f);
+    }
+
+    // A new player's heroes, back in the game (the Combat button shows), with their sheets' spells set before the fight.
+    static List<Character> Party(string[] classes, System.Action beforeCombat = null)
+    {
+        string data = Boot.NewGame();
+        foreach (string c in classes)
+        {
+            Boot.NewHero(c);
+        }
+        Boot.NewGame(data);
+        beforeCombat?.Invoke();
+        Boot.Click(Game + "Menu/CombatButton");
+        return Boot.Game.playerManager.GetCharacters();
+    }
+
+    static void RunUntil(System.Func<bool> done, float seconds = 30)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+        {
+            Engine.Run(0.1f);
+        }
+        Assert.True(done());
+    }
+
+    static bool Fighting => !Boot.Game.locationManager.IsWalking && Boot.Game.creatureManager.creatures.Count > 0;
 
     static JObject Saved() => (JObject)((JProperty)Boot.Record()["Characters"].First).Value;
 
@@ -94,6 +122,117 @@ public class AbilityTests
         // Stab at level 2 or more teaches double strike.
         Known(1);
         Assert.True(Interactable("SelectedSpell/EquipButton"));
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void AutoCastingHeroesWithManaCastByCastTypeProjectileTargetChannelAndMeleePayload()
+    {
+        List<Character> party = Party(new[] { "Warrior", "Archer", "Mage", "Warrior" }, () =>
+        {
+            foreach ((int hero, int spell) in new[] { (2, 4), (3, 2) })
+            {
+                Tap(Boot.Find(Game + "PartyPortraits").transform, hero);
+                Known(spell);
+                Boot.Click(Spells + "SelectedSpell/EquipButton");
+            }
+            for (int i = 0; i < 4; i++)
+            {
+                Boot.Click(Game + "HUD/AbilityBar/AbilityButton" + i);
+            }
+        });
+        Assert.Equal(new[] { Ability.Stab, Ability.FireArrow, Ability.MeteorShower, Ability.ShieldSlam }, party.Select(h => h.currentAbility.ability));
+        Assert.All(party, h => Assert.True(h.characterData.AutoCast));
+        Boot.Find(Game + "HUD/AbilityBar/AbilityButton1/AutoCastOn(Clone)");
+
+        HashSet<string> seen = new HashSet<string>();
+        for (float t = 0; t < 20; t += 0.1f)
+        {
+            Engine.Run(0.1f);
+            foreach (Transform parent in new[] { Boot.Game.abilityManager.AbilityPayloadParentTransform, Boot.Game.abilityManager.ProjectileParentTransform })
+            {
+                seen.UnionWith(parent.Cast<Transform>().Select(o => o.name));
+            }
+        }
+        Assert.Subset(seen, new HashSet<string> { "Stab(Clone)", "Projectile(Clone)", "FireArrow(Clone)", "Channeling(Clone)", "MeteorShower(Clone)", "ShieldSlam(Clone)" });
+        Assert.All(party, h => Assert.True(h.characterData.Mana < h.characterData.TotalMana));
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void TheGodHandPickedFiresItsPayloadOnEveryTapInAFight()
+    {
+        List<Character> party = Party(new[] { "Warrior", "Archer" });
+        Boot.Click(Game + "HUD/GodHand/FireBomb");
+        Assert.Equal(Ability.FireBomb, Boot.Game.playerManager.currentGodHand.ability);
+        RunUntil(() => Fighting);
+        Creature foe = Boot.Game.creatureManager.currentCreatures[0];
+        float health = foe.creatureData.Health;
+        Assert.True(EventSystem.Click(Boot.Find(Game + "HUD/TapButton")));
+        Assert.True(foe.creatureData.Health < health);
+
+        Boot.Click(Game + "HUD/GodHand/BurningTips");
+        Engine.Run(0.5f);
+        Assert.True(EventSystem.Click(Boot.Find(Game + "HUD/TapButton")));
+        Assert.Contains(party[1].characterData.stateModifiers, m => m.buff == CharacterStatus.ThermalWeapons);
+        Boot.NoErrors();
+    }
+
+    // Each payload as Projectile.Deploy hands it on, on a paused fight (the foe cannot die, buffs do not run out):
+    // damage through CreatureManager.CreatureTakeHit, buffs and stuns as modifiers, its objects gone after their life.
+    [Fact]
+    public void EveryPayloadHasItsEffectOnARealCreatureAndHeroAndIsCleanedUp()
+    {
+        List<Character> party = Party(new[] { "Warrior", "Archer" });
+        RunUntil(() => Fighting);
+        Boot.Click(Game + "HUD/PauseButton");
+        Character hero = party[0];
+        Creature foe = Boot.Game.creatureManager.currentCreatures[0];
+        Dictionary<string, (List<CharacterModifier>, CharacterStatus)> buffs = new Dictionary<string, (List<CharacterModifier>, CharacterStatus)>
+        {
+            ["Fortify"] = (party[1].characterData.stateModifiers, CharacterStatus.Fortified),
+            ["Warcry"] = (hero.characterData.stateModifiers, CharacterStatus.Haste),
+            ["BurningTips"] = (party[1].characterData.stateModifiers, CharacterStatus.ThermalWeapons),
+            ["PoisonedTips"] = (party[1].characterData.stateModifiers, CharacterStatus.PoisonedWeapons),
+            ["Terrify"] = (foe.creatureData.stateModifiers, CharacterStatus.Terrified),
+            ["ShieldSlam"] = (foe.creatureData.stateModifiers, CharacterStatus.Stunned),
+        };
+        Assert.Equal(26, GameContent.Payloads.Count);
+        foreach (KeyValuePair<string, GameObject> payload in GameContent.Payloads)
+        {
+            foe.creatureData.Health = 100000;
+            AbilityAction action = Object.Instantiate(payload.Value, Boot.Game.abilityManager.AbilityPayloadParentTransform).GetComponent<AbilityAction>();
+            action.character = hero;
+            action.creature = foe;
+            action.abilityObjectData = GameContent.AbilityObjects.GetValueOrDefault(payload.Key);
+            action.Init();
+            Engine.Run(1);
+            if (payload.Key == "CounterAttack" || payload.Key.EndsWith("Tips"))
+            {
+                Assert.Equal(100000, foe.creatureData.Health);
+            }
+            else
+            {
+                Assert.True(foe.creatureData.Health < 100000, payload.Key);
+            }
+            if (buffs.TryGetValue(payload.Key, out var buff))
+            {
+                Assert.Contains(buff.Item1, m => m.buff == buff.Item2);
+            }
+        }
+        Engine.Run(2);
+        Assert.Equal(new[] { "ToxicCloud(Clone)" }, Boot.Game.abilityManager.AbilityPayloadParentTransform.Cast<Transform>().Select(o => o.name));
+        Assert.Empty(Boot.Game.abilityManager.ProjectileParentTransform.Cast<Transform>());
+
+        // The cloud keeps poisoning until the party walks on.
+        float health = foe.creatureData.Health;
+        Engine.Run(1);
+        Assert.True(foe.creatureData.Health < health);
+        foe.creatureData.Health = 1;
+        Boot.Click(Game + "Menu/CombatButton");
+        RunUntil(() => Boot.Game.locationManager.IsWalking);
+        Engine.Run(0.1f);
+        Assert.Empty(Boot.Game.abilityManager.AbilityPayloadParentTransform.Cast<Transform>());
         Boot.NoErrors();
     }
 }

@@ -6,12 +6,14 @@ using UnityEngine;
 // Bow and staff attacks fire a WeaponHit projectile (AbilityManager.ProjectileList). One upgrade price for all.
 public static partial class GameContent
 {
+    public static Dictionary<string, GameObject> Payloads;
     public static Dictionary<string, AbilityObjectData> AbilityObjects;
     public static List<AbilityObjectData> WeaponProjectiles;
     static MovementData straight;
 
     public static void Spells(Dictionary<string, GameObject> payloads)
     {
+        Payloads = payloads;
         straight = SceneBuilder.Asset<MovementData>("Straight");
         straight.xMovement = new AnimationCurve();
         straight.yMovement = new AnimationCurve();

@@ -111,6 +111,7 @@ using UnityEngine;
                     var payload = Instantiate(ability.payLoad, ApplicationManager.instance.gameManager.abilityManager.AbilityPayloadParentTransform);
                     Vector2 targetPosition = ApplicationManager.instance.gameManager.creatureManager.creatureFormation[0] + new Vector2(0, 10);
                     AbilityAction abilityActionComponent = payload.GetComponent<AbilityAction>();
+                    abilityActionComponent.character = ApplicationManager.instance.gameManager.playerManager.GetCharacters()[0];
                     abilityActionComponent.Init();
                     payload.transform.localPosition = new Vector2(targetPosition.x, targetPosition.y);
                     if (ability.useSound != null)
