@@ -206,6 +206,8 @@ public class MapTests
         Assert.False(party.adventuring);
         Boot.Click(Game + "ZoneComplete/ContinueButton");
         Assert.Equal(74, map.currentLocationIndex);
+        Assert.Null(GameObject.Find(Game + "ZoneComplete"));  // closed: no second click goes on
+        Assert.True(party.adventuring);  // the party fights the next zone
 
         Boot.Click(MapButton);
         Boot.Set(Game + "Map/ProgressMode", "off");

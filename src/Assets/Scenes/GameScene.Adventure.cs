@@ -32,8 +32,11 @@ public static partial class GameScene
         lm.progressText = Text(hud, "ZoneProgress");
         ui.ZoneTimerText = Text(hud, "ZoneTimer");
         Hidden(ui.ZoneTimerText.gameObject);
-        ui.ContinueToNextZoneButton = Btn(ui.ZoneCompletePanel, "ContinueButton").gameObject.AddComponent<FireEventButton>();
+        Button next = Btn(ui.ZoneCompletePanel, "ContinueButton");
+        next.onClick.AddPersistentListener<bool>(ui.ShowZoneCompleteScreen, false);  // going on closes the panel
+        ui.ContinueToNextZoneButton = next.gameObject.AddComponent<FireEventButton>();
         ui.ContinueToNextZoneButton.eventName = ListenerName.CompletedZone;
+        next.gameObject.AddComponent<PauseAdventureButton>();  // and ends the pause the finished zone made
 
         // When every hero rests the party retreats: one button per checkpoint, the second (or only) taken after 10 s.
         ui.RetreatPanel = Hidden(At(g, "RetreatPanel")).transform;
