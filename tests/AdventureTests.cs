@@ -167,23 +167,33 @@ public class AdventureTests
     }
 
     [Fact]
-    public void AChestGivesResourcesAndAShortcutSkipsEncounters()
+    public void RoadEventsComeFromTheZonesPoolAChestGivesResourcesAndAShortcutSkipsEncounters()
     {
         Adventuring();
-        // The zone's roll (its state's copy) always hits once a first fight is won; its pool (the map's copy) holds one event.
-        ((LocationState)Boot.Game.locationManager.locationStateContext.state).locationData.baseLocationData.eventProbability = 1;
-        BaseLocationData zone = Boot.Game.locationManager.CurrentLocation.data.baseLocationData;
         EventManager events = Boot.Game.eventManager;
-        RunUntil(() => Boot.Game.creatureManager.creatures.Count > 0);
-        Boot.Game.creatureManager.currentCreatures[0].creatureData.Health = 1;
-        foreach (EventSpawnData road in new EventSpawnData[] { GameContent.TreasureChest, GameContent.ShortCut })
+        List<System.Type> taken = new List<System.Type>();
+        // The zone's own roll (an event in one encounter of ten, early in the zone) and pool, until both events have come.
+        for (float t = 0; t < 300 && taken.Distinct().Count() < 2; t += 0.1f)
         {
-            zone.eventPool = new List<EventSpawnData> { road };
-            RunUntil(() => events.hasEvent && !Boot.Game.locationManager.IsWalking, 60);
+            Engine.Run(0.1f);
+            foreach (Creature foe in Boot.Game.creatureManager.currentCreatures)
+            {
+                foe.creatureData.Health = System.Math.Min(foe.creatureData.Health, 1);  // quick fights: the party stays fresh
+            }
+            if (Zone.currentEncounters >= Zone.encountersToFinish - 5)
+            {
+                Zone.currentEncounters = 1;  // back where the road has events
+            }
+            if (!events.hasEvent || Boot.Game.locationManager.IsWalking || events.currentEventSpawnData == null)
+            {
+                continue;
+            }
             int total = Boot.Game.resourceManager.CurrentResources.Values.Sum();
             int encounters = Zone.currentEncounters;
+            EventSpawnData road = events.currentEventSpawnData;
             Boot.Click(G + "HUD/EventButton");
-            if (road == GameContent.TreasureChest)
+            taken.Add(road.GetType());
+            if (road is Event_TreasureChest)
             {
                 Assert.Equal(total + 10, Boot.Game.resourceManager.CurrentResources.Values.Sum());
             }
@@ -192,6 +202,7 @@ public class AdventureTests
                 Assert.Equal(encounters + GameContent.ShortCut.distance + 1, Zone.currentEncounters);
             }
         }
+        Assert.Equal(2, taken.Distinct().Count());
         Boot.NoErrors();
     }
 }

@@ -10,8 +10,9 @@ namespace UnityEngine
             rng = new System.Random(seed);
         }
 
-        // Uniform in [0, 1], both ends included as in Unity.
-        public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));
+        // Uniform in [0, 1], both ends included as in Unity: the draw's high 24 bits, so that it is not tied to an integer
+        // Range of the same seed (which takes the draw modulo its span, set by the low bits for small spans).
+        public static float value => (rng.Next() >> 7) / (float)(int.MaxValue >> 7);
 
         public static float Range(float min, float max)
         {
@@ -25,7 +26,7 @@ namespace UnityEngine
             {
                 return min;
             }
-            return min < max ? rng.Next(min, max) : rng.Next(max + 1, min + 1);
+            return min < max ? min + rng.Next() % (max - min) : max + 1 + rng.Next() % (min - max);
         }
     }
 }
