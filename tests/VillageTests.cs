@@ -35,6 +35,9 @@ public class VillageTests
         Assert.Equal(2, (int)Boot.Record()["BuildingLocations"][0]);
         Assert.Equal(1, buildings.BuildingCounts[BuildingType.Alchemist]);
         Assert.False(buildings.PurchasePanels[BuildingType.Alchemist].activeSelf);
+        Assert.Null(GameObject.Find(G + "Village/PurchaseBuildingPanel"));  // closed: no second purchase into that slot
+        Boot.Click(Slot + "Button");
+        Boot.Find(G + "Village/PurchaseBuildingPanel");
         Boot.Find(G + "HUD/HealthPotion");
         Boot.Find(G + "HUD/ManaPotion");
 
@@ -88,6 +91,48 @@ public class VillageTests
         Boot.Click(Panel + "Train/ResearchButton");
         Assert.Equal(650, Has(ResourceType.Wood));
         Assert.False(research.serverTimer.started);
+        Boot.NoErrors();
+    }
+
+    [Fact]
+    public void TheServerKeepsTheResearchLevelAResearchRunningAtQuitFinishesAfterTheRestartAndFinishingEarlyChargesOnce()
+    {
+        string data = Boot.NewGame();
+        BuildAlchemist();
+        Boot.Click(G + "Cheats/Wood");
+        Boot.Click(Panel + "Train/ResearchButton");
+        Boot.Click(Panel + "Train/FinishButton");
+        int gold = Has(ResourceType.Gold);
+        Assert.Equal("0", Boot.Find(Panel + "Train/FinishButton/Price/Value").GetComponent<TMPro.TMP_Text>().text);
+        Boot.Click(Panel + "Train/FinishButton");
+        Assert.Equal(gold, Has(ResourceType.Gold));
+
+        // Level 2 running when the player leaves; it ends while away.
+        Boot.Click(Panel + "Train/ResearchButton");
+        Assert.Equal(2, (int)Boot.Record()["IncrementorLevels"][(int)UpgradeType.Research]);
+        Boot.Click(G + "Options/LogoutButton");
+        Engine.Run(31);
+        Boot.Click("Canvas/LoginPanel/DeviceLoginButton");
+        Boot.Click("Canvas/PlayButton");
+        Engine.Run(3);
+        Boot.Click(Slot + "Building(Clone)");
+        Incrementor research = Boot.Find(Panel + "Train").GetComponent<Incrementor>();
+        Assert.Equal(2, research.data.currentLevel);
+
+        // Level 3 running at quit: the restarted game shows level 2 until its timer ends.
+        Boot.Click(Panel + "Train/ResearchButton");
+        Boot.Start(data);
+        Boot.Click("Canvas/LoginPanel/DeviceLoginButton");
+        Boot.Click("Canvas/PlayButton");
+        Engine.Run(3);
+        Boot.Click(Slot + "Building(Clone)");
+        research = Boot.Find(Panel + "Train").GetComponent<Incrementor>();
+        Assert.Equal(2, research.data.currentLevel);
+        Assert.False(Interactable(Panel + "Train/ResearchButton"));
+        Engine.Run(30);
+        Assert.Equal(3, research.data.currentLevel);
+        Assert.Equal(3, (int)Boot.Record()["IncrementorLevels"][(int)UpgradeType.Research]);
+        Assert.Null(Boot.Record()["Timers"]["AlchemistResearch"]);
         Boot.NoErrors();
     }
 

@@ -31,6 +31,8 @@ public static partial class GameScene
         research.serverTimer.timerKey = "AlchemistResearch";
         research.serverTimer.timeDisplay = Text(train, "Time");
         research.researchDuration = 30;
+        research.isUpgrade = true;  // its level is kept by the server (UpgradeIncrementor, IncrementorLevels)
+        research.upgradeType = UpgradeType.Research;
         research.PriceContainer = At(train, "Price").transform;
         IncrementorButton upgrade = Btn(train, "ResearchButton", "research").gameObject.AddComponent<IncrementorButton>();
         upgrade.incrementor = research;

@@ -113,10 +113,21 @@ public static partial class GameScene
 
         // The village: 9 slots (BuildingManager.Init) and the purchase panel listing one entry per building.
         Transform village = At(g, "Village").transform;
-        ui.VillagePanel = bm.MainVillagePanel = village;
+        ui.VillagePanel = village;
         bm.VillageSlotParent = At(village, "Slots").transform;
         bm.VillagePanelParent = At(village, "BuildingPanels").transform;
         bm.PurchaseBuildingPanel = Hidden(At(village, "PurchaseBuildingPanel")).transform;
+        // A purchase shows MainVillagePanel, the village in front of the list (Unity draws it over the list). Here that is a
+        // hidden button of the list that, once shown, presses itself (AutoClick): it closes the list and hides again.
+        Button back = Btn(bm.PurchaseBuildingPanel, "Back");
+        Hidden(back.gameObject).AddComponent<AutoClick>().timeBeforeClick = 0.01f;
+        foreach (Transform closed in new[] { bm.PurchaseBuildingPanel, back.transform })
+        {
+            HidePanelButton close = back.gameObject.AddComponent<HidePanelButton>();
+            close.Panel = closed;
+            close.deactivate = true;
+        }
+        bm.MainVillagePanel = back.transform;
         At(bm.PurchaseBuildingPanel, "Scroll View/Viewport/Content/List");
         bm.BuildingData = GameContent.Buildings;
         bm.VillageSlotPrefab = SceneBuilder.Prefab("VillageSlot");

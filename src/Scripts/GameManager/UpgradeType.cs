@@ -3,5 +3,6 @@ public enum UpgradeType
     Bed,
     Kitchen,
     Study,
-    Portal
+    Portal,
+    Research
 }

@@ -19,11 +19,28 @@ public class Incrementor : MonoBehaviour
         {
             Init(baseData);
         }
+        // A research timer that came back from the server at the start (ServerTimerManager made it) is this research's;
+        // while it runs, the level the server counted when it was paid is not reached yet.
+        ServerTimer restored;
+        if (serverTimer != null && ApplicationManager.instance.gameManager.serverTimerManager.ServerTimers.TryGetValue(serverTimer.timerKey, out restored))
+        {
+            restored.timeDisplay = serverTimer.timeDisplay;
+            serverTimer = restored;
+            if (serverTimer.started)
+            {
+                serverTimer.doOnComplete.Add(FinishResearch);
+                SetLevel(data.currentLevel - 1);
+            }
+        }
     }
 
     public void Init(IncrementorData incrementorData)
     {
         data = Instantiate(incrementorData);
+        if (isUpgrade)
+        {
+            data.currentLevel = ApplicationManager.instance.gameManager.incrementorManager.UpgradeLevels[upgradeType];
+        }
         data.UpdatePrice();
     }
 
@@ -89,6 +106,10 @@ public class Incrementor : MonoBehaviour
             return;
         }
         data.priceData.ChargePrice(data.currentLevel);
+        if (isUpgrade)  // the server counts a paid research at once, so that a restart finds it running or done
+        {
+            ApplicationManager.instance.serverManager.UpgradeIncrementor(upgradeType, response => ApplicationManager.instance.gameManager.incrementorManager.UpgradeLevels[upgradeType] += 1);
+        }
         serverTimer.totalTime = researchDuration;
         if (!serverTimer.doOnComplete.Contains(FinishResearch))
         {
@@ -100,7 +121,8 @@ public class Incrementor : MonoBehaviour
 
     void FinishResearch()
     {
-        IncrementLevel(false);
+        serverTimer.timer = 0;  // finished early: nothing left to pay for
+        Incremented(data.currentLevel + 1);
     }
 
     public void UpdatePrices()
