@@ -198,6 +198,16 @@ public class ItemTests
         Assert.Empty(item.affixList);
         Assert.Empty((JArray)Items(data)[item.itemInstanceId]["affixList"]);
         Assert.Equal(ore - 30 - 25 - 100 - 50, Ore);
+
+        // Up to quality 7, the last quality colour: there the button is refused, whatever the gold.
+        Boot.Game.resourceManager.AddResources(ResourceType.Gold, 20000);
+        for (int quality = 2; quality < 7; quality++)
+        {
+            Boot.Click(Shop + "Modify/ImproveQuality");
+        }
+        Assert.Equal(("T1Q7Item", 7), (item.itemId, item.Quality));
+        Assert.False(Boot.Find(Shop + "Modify/ImproveQuality").GetComponent<Button>().interactable);
+        Assert.Equal(20900 - 6200, Boot.Game.resourceManager.CurrentResources[ResourceType.Gold]);
         Boot.NoErrors();
     }
 

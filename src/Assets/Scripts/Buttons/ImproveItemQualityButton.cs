@@ -63,7 +63,7 @@ public class ImproveItemQualityButton : MonoBehaviour
 
     {
 
-        if (slot.itemData != null && ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.Quality-1))
+        if (slot.itemData != null && slot.itemData.Quality < ApplicationManager.instance.gameManager.itemManager.QualityColors.Count && ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.Quality-1))
 
         {
 
@@ -94,7 +94,7 @@ public class ImproveItemQualityButton : MonoBehaviour
 
 
 
-            if (ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.Quality-1))
+            if (slot.itemData.Quality < ApplicationManager.instance.gameManager.itemManager.QualityColors.Count && ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.Quality-1))
 
             {
 
