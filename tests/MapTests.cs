@@ -36,7 +36,7 @@ public class MapTests
     {
         LocationState_Farming farming = ((LocationState)Boot.Game.locationManager.locationStateContext.state).farmingState;
         farming.currentEncounters = farming.encountersToFinish;
-        Engine.Run(0.2f);
+        Engine.Run(2);
     }
 
     // The map opened, a route planned to a tile (a column nearer each level), the map closed.

@@ -32,11 +32,15 @@ public static partial class GameScene
         lm.progressText = Text(hud, "ZoneProgress");
         ui.ZoneTimerText = Text(hud, "ZoneTimer");
         Hidden(ui.ZoneTimerText.gameObject);
-        Button next = Btn(ui.ZoneCompletePanel, "ContinueButton");
-        next.onClick.AddPersistentListener<bool>(ui.ShowZoneCompleteScreen, false);  // going on closes the panel
-        ui.ContinueToNextZoneButton = next.gameObject.AddComponent<FireEventButton>();
+        ui.ContinueToNextZoneButton = Btn(ui.ZoneCompletePanel, "ContinueButton").gameObject.AddComponent<FireEventButton>();
         ui.ContinueToNextZoneButton.eventName = ListenerName.CompletedZone;
-        next.gameObject.AddComponent<PauseAdventureButton>();  // and ends the pause the finished zone made
+        // Going on ends the pause the finished zone made and closes the panel; it waits out the zone's travel (1 s), which
+        // going on would otherwise cut short and leave the party travelling for good.
+        ui.ContinueToNextZoneButton.gameObject.AddComponent<DelayButtonInteractable>().delay = 1.5f;
+        ui.ContinueToNextZoneButton.gameObject.AddComponent<PauseAdventureButton>();
+        HidePanelButton closeZone = ui.ContinueToNextZoneButton.gameObject.AddComponent<HidePanelButton>();
+        closeZone.Panel = ui.ZoneCompletePanel;
+        closeZone.deactivate = true;
 
         // When every hero rests the party retreats: one button per checkpoint, the second (or only) taken after 10 s.
         ui.RetreatPanel = Hidden(At(g, "RetreatPanel")).transform;
