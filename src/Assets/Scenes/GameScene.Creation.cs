@@ -5,7 +5,7 @@ using UnityEngine;
 // and its starting-spell picker (one AbilityItemButton per class's starting spell, setting the finalize button's spell).
 public static partial class GameScene
 {
-    static void CreationPicks(UIManager ui, PlayerManager pm, BuildingManager bm, AbilityManager abilities)
+    static void CreationPicks(UIManager ui, PlayerManager pm, AbilityManager abilities)
     {
         pm.SelectedClass = ui.PortraitParent.gameObject.AddComponent<TabHighlight>();
         pm.SelectedClass.Tabs = new List<GameObject>();
@@ -26,13 +26,10 @@ public static partial class GameScene
             spell.AbilityNameText = name;
             spell.AbilityDescriptionText = description;
         }
-        // Finalizing ends the purchase: the creation screen and the purchase list close.
-        foreach (Transform panel in new[] { ui.CharacterCreationTransform.parent, bm.PurchaseBuildingPanel })
-        {
-            HidePanelButton hide = ui.finalizeCharacterButton.gameObject.AddComponent<HidePanelButton>();
-            hide.Panel = panel;
-            hide.deactivate = true;
-        }
+        // Finalizing ends the purchase: the creation screen closes (the purchase list closed with the cottage's purchase).
+        HidePanelButton hide = ui.finalizeCharacterButton.gameObject.AddComponent<HidePanelButton>();
+        hide.Panel = ui.CharacterCreationTransform.parent;
+        hide.deactivate = true;
         // AbilityItemButton.Selected hands the spell to the sheet's upgrade button.
         Transform selected = ui.CharacterDetailWindow.transform.Find("Spells/SpellsPanel/Content/SelectedSpell");
         abilities.upgradeAbilityButton = Btn(selected, "ConfirmUpgrade/UpgradeButton").gameObject.AddComponent<UpgradeAbilityButton>();

@@ -152,7 +152,7 @@ public static partial class GameScene
         CharacterDetailWindow(g, ui, pm);
         Items(g, ui, im);
         CharacterCreation(g, gm, ui);
-        CreationPicks(ui, pm, bm, game.GetComponent<AbilityManager>());
+        CreationPicks(ui, pm, game.GetComponent<AbilityManager>());
 
         // Idle reward: shown at startup (ServerManager.OnGetServerTimers) when the idle timer ran while away.
         IdleRewardPanel idle = Add<IdleRewardPanel>(g, "IdleReward");
