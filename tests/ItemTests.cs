@@ -31,6 +31,10 @@ public class ItemTests
         return data;
     }
 
+    // The rolled minimums of the backpack's and the first hero's items, by instance id.
+    static string Minimums() => string.Join(" ", Boot.Game.playerManager.InventoryItems.Concat(Boot.Game.playerManager.GetCharacters()[0].EquippedItems.Values)
+        .OrderBy(i => i.itemInstanceId).SelectMany(i => i.implicitList.Concat(i.affixList)).Select(a => a.rolledMinValue));
+
     static ItemData Craft(int tier, ItemSlot slot)
     {
         Boot.Set(Shop + "Craft/Tier", (tier - 1).ToString());
@@ -52,6 +56,7 @@ public class ItemTests
         Assert.Equal("mule", (string)saved["place"]);
         Assert.Equal(implicitAffix.rolledMaxValue, (int)saved["implicitList"][0]["maxRoll"]);
         ItemData armor = Boot.Game.playerManager.GetCharacters()[0].EquippedItems[ItemSlot.Chest];
+        string minimums = Minimums();
 
         Boot.NewGame(data);
         Engine.Run(2);
@@ -59,6 +64,7 @@ public class ItemTests
         Assert.Equal((ring.itemInstanceId, ring.itemId, ring.slot, implicitAffix.rolledMaxValue), (loaded.itemInstanceId, loaded.itemId, loaded.slot, loaded.implicitList[0].rolledMaxValue));
         ItemData worn = Boot.Game.playerManager.GetCharacters()[0].EquippedItems[ItemSlot.Chest];
         Assert.Equal((armor.itemInstanceId, armor.implicitList[0].rolledMaxValue), (worn.itemInstanceId, worn.implicitList[0].rolledMaxValue));
+        Assert.Equal(minimums, Minimums());
         Boot.NoErrors();
     }
 
@@ -224,8 +230,8 @@ public class ItemTests
         AffixStatData stat = GameContent.Prefixes[0];
         for (int i = 0; i < 20; i++)
         {
-            Assert.InRange(stat.GetLowRoll(2), 2, 4);
-            Assert.InRange(stat.GetHighRoll(2), 6, 10);
+            Assert.InRange(stat.GetLowRoll(2), 2, 6);
+            Assert.InRange(stat.GetHighRoll(2), 6, 12);
         }
 
         // Salvage value (quality · tier)²; requirements: level and attributes, a bow beside a shield.

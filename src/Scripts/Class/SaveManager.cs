@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System;
@@ -62,7 +63,7 @@ public class SaveManager : MonoBehaviour {
 
     public void SaveGame() {
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Create(FullFileName);
+        using FileStream file = File.Create(FullFileName);
         PartySaveData partySD = new PartySaveData();
         List<CharacterSaveData> characterSaveDatas = new List<CharacterSaveData>();
         foreach (Character character in ApplicationManager.instance.gameManager.playerManager.GetCharacters()) {
@@ -101,6 +102,7 @@ public class SaveManager : MonoBehaviour {
         saveData = new List<PartySaveData>();
         if (File.Exists(FullFileName)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveFileBinder();
             FileStream file = File.Open(FullFileName, FileMode.Open);
             if (file.Length > 0) {
                 try {
@@ -125,11 +127,12 @@ public class SaveManager : MonoBehaviour {
             ApplicationManager.instance.gameManager.resourceManager.CurrentResources[ResourceType.Ore] = saveData[0].resources.ore;
             ApplicationManager.instance.gameManager.resourceManager.CurrentResources[ResourceType.Gem] = saveData[0].resources.gem;
             ApplicationManager.instance.gameManager.buildingManager.BuildingLocations = saveData[0].upgrades.BuildingLocations;
+            int levelIndex = 0;  // SaveGame wrote a level for each incrementor, in this order
             foreach (BuildingType buildingType in ApplicationManager.instance.gameManager.buildingManager.IncrementorDict.Keys) {
                 if (ApplicationManager.instance.gameManager.buildingManager.IncrementorDict.ContainsKey(buildingType)) {
                     Incrementor incrementor = ApplicationManager.instance.gameManager.buildingManager.IncrementorDict[buildingType];
                     if (incrementor != null) {
-                        incrementor.SetLevel(saveData[0].upgrades.buildingIncrementorLevels[(int)buildingType]);
+                        incrementor.SetLevel(saveData[0].upgrades.buildingIncrementorLevels[levelIndex++]);
                     }
                 }
             }
@@ -164,5 +167,25 @@ public class SaveManager : MonoBehaviour {
         CharacterData newCharacter = new CharacterData();
         newCharacter.LoadSaveData(data);
         return newCharacter;
+    }
+}
+
+// Lets the save file build only the types a save holds, so an edited or replaced file builds nothing else.
+public class SaveFileBinder : SerializationBinder {
+    static readonly HashSet<Type> SaveTypes = new HashSet<Type> {
+        typeof(List<PartySaveData>), typeof(PartySaveData), typeof(List<CharacterSaveData>), typeof(CharacterSaveData),
+        typeof(ResourceSaveData), typeof(UpgradeSaveData), typeof(InventorySaveData), typeof(List<ItemSaveData>),
+        typeof(ItemSaveData), typeof(List<AffixSaveData>), typeof(AffixSaveData), typeof(AffixStat), typeof(PrefixOrSuffix),
+        typeof(List<int>), typeof(Dictionary<UpgradeType, int>), typeof(KeyValuePair<UpgradeType, int>),
+        EqualityComparer<UpgradeType>.Default.GetType(), typeof(UpgradeType), typeof(Dictionary<int, BuildingType>),
+        typeof(KeyValuePair<int, BuildingType>), EqualityComparer<int>.Default.GetType(), typeof(BuildingType)
+    };
+
+    public override Type BindToType(string assemblyName, string typeName) {
+        Type type = Type.GetType(typeName + ", " + assemblyName);
+        if (type == null || !SaveTypes.Contains(type)) {
+            throw new SerializationException("Not a save file type: " + typeName);
+        }
+        return type;
     }
 }

@@ -27,7 +27,7 @@ public class IncrementorManager : MonoBehaviour
     private void AddUpgrades()
     {
         int length = Enum.GetValues(typeof(UpgradeType)).Length;
-        for (int i = 0; i <= length; i++)
+        for (int i = 0; i < length; i++)
         {
             UpgradeLevels.Add((UpgradeType)i, 0);
         }

@@ -13,17 +13,18 @@ public class AffixData : ScriptableObject
 
 	public int itemTier;
 
-	public void init(int _tier, int savedValue = -1)
+	public void init(int _tier, int savedValue = -1, int savedMinValue = -1)
 	{
 		itemTier = _tier;
 		affixStat = statData.affixStat;
-		rolledMinValue = statData.GetLowRoll(itemTier);
 		if (savedValue == -1)
 		{
+			rolledMinValue = statData.GetLowRoll(itemTier);
 			rolledMaxValue = statData.GetHighRoll(itemTier);
 		}
 		else
 		{
+			rolledMinValue = savedMinValue;
 			rolledMaxValue = savedValue;
 		}
 	}

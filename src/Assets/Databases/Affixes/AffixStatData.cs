@@ -33,7 +33,7 @@ public class AffixStatData : ScriptableObject
 
 	public int GetLowRoll(int itemTier)
 	{
-		int num = Random.Range(lowRangeMin, lowRangeMax);
+		int num = Random.Range(lowRangeMin, lowRangeMax + 1);
 		if (scaleWithItemTier)
 		{
 			num *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);
@@ -43,7 +43,7 @@ public class AffixStatData : ScriptableObject
 
 	public int GetHighRoll(int itemTier)
 	{
-		int num = Random.Range(highRangeMin, highRangeMax);
+		int num = Random.Range(highRangeMin, highRangeMax + 1);
 		if (scaleWithItemTier)
 		{
 			num *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);

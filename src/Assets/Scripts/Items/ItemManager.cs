@@ -235,7 +235,7 @@ public class ItemManager : MonoBehaviour
             continue;
           }
 
-          newAffix.init(itemTier, affixData.GetInt("maxRoll").Value);
+          newAffix.init(itemTier, affixData.GetInt("maxRoll").Value, affixData.GetInt("minRoll").Value);
 
           if (!buildItem.implicits.ContainsKey(newAffix.statData.affixStat))
           {
@@ -281,7 +281,7 @@ public class ItemManager : MonoBehaviour
         }
 
         newAffix.init(itemTier, 
-          affixData.GetInt("maxRoll").Value);
+          affixData.GetInt("maxRoll").Value, affixData.GetInt("minRoll").Value);
 
         if (!buildItem.affixes.ContainsKey(newAffix.statData.affixStat))
         {
@@ -387,10 +387,6 @@ public class ItemManager : MonoBehaviour
     else
     {
       // just determine a random item slot
-      int random = Time.frameCount;
-
-      UnityEngine.Random.InitState(random);
-
       itemSlot = (ItemSlot) UnityEngine.Random.Range(0, 
         Enum.GetValues(typeof(ItemSlot)).GetLength(0) - 1);
     }
@@ -592,7 +588,7 @@ public class ItemManager : MonoBehaviour
 
       AffixData affixData = ScriptableObject.CreateInstance<AffixData>();
 
-      if (prefixCount < 3)
+      if (prefixCount < 3 && possiblePrefix.Count > 0)
       {
         affixData.statData = possiblePrefix[random.Next(0, possiblePrefix.Count)];
       }

@@ -20,7 +20,7 @@ public class Incrementor : MonoBehaviour
             Init(baseData);
         }
         // A research timer that came back from the server at the start (ServerTimerManager made it) is this research's;
-        // while it runs, the level the server counted when it was paid is not reached yet.
+        // while it runs, the level the server counted for an upgrade when it was paid is not reached yet.
         ServerTimer restored;
         if (serverTimer != null && ApplicationManager.instance.gameManager.serverTimerManager.ServerTimers.TryGetValue(serverTimer.timerKey, out restored))
         {
@@ -29,7 +29,10 @@ public class Incrementor : MonoBehaviour
             if (serverTimer.started)
             {
                 serverTimer.doOnComplete.Add(FinishResearch);
-                SetLevel(data.currentLevel - 1);
+                if (isUpgrade)
+                {
+                    SetLevel(data.currentLevel - 1);
+                }
             }
         }
     }
