@@ -91,6 +91,11 @@ public class AdventureTests
         Assert.Equal(20, Hit(ElementType.Fire, false).TotalDamage(true));
         Assert.Equal(1, foe.creatureData.AilmentStacks[ElementType.Fire]);
         Assert.Equal(44, Hit(ElementType.Fire, true).TotalDamage(true));
+        hero.characterData.CritChance = .5f;
+        Random.InitState(1);
+        bool[] crits = Enumerable.Range(0, 20).Select(_ => hero.characterData.GetIsCrit()).ToArray();
+        Assert.Contains(true, crits);
+        Assert.Contains(false, crits);
 
         foe.creatureData.isBoss = true;
         int food = Boot.Game.resourceManager.CurrentResources[ResourceType.Food];

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using TMPro;
@@ -143,6 +144,26 @@ public class PartySheetTests
         Boot.NoErrors();
     }
 
+    // An older record: no name (the sheet then says "Character 1") and fewer talents than the game has now.
+    [Fact]
+    public void AHeroRecordWithoutANameOrTheNewerTalentsLoadsShowsAndIsSaved()
+    {
+        string data = Boot.NewGame();
+        Character hero = Boot.NewHero();
+        JObject store = Boot.Store();
+        JObject saved = (JObject)((JObject)((JProperty)store["Players"].First).Value)["Characters"][hero.characterData.characterId];
+        saved.Remove("characterName");
+        saved["talentLevels"] = new JArray(new int[11]);
+        File.WriteAllText(Path.Combine(data, "backend.json"), store.ToString());
+
+        Boot.NewGame(data);
+        Boot.Click(Tab);
+        Assert.Equal("Character 1", Text(Sheet + "PortraitPanel/Portrait/Name/Text"));
+        Engine.Run(61);
+        Assert.Equal(12, Hero(Boot.Game.playerManager.GetCharacters()[0])["talentLevels"].Count());
+        Boot.NoErrors();
+    }
+
     [Fact]
     public void AnAttributePointPerLevelIsSpentThroughTheAttributeButtons()
     {
@@ -264,6 +285,10 @@ public class PartySheetTests
         Assert.Equal(1, d.talentPoints);
         Assert.True(Interactable(Talents + "Tier2/ElementalResist"));
         Assert.False(Interactable(Talents + "Tier3/PhysicalDamage"));
+        Boot.Click(Talents + "Tier2/ElementalResist");
+        Boot.Click(Talents + "TalentButton");
+        Boot.Click(Tab);
+        Assert.Single(Boot.Find(Talents + "Tier2/ElementalResist").transform.Cast<Transform>(), t => t.name == "SelectedTalentHighlight(Clone)");
         Boot.NoErrors();
     }
 }

@@ -13,6 +13,8 @@ public class ClassCharacter : ScriptableObject
     {
         Portrait = c.Portrait;
         Name = c.Name;
+        characterClass = c.characterClass;
+        descriptionKey = c.descriptionKey;
         BaseStat = c.BaseStat;
     }
 }

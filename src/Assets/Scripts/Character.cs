@@ -781,7 +781,7 @@ public class Character : MonoBehaviour
 
     public void DecreaseTalentLevel(Talent _talent)
     {
-        characterData.IncreaseTalentLevel(_talent);
+        characterData.DecreaseTalentLevel(_talent);
         ShowDetailInfo();
     }
 

@@ -23,7 +23,7 @@ public class CharacterState_Selling : TimedState
 		{
 			if (!character.EquippedItems.ContainsKey(item.slot) || item.Quality > character.EquippedItems[item.slot].Quality)
 			{
-				if (character.EquippedItems.ContainsKey(item.slot) && !item.wasCrafted)
+				if (character.EquippedItems.ContainsKey(item.slot) && !character.EquippedItems[item.slot].wasCrafted)
 				{
 					num += character.EquippedItems[item.slot].Quality * 2;
 				}

@@ -142,9 +142,9 @@ public class CharacterData
         equippedItems = new List<ItemData>();
 
         talents = new Dictionary<Talent, int>();
-        for (int i = 0; i < data.talentLevels.Length; i++)
+        for (int i = 0; i < Enum.GetValues(typeof(Talent)).GetLength(0); i++)
         {
-            talents[(Talent)i] = data.talentLevels[i];
+            talents[(Talent)i] = i < data.talentLevels.Length ? data.talentLevels[i] : 0;
         }
 
         attributes = new Dictionary<CharacterAttribute, int>();
@@ -154,15 +154,15 @@ public class CharacterData
         }
 
         abilityLevels = new Dictionary<Ability, int>();
-        for (int i = 0; i < data.abilityLevels.Length; i++)
+        for (int i = 0; i < Enum.GetValues(typeof(Ability)).GetLength(0); i++)
         {
-            abilityLevels[(Ability)i] = data.abilityLevels[i];
+            abilityLevels[(Ability)i] = i < data.abilityLevels.Length ? data.abilityLevels[i] : 0;
         }
 
         abilityExperience = new Dictionary<Ability, int>();
-        for (int i = 0; i < data.abilityExperience.Length; i++)
+        for (int i = 0; i < Enum.GetValues(typeof(Ability)).GetLength(0); i++)
         {
-            abilityExperience[(Ability)i] = data.abilityExperience[i];
+            abilityExperience[(Ability)i] = i < data.abilityExperience.Length ? data.abilityExperience[i] : 0;
         }
 
         cottageLevels = new Dictionary<CottageCharacterIncrementor.CottageIncrementorType, int>();
@@ -208,7 +208,7 @@ public class CharacterData
     {
         get
         {
-            if (myCharName.Length > 0)
+            if (!string.IsNullOrEmpty(myCharName))
             {
                 return myCharName;
             }
@@ -457,7 +457,7 @@ public class CharacterData
         get
         {
             float buffBonus = GetIncreaseFromBuff(AffixStat.incBlockChance);
-            return Mathf.Min(.75f, CalculateStatFromEquipment(0, AffixStat.blockChance, AffixStat.incBlockChance) / 100) * (1 + buffBonus); ;
+            return Mathf.Min(.75f, CalculateStatFromEquipment(0, AffixStat.blockChance, AffixStat.incBlockChance) / 100 * (1 + buffBonus));
         }
     } 
 
@@ -651,7 +651,6 @@ public class CharacterData
 
     public bool GetIsCrit()
     {
-        UnityEngine.Random.InitState(Time.frameCount);
         return UnityEngine.Random.value < this.CritChance;
     }
 

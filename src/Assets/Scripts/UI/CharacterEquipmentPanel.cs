@@ -52,6 +52,8 @@ public class CharacterEquipmentPanel : MonoBehaviour
         {
             if (character.EquippedItems.ContainsKey(slot.equippedSlot))
                 slot.SetItemData(character.EquippedItems[slot.equippedSlot], character);
+            else
+                slot.ClearItem();
         }
     }
 

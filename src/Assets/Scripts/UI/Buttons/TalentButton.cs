@@ -71,12 +71,9 @@ public class TalentButton : MonoBehaviour
     {
         character = ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter;
         
-        for (int i = selectedTalentHighlights.Keys.Count - 1; i >= 0; i--)
+        foreach (GameObject highlight in selectedTalentHighlights.Values)
         {
-            if (selectedTalentHighlights.ContainsKey(i))
-            {
-                Destroy(selectedTalentHighlights[i]);
-            }
+            Destroy(highlight);
         }
 
         selectedTalentHighlights.Clear();

@@ -20,6 +20,12 @@ public class UnequipItemButton : MonoBehaviour
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.CompletedItemSwap, CompletedSwap);
     }
 
+    private void OnDestroy()
+    {
+        ApplicationManager.instance.listenerManager.StopListening(ListenerName.StartedItemSwap, StartedSwap);
+        ApplicationManager.instance.listenerManager.StopListening(ListenerName.CompletedItemSwap, CompletedSwap);
+    }
+
     private void StartedSwap()
     {
         btn.interactable = false;
