@@ -235,4 +235,52 @@ public class AbilityTests
         Assert.Empty(Boot.Game.abilityManager.AbilityPayloadParentTransform.Cast<Transform>());
         Boot.NoErrors();
     }
+
+    // A fight with two bandits, paused: shield slam stuns each of them once, terrify's defense cut grows with its
+    // level, and the lightning storm strikes the bandit still alive, not the dead one still listed.
+    [Fact]
+    public void ShieldSlamStunsEachFoeOnceTerrifyCutsMoreByLevelAndTheStormStrikesALivingFoe()
+    {
+        CreatureSpawnData bandits = null;
+        List<Character> party = Party(new[] { "Warrior" }, () =>
+        {
+            bandits = Boot.Game.locationManager.GetCurrentLocationCreatures()[0];
+            bandits.creatures.Add(bandits.creatures[0]);
+        });
+        try
+        {
+            RunUntil(() => Fighting);
+        }
+        finally
+        {
+            bandits.creatures.RemoveAt(1);  // the game's content is built once for all tests
+        }
+        Boot.Click(Game + "HUD/PauseButton");
+        List<Creature> foes = Boot.Game.creatureManager.currentCreatures;
+        Assert.Equal(2, foes.Count);
+        foes.ForEach(f => f.creatureData.Health = 100000);
+        party[0].characterData.abilityLevels[Ability.Terrify] = 2;
+        Cast("ShieldSlam", party[0], foes[0]);
+        Cast("Terrify", party[0], foes[0]);
+        Assert.All(foes, f => Assert.Single(f.creatureData.stateModifiers, m => m.buff == CharacterStatus.Stunned));
+        Assert.All(foes, f => Assert.Equal(-0.6f, f.creatureData.stateModifiers.Find(m => m.buff == CharacterStatus.Terrified).buffAmt, 3));
+
+        foes[0].creatureData.Health = 0;
+        for (int i = 0; i < 5; i++)
+        {
+            float health = foes[1].creatureData.Health;
+            Cast("LightningStorm", party[0], foes[1]);
+            Assert.True(foes[1].creatureData.Health < health);
+        }
+        Boot.NoErrors();
+    }
+
+    static void Cast(string payload, Character hero, Creature foe)
+    {
+        AbilityAction action = Object.Instantiate(GameContent.Payloads[payload], Boot.Game.abilityManager.AbilityPayloadParentTransform).GetComponent<AbilityAction>();
+        action.character = hero;
+        action.creature = foe;
+        action.Init();
+        Engine.Run(1);
+    }
 }

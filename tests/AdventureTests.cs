@@ -51,6 +51,11 @@ public class AdventureTests
         Assert.False(party.stateContext.enabled);
         Boot.App.listenerManager.TriggerEvent(ListenerName.ClosedModal);
         Assert.True(party.stateContext.enabled);
+
+        // In the village the party keeps going through a modal.
+        Boot.Click(G + "Menu/VillageButton");
+        Boot.App.listenerManager.TriggerEvent(ListenerName.OpenedModal);
+        Assert.True(party.adventuring && party.stateContext.enabled);
         Boot.NoErrors();
     }
 

@@ -53,6 +53,16 @@ public class PremiumTests
         Assert.NotNull(Boot.Game.petManager.petObj);
         Boot.Click(G + "Menu/ShopButton");
         Assert.False(Interactable("Shop/Products/pet_small"));
+
+        // The pet fetches the drop it set out for, not one dropped after it high above.
+        TapObjectManager loot = Boot.Game.tapObjectManager;
+        loot.QueueSpecificLoot(loot.goldTapObjectData, new Vector2(-6, 0));
+        loot.QueueSpecificLoot(loot.goldTapObjectData, new Vector2(0, 20));
+        Engine.Run(0.5f);
+        TappableObject near = loot.CurrentSpawnedObjects[0].GetComponent<TappableObject>(), far = loot.CurrentSpawnedObjects[1].GetComponent<TappableObject>();
+        Engine.Run(3);
+        Assert.True(near.startDestruction);
+        Assert.False(far.startDestruction);
         Boot.NoErrors();
     }
 

@@ -32,15 +32,15 @@ public class Event_TreasureChest : EventSpawnData
     {
         UnityEngine.Random.InitState(Time.frameCount);
         float chance = Random.value;
-        if (chance < .5f)
+        if (chance < this.GoldChance)
         {
             ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Gold, this.GoldAmt);
         }
-        else if(chance < .75f)
+        else if(chance < this.WoodChance)
         {
             ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Wood, this.WoodAmt);
         }
-        else if(chance < .99f)
+        else if(chance < this.OreChance)
         {
             ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Ore, this.OreAmt);
         }

@@ -6,6 +6,8 @@ public class Pet : MonoBehaviour
 
 	private bool returnHome;
 
+	private GameObject target;
+
 	private float speed = 5f;
 
 	public Wiggle wiggle;
@@ -44,17 +46,18 @@ public class Pet : MonoBehaviour
 				if (!component.startDestruction && !chaseItem && !returnHome && gameObject.transform.position.y < 3f && gameObject.transform.position.y > base.transform.position.y - 2f)
 				{
 					chaseItem = true;
+					target = gameObject;
 					break;
 				}
 			}
 			if (chaseItem)
 			{
-				Vector3 position = gameObject.transform.position;
+				Vector3 position = target.transform.position;
 				float maxDistanceDelta = speed * Time.deltaTime;
 				base.transform.position = Vector3.MoveTowards(base.transform.position, position, maxDistanceDelta);
 				if ((base.transform.position - position).magnitude < 0.2f)
 				{
-					gameObject.GetComponent<TappableObject>().Clicked();
+					target.GetComponent<TappableObject>().Clicked();
 					chaseItem = false;
 					returnHome = true;
 				}

@@ -14,7 +14,6 @@ public class EventManager : MonoBehaviour
 
     public EventSpawnData GetEvent()
     {
-        UnityEngine.Random.InitState(Time.frameCount);
         List<EventSpawnData> validEventSpawnData = ApplicationManager.instance.gameManager.locationManager.GetCurrentLocationEvents();
         EventSpawnData template = validEventSpawnData[UnityEngine.Random.Range(0, validEventSpawnData.Count)];
 

@@ -59,10 +59,10 @@ public class LightningStormAction : AbilityAction
         int chainTargetCount = 0;
         List<Creature> creatures = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
 
-        Random.InitState((int)Time.frameCount);
+        List<Creature> living = creatures.FindAll(c => c.creatureData.Health > 0);
         int randIndex = 0;
         {
-            Creature enemy = creatures[Random.Range(0, creatures.Count)];
+            Creature enemy = living.Count > 0 ? living[Random.Range(0, living.Count)] : creature;
             randIndex = enemy.creatureData.fightIndex;
             CharacterAnimator anim = enemy.GetComponent<CharacterAnimator>();
 

@@ -22,10 +22,11 @@ public class ShieldSlamAction : AbilityAction
             List<GameObject> creaturesAlive = ApplicationManager.instance.gameManager.creatureManager.creatures;
             foreach (GameObject g in creaturesAlive)
             {
-                if (creature.creatureData.Health > 0)
+                Creature target = g.GetComponent<Creature>();
+                if (target.creatureData.Health > 0)
                 {
                     CharacterModifier stun = new CharacterModifier();
-                    if (!creature.creatureData.isBoss)
+                    if (!target.creatureData.isBoss)
                     {
                         stun.type = CharacterStateModifierType.STUN;
                         stun.buff = CharacterStatus.Stunned;
@@ -39,7 +40,7 @@ public class ShieldSlamAction : AbilityAction
                         stun.preventsAction = false;
                     }
                     stun.behaviour = new TimedState(3f * (1 + 0.1f * character.characterData.abilityLevels[Ability.ShieldSlam]));
-                    creature.creatureData.AddStateModifier(stun);
+                    target.creatureData.AddStateModifier(stun);
                 }
             }
         }

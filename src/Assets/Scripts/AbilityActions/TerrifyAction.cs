@@ -22,7 +22,7 @@ public class TerrifyAction : AbilityAction
                 fortify.type = CharacterStateModifierType.BUFF;
                 fortify.buff = CharacterStatus.Terrified;
                 fortify.buffStat = AffixStat.incDefense;
-                fortify.buffAmt = -0.5f * (1 - 0.1f * character.characterData.abilityLevels[Ability.Terrify]);
+                fortify.buffAmt = -0.5f * (1 + 0.1f * character.characterData.abilityLevels[Ability.Terrify]);
                 fortify.behaviour = new TimedState(11);
                 fortify.preventsAction = false;
                 creature1.creatureData.AddStateModifier(fortify);

@@ -95,12 +95,12 @@ public class TapManager : MonoBehaviour
                     if (item.characterData.Health < item.characterData.TotalHealth)
                     {
                         SpawnParticle(healthParticlePrefab, item);
-                        item.AddHealth(healthDisplay + item.characterData.HealthPerTap);
+                        item.AddHealth(healthPerTap + item.characterData.HealthPerTap);
                     }
                     if (item.characterData.Mana < item.characterData.TotalMana)
                     {
                         SpawnParticle(manaParticlePrefab, item);
-                        item.AddMana(manaDisplay + item.characterData.ManaPerTap);
+                        item.AddMana(manaPerTap + item.characterData.ManaPerTap);
                     }
                     if (!ApplicationManager.instance.gameManager.locationManager.IsWalking)
                     {
@@ -127,7 +127,6 @@ public class TapManager : MonoBehaviour
         Vector3 pos = new Vector3();
         pos = Camera.main.ScreenToWorldPoint(Input.mousePosition) * 2;
 
-        Random.InitState(obj.GetInstanceID());
         pos += new Vector3(Random.value - 0.5f, Random.value - 0.5f);
 
         obj.transform.localPosition = pos;

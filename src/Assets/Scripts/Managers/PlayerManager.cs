@@ -147,7 +147,7 @@ public class PlayerManager : MonoBehaviour
         BackpackItemList = ApplicationManager.instance.gameManager.uiManager.BackpackPanel.transform.Find("ItemList");
 
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.LoadedPurchases,CheckPurchase);
-        ApplicationManager.instance.listenerManager.StartListening(ListenerName.OpenedModal, PauseAdventure);
+        ApplicationManager.instance.listenerManager.StartListening(ListenerName.OpenedModal, OpenedModal);
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.ClosedModal, ClosedModal);
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.ClickedCombatButton, InWilds);
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.ScreenTap, ScreenTap);

@@ -651,7 +651,6 @@ public class CharacterData
 
     public bool GetIsCrit()
     {
-        UnityEngine.Random.InitState(Time.frameCount);
         return UnityEngine.Random.value < this.CritChance;
     }
 

@@ -38,7 +38,7 @@ public class FightingState_CharacterChannel : TimedState
     {
 
         if (!ApplicationManager.instance.gameManager.playerManager.adventuring || character.characterData.Health <= 0 || character.resting ||
-            (character.currentAbility != null && character.characterData.Mana <= character.currentAbility.manaCost)) {
+            (character.currentAbility != null && character.characterData.Mana < character.currentAbility.manaCost)) {
             isComplete = true;
             
             return;

@@ -13,7 +13,6 @@ public class TappableObject : MonoBehaviour
 
     private void Start()
     {
-        Random.InitState(Time.frameCount);
     }
 
     private void Update()

@@ -9,7 +9,6 @@ public class FireArrowAction : AbilityAction {
     }
 
     void DoAction() {
-        UnityEngine.Random.InitState(Time.frameCount);
         if (creature.creatureData.Health > 0) {
             DamagingHit hit = character.characterData.GetWeaponStrike(true);
             hit.damage[ElementType.Fire] += hit.damage[ElementType.Physical] * (0.25f + 0.025f * character.characterData.abilityLevels[Ability.FireArrow]);

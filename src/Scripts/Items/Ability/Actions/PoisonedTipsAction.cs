@@ -21,7 +21,7 @@ public class PoisonedTipsAction : AbilityAction {
                 modifier.behaviour = new TimedState(3f);
                 modifier.preventsAction = false;
                 ally.characterData.AddStateModifier(modifier);
-                ally.AddBuffEffect(CharacterStatus.Haste, buffEffectPrefab, 3f);
+                ally.AddBuffEffect(CharacterStatus.PoisonedWeapons, buffEffectPrefab, 3f);
             }
         }
     }

@@ -10,7 +10,6 @@ public class RainOfArrowsAction : AbilityAction {
 
     public override void Init()
     {
-        UnityEngine.Random.InitState(Time.frameCount);
         float offsetX = UnityEngine.Random.value * 2f - 1f;
         float offsetY = UnityEngine.Random.value * 2f - 1f;
         this.transform.position = new Vector3(offsetX, 6.5f + offsetY, 0f);
