@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using TMPro;
@@ -198,6 +199,33 @@ public class PartySheetTests
         Boot.Click(G + "PromotionButtons/PromoteButton");
         Assert.Equal(new[] { first, second }, Boot.Game.playerManager.GetCharacters());
         Assert.Same(firstIcon, bar[0].sprite);
+        Boot.NoErrors();
+    }
+
+    // Tabs with their own images: removing a tab before the highlighted one leaves only the first highlighted, and a
+    // later tab, clicked, is highlighted at its new place.
+    [Fact]
+    public void RemovingATabLeavesOneHighlightAndTheLaterTabsAtTheirNewPlaces()
+    {
+        Boot.Start();
+        TabHighlight tabs = new GameObject("Tabs").AddComponent<TabHighlight>();
+        tabs.Tabs = new List<GameObject>();
+        tabs.TabRawImages = new List<RawImage>();
+        tabs.HighlightColor = Color.red;
+        tabs.DefaultColor = Color.white;
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject tab = new GameObject("Tab" + i, typeof(Button), typeof(RawImage));
+            tabs.Tabs.Add(tab);
+            tabs.TabRawImages.Add(tab.GetComponent<RawImage>());
+        }
+        Engine.Run(0.1f);
+        Assert.True(EventSystem.Click(tabs.Tabs[2]));
+        tabs.RemoveTab(0);
+        Assert.Equal(new[] { Color.red, Color.white }, tabs.TabRawImages.Select(image => image.color));
+        Assert.True(EventSystem.Click(tabs.Tabs[1]));
+        Assert.Equal(1, tabs.currentIndex);
+        Assert.Equal(new[] { Color.white, Color.red }, tabs.TabRawImages.Select(image => image.color));
         Boot.NoErrors();
     }
 

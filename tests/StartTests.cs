@@ -89,6 +89,39 @@ public class StartTests
         Boot.NoErrors();
     }
 
+    // A language file that can't be read is reported as missing: nothing empty is written in its place.
+    [Fact]
+    public void AnUnreadableLanguageFileIsReportedAndNotWritten()
+    {
+        string data = Boot.Start();
+        string dataPath = Application.dataPath;
+        Application.dataPath = data;
+        try
+        {
+            Boot.Click("Preload/Options/OptionsButton");
+            Boot.Set("Preload/Options/Panel/Language", "1");
+        }
+        finally
+        {
+            Application.dataPath = dataPath;
+        }
+        Assert.False(File.Exists(Path.Combine(data, "es.json")));
+        Assert.Equal(new[] { "Cannot find file!" }, Boot.Errors);
+    }
+
+    // The menu's fade, left on screen when it completes, calls back once.
+    [Fact]
+    public void AFadeLeftOnScreenCallsBackOnce()
+    {
+        Boot.Start();
+        FadeOnEvent fade = Boot.Find("Canvas/Fade").GetComponent<FadeOnEvent>();
+        fade.disableOnComplete = false;
+        int completed = 0;
+        fade.Trigger(() => completed++);
+        Engine.Run(2);
+        Assert.Equal(1, completed);
+    }
+
     [Fact]
     public void AudioOptionsAreSavedWhenThePanelClosesAndReadOnSignIn()
     {
@@ -97,17 +130,20 @@ public class StartTests
         Boot.Click("Preload/Options/OptionsButton");
         Boot.Set("Preload/Options/Panel/MusicVolume", "0.25");
         Boot.Set("Preload/Options/Panel/MuteSound", "on");
+        Boot.Set("Preload/Options/Panel/MuteAll", "on");
         Boot.Click("Preload/Options/Panel/CloseButton");
         Assert.Null(GameObject.Find("Preload/Options/Panel"));
         JObject options = (JObject)Boot.Record()["Options"];
         Assert.Equal(25, (int)options["volumeMusic"]);
         Assert.Equal(1, (int)options["muteSFX"]);
+        Assert.Equal(0, (int)options["muteMusic"]);
 
         Boot.Start(data);
         Assert.NotEqual(0.25f, Boot.App.audioManager.musicVolumeSlider.value);
         Boot.Click("Canvas/LoginPanel/DeviceLoginButton");
         Assert.Equal(0.25f, Boot.App.audioManager.musicVolumeSlider.value);
         Assert.True(Boot.App.audioManager.muteSFXToggle.isOn);
+        Assert.False(Boot.App.audioManager.muteMusicToggle.isOn);
     }
 
     [Fact]

@@ -247,6 +247,21 @@ public class VillageTests
         Boot.NoErrors();
     }
 
+    // A self-pressing button (AutoClick) destroyed before its event stops listening: a later build doesn't press it.
+    [Fact]
+    public void ADestroyedAutoClickIsNotPressedByItsEvent()
+    {
+        Boot.NewGame();
+        GameObject clicker = new GameObject("Clicker");
+        clicker.AddComponent<AutoClick>().fireEvent = ListenerName.BuiltStructure;
+        Engine.Run(0.1f);
+        Object.Destroy(clicker);
+        Engine.Run(0.1f);
+        BuildAlchemist();
+        Assert.DoesNotContain("AUTO CLICKING Clicker", Boot.Log);
+        Boot.NoErrors();
+    }
+
     [Fact]
     public void TheAutosaveSavesEveryHeroAndTheCatchUpTimeEverySixtySeconds()
     {

@@ -1,8 +1,28 @@
-// Stand-in for Unity's drawing assets and components (Sprite, Renderer, SpriteRenderer, TrailRenderer, ParticleSystemRenderer, Light, animator controllers): they keep their fields and draw nothing.
+// Stand-in for Unity's drawing assets and components (Sprite, Texture2D, Renderer, SpriteRenderer, TrailRenderer, ParticleSystemRenderer, Light, animator controllers): they keep their fields and draw nothing.
 namespace UnityEngine
 {
-    public class Sprite : Object
+    public sealed class Sprite : Object
     {
+        Sprite()
+        {
+        }
+
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+    }
+
+    public class Texture2D : Object
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int width { get; }
+        public int height { get; }
     }
 
     public class RuntimeAnimatorController : Object

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -34,5 +34,9 @@ namespace UnityEngine
         public byte[] bytes { get; }
         public string error { get; }
         public string text => new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
+
+        public void Dispose()
+        {
+        }
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 // and the map generation run. Missing art is one blank sprite.
 public static partial class GameContent
 {
-    public static readonly Sprite Blank = new Sprite { name = "Blank" };
+    public static readonly Sprite Blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
     public static List<ClassCharacter> Classes;
     public static List<AbilityData> Abilities;
     public static List<ItemData> Items;
@@ -21,6 +21,7 @@ public static partial class GameContent
     public static void Build(GameObject campPrefab, GameObject buildingPrefab, GameObject purchasePrefab, GameObject cottagePurchasePrefab, GameObject panelPrefab)
     {
         camp = campPrefab;
+        Blank.name = "Blank";
 
         // One class per CharacterClass, in its order: class i fights with WeaponType i + 1 (PlayerManager.AddNewCharacter).
         Classes = new List<ClassCharacter>

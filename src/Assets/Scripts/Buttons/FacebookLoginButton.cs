@@ -55,6 +55,16 @@ public class FacebookLoginButton : MonoBehaviour
 
         }
 
+        else if (!string.IsNullOrEmpty(result.Error))
+
+        {
+
+            ApplicationManager.instance.listenerManager.TriggerEvent(ListenerName.LoginFailure, null);
+
+            Debug.Log("Facebook login failed: " + result.Error);
+
+        }
+
         else
 
         {

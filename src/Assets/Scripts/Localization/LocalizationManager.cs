@@ -41,8 +41,12 @@ public class LocalizationManager : MonoBehaviour
 			dataAsJson = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
 			WWW fileData = new WWW(dataAsJson);
 			while (!fileData.isDone) ;
-			File.WriteAllBytes(Path.Combine(Application.persistentDataPath, 
-				fileName), fileData.bytes);
+			if (string.IsNullOrEmpty(fileData.error))
+			{
+				File.WriteAllBytes(Path.Combine(Application.persistentDataPath, 
+					fileName), fileData.bytes);
+			}
+			fileData.Dispose();
 		}
 		
 		if (File.Exists(Path.Combine(Application.persistentDataPath, fileName)))

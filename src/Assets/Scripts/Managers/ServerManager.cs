@@ -130,6 +130,7 @@ public class ServerManager : MonoBehaviour
     private void GsServiceHandler(bool available)
     {
         if (!available) {
+            isConnected = false;
             ApplicationManager.instance.gameManager.uiManager.ShowError("Server Connection Lost!");
         }
         else {
@@ -1278,8 +1279,8 @@ public class ServerManager : MonoBehaviour
         request.SetEventAttribute("volumeMusic", (int)(ApplicationManager.instance.audioManager.musicVolumeSlider.value * 100));
         request.SetEventAttribute("volumeSFX", (int)(ApplicationManager.instance.audioManager.sfxVolumeSlider.value * 100));
         request.SetEventAttribute("muteMaster", boolToInt(ApplicationManager.instance.audioManager.muteMaster));
-        request.SetEventAttribute("muteMusic", boolToInt(ApplicationManager.instance.audioManager.muteMusic));
-        request.SetEventAttribute("muteSFX", boolToInt(ApplicationManager.instance.audioManager.muteSFX));
+        request.SetEventAttribute("muteMusic", boolToInt(ApplicationManager.instance.audioManager.muteMusicToggle.isOn));
+        request.SetEventAttribute("muteSFX", boolToInt(ApplicationManager.instance.audioManager.muteSFXToggle.isOn));
         request.Send((response) =>
         {
             if (response.HasErrors)

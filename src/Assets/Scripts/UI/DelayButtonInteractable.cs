@@ -17,7 +17,7 @@ public class DelayButtonInteractable : MonoBehaviour
     private void OnEnable()
     {
         btn = GetComponent<Button>();
-        btn.interactable = false;
+        btn.interactable = delay <= 0;
         timer = 0;
     }
 

@@ -65,6 +65,7 @@ public class FadeOnEvent : MonoBehaviour
                         }
                         else
                         {
+                                living = true;
                                 if (doOnComplete != null)
                                 {
                                     doOnComplete();

@@ -38,5 +38,6 @@ public class FireEventOnEvent : MonoBehaviour
     void Triggered()
     {
         triggered = true;
+        timer = 0;
     }
 }

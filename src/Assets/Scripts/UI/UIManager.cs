@@ -594,13 +594,13 @@ public class UIManager : MonoBehaviour
             go.transform.localPosition = new Vector3(0, 0, 0);
             SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
             sr.sprite = numberSprite;
+            go.GetComponent<SpriteRenderer>().color = GetColorForElement(hit.primaryElement);
             CharacterAnimator cA = go.GetComponent<CharacterAnimator>();
             if (hit.isCrit)
             {
                 go.transform.localScale = new Vector3(go.transform.localScale.x * 1.5f, go.transform.localScale.y * 1.5f, go.transform.localScale.z * 1.5f);
                 go.GetComponent<SpriteRenderer>().color = Color.red;
             }
-            go.GetComponent<SpriteRenderer>().color = GetColorForElement(hit.primaryElement);
             cA.SetPosition(new Vector3(pos.x, pos.y, 0) + new Vector3(digitFactor * spacingMod * go.transform.localScale.x, 0, 0));
             cA.BeginAnimation(1.0f);
 
@@ -721,7 +721,7 @@ public class UIManager : MonoBehaviour
         {
             fNum = (float)num / 1000f;
             abbrv = "k";
-            if (num > 1000000)
+            if (num >= 1000000)
             {
                 fNum = (float)num / 1000000f;
                 abbrv = "m";

@@ -11,7 +11,7 @@ public class PlatformEnablePanel : MonoBehaviour {
     // Start is called before the first frame update
     void Start() {
         gameObject.SetActive(defaultEnabled);
-        if (platform == RuntimePlatform.Android) {
+        if (Application.platform == platform) {
             gameObject.SetActive(shouldEnableOnPlatform);
         }
     }

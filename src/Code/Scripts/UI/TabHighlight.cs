@@ -24,12 +24,11 @@ public class TabHighlight : MonoBehaviour {
         if (Tabs.Count > 0) {
             if (BorderHighlightPrefab != null && borderHighlight == null) {
                 borderHighlight = Instantiate(BorderHighlightPrefab);
-                borderHighlight.transform.SetParent(Tabs[0].transform, false);
+                borderHighlight.transform.SetParent(Tabs[DefaultTabIndex].transform, false);
             }
             int i = 0;
             foreach (GameObject tab in Tabs) {
                 Button btn = tab.GetComponent<Button>();
-                int curr = i; //Needed because of scope for variables used in lambda functions
                 if (UseImage) {
                     btn.targetGraphic.color = DefaultColor;
                 }
@@ -38,7 +37,7 @@ public class TabHighlight : MonoBehaviour {
                 }
                 if (btn.gameObject.tag != "listening") {
                     btn.gameObject.tag = "listening";
-                    btn.onClick.AddListener(() => TabClicked(btn, curr));
+                    btn.onClick.AddListener(() => TabClicked(btn, Tabs.IndexOf(tab)));
                 }
                 i++;
             }
@@ -51,6 +50,7 @@ public class TabHighlight : MonoBehaviour {
                 }
                 Tabs[DefaultTabIndex].GetComponent<Button>().targetGraphic.color = HighlightColor;
             }
+            currentIndex = DefaultTabIndex;
         }
     }
     public void SetActiveTab(int index) {
@@ -71,8 +71,7 @@ public class TabHighlight : MonoBehaviour {
 
     public void AddTab(GameObject tab) {
         Button btn = tab.GetComponent<Button>();
-        int curr = Tabs.Count;
-        btn.onClick.AddListener(() => TabClicked(btn, curr));
+        btn.onClick.AddListener(() => TabClicked(btn, Tabs.IndexOf(tab)));
         btn.gameObject.tag = "listening";
         Tabs.Add(tab);
         ClearTabColors();
@@ -85,7 +84,11 @@ public class TabHighlight : MonoBehaviour {
     public void RemoveTab(int index) {
         if (Tabs.Count > index) {
             Tabs.RemoveAt(index);
+            if (!UseImage) {
+                TabRawImages.RemoveAt(index);
+            }
             if (Tabs.Count > 0) {
+                ClearTabColors();
                 SetActiveTab(0);
             }
         }

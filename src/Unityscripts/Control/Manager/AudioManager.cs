@@ -55,7 +55,7 @@ public class AudioManager : MonoBehaviour
 
     public void Start() {
         MusicPlayer.loop = false;
-        muteMasterToggle.isOn = true;   //Hacky. If Start() is called after mute toggles and 
+        muteMasterToggle.isOn = MasterMuteDefault;   //Hacky. If Start() is called after mute toggles and 
         muteMusicToggle.isOn = MusicMuteDefault; //Isn't the last Init function, it will cause the default
         muteSFXToggle.isOn = SFXMuteDefault; //Volume Settings to be overriden.
         musicVolumeSlider.value = MusicVolumeDefault;

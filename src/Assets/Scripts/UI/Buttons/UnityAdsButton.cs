@@ -36,6 +36,11 @@ public class UnityAdsButton : MonoBehaviour
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.LoadedPurchases, CheckPurchase);
     }
 
+    private void OnDestroy()
+    {
+        ApplicationManager.instance.listenerManager.StopListening(ListenerName.LoadedPurchases, CheckPurchase);
+    }
+
     private void CheckPurchase()
     {
         if (ApplicationManager.instance.gameManager.iaPurchasingManager.PlayerOwnedPurchases.Contains(IAPurchasingManager.ad_removal))

@@ -21,6 +21,11 @@ public class AutoClick : MonoBehaviour
         ApplicationManager.instance.listenerManager.StartListening(fireEvent, Click); 
     }
 
+    void OnDestroy()
+    {
+        ApplicationManager.instance.listenerManager.StopListening(fireEvent, Click);
+    }
+
     public void Disable()
     {
         shouldCountTimer = false; 
