@@ -152,12 +152,14 @@ public class MapTests
         Go(127);
         Assert.True(map.isFort(127));
         Assert.True(map.MapObjects.ContainsKey(127));  // the fort's task marker
+        map.AddObjectToMapTile(127, progress.TaskMarkerPrefab);  // set again on the shown tile, as LoadCompletedTasks does
         Finish();
         Boot.Click(Game + "ZoneComplete/ContinueButton");
         Assert.Equal(1, Boot.Game.keyManager.numKeys);
         Assert.Equal(1, (int)Boot.Record()["NumKeys"]);
         Assert.Contains("Act1Fort1", progress.CompletedTasks);
         Assert.False(map.MapObjects.ContainsKey(127));
+        Assert.Null(Tile(127).transform.Find("TaskMarker(Clone)"));
         Assert.Equal("x 1", Boot.Game.keyManager.keyCountText.text);
 
         Go(progress.CampNameToLocation["Act1Fort2"]);
@@ -247,6 +249,8 @@ public class MapTests
 
         Assert.Equal(new[] { 0 }, route.GetRetreatOptions());
         map.Reset(9);
+        Assert.Equal(10, map.currentLevel);
+        map.Reset();  // a later reset keeps the chosen start
         Assert.Equal(10, map.currentLevel);
         Assert.Equal(new[] { 0, 9 }, route.GetRetreatOptions());
         map.Reset(34);

@@ -162,6 +162,30 @@ public class QuestTests
     }
 
     [Fact]
+    public void EachKillTaskCountsItsCreatureAndKillsAfterTheLastCountForNone()
+    {
+        Boot.NewGame();
+        ProgressManager progress = Boot.Game.progressManager;
+        ListenerManager events = Boot.App.listenerManager;
+        foreach (string creature in progress.CreatureNames.ToList())
+        {
+            NPCTask task = progress.BuildKillCreatureTask();
+            Assert.Equal("Kill " + creature, task.taskName);
+            task.GetDialog().GetStatement().Complete(0);  // "I'm on it."
+            for (int i = 0; i < 25; i++)
+            {
+                events.TriggerEvent(ListenerName.KilledCreature, creature);
+            }
+            task.GetDialog().GetStatement().Complete(0);  // "Yes, I've killed them."
+            Assert.True(task.isComplete);
+        }
+        events.TriggerEvent(ListenerName.KilledCreature, progress.CreatureNames[0]);
+        Engine.Run(0.5f);
+        Assert.Contains("Kill " + progress.CreatureNames.Last(), Boot.Record()["CompletedTasks"].Select(t => (string)t));
+        Boot.NoErrors();
+    }
+
+    [Fact]
     public void AFullPartyAndAFullyEquippedHeroAreEarnedSavedAndLoadedAgain()
     {
         string data = Boot.NewGame();

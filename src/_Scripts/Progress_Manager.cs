@@ -112,6 +112,7 @@ public class ProgressManager : MonoBehaviour {
 			
 			newKillTasks.Shuffle();
 			CreatureNames.AddRange(newKillTasks);
+			foreach(string creatureName in newKillTasks) { TaskKeysToNames[GetKillTaskName(creatureName)] = GetKillTaskName(creatureName); }
 			
 			for(int i = 0; i < 3; i++) {
 				
@@ -504,6 +505,7 @@ public class ProgressManager : MonoBehaviour {
 		statement2.doOnComplete = () => {
 			
 			currentCreatureKills = 0; 
+			ApplicationManager.instance.listenerManager.StopListening(ListenerName.KilledCreature, CreatureKill);
 			
 			if(killCreatureIndex < CreatureNames.Count) {
 				

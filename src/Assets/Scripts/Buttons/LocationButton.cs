@@ -171,6 +171,12 @@ public class LocationButton : MonoBehaviour
 
 
 
+        Destroy(temp.baseLocationData);
+
+        Destroy(temp);
+
+
+
         data.hasEvent = true;
 
     }

@@ -56,8 +56,6 @@ public class MineStoneButton : MonoBehaviour
 
         {
 
-            Random.InitState(Time.frameCount);
-
             if (Random.value < .01)
 
             {

@@ -19,6 +19,6 @@ public class Character_Retreat : MonoBehaviour
 
 	public void Update()
 	{
-		this.transform.localPosition += this.moveVector * this.direction;
+		this.transform.localPosition += this.moveVector * this.direction * Time.deltaTime;
 	}
 }

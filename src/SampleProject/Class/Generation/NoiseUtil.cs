@@ -61,7 +61,7 @@ public class NoiseUtil
 
                 if (noiseHeight > maxNoiseHeight)
                     maxNoiseHeight = noiseHeight;
-                else if (noiseHeight < minNoiseHeight)
+                if (noiseHeight < minNoiseHeight)
                     minNoiseHeight = noiseHeight; 
 
                 noiseMap[x, y] = noiseHeight; 

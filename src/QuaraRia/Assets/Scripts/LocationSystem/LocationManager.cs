@@ -184,7 +184,7 @@ public class LocationManager : MonoBehaviour
                 int colIndex = startLoc * NumColumns;
                 currentLocationIndex = colIndex + startLocLocation;
             }
-            chosenStartLoc = startLoc;
+            chosenStartLoc = startLoc + 1;
             offset = new Vector2(0.0f, startLoc);
             // set the offset
             
@@ -414,6 +414,12 @@ public class LocationManager : MonoBehaviour
                 GameObject go = TerrainButtonWrapper.GetChild(NumRows*NumColumns+i).gameObject;
                 int removeInd = go.GetComponent<LocationButton>().locationIndex;
                 Destroy(go);
+                if(LocationTiles.ContainsKey(removeInd) && LocationTiles[removeInd] == go)
+                {
+                    LocationTiles.Remove(removeInd);
+                    Locations.Remove(removeInd);
+                    MapHeights.Remove(removeInd);
+                }
             }
         }
     }
@@ -827,6 +833,7 @@ public class LocationManager : MonoBehaviour
             if(LocationTiles[locationIndex] != null){
                 GameObject newObj = GameObject.Instantiate(obj);
                 newObj.transform.SetParent(LocationTiles[locationIndex].transform, false);
+                MapObjectInstances.Add(locationIndex, newObj);
             }
         }
     }
