@@ -11,10 +11,6 @@ public class TappableObject : MonoBehaviour
 
     public GameObject itemExplosionPrefab;
 
-    private void Start()
-    {
-    }
-
     private void Update()
     {
         if (startDestruction)
