@@ -7,22 +7,14 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Texture2D : Object
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
-
-        public int width { get; }
-        public int height { get; }
     }
 
     public class RuntimeAnimatorController : Object

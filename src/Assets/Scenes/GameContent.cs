@@ -18,10 +18,14 @@ public static partial class GameContent
     // The object a fort, castle or trade post tile shows (an Image the location's detail sprite goes on).
     static GameObject camp;
 
+    static GameContent()
+    {
+        Blank.name = "Blank";
+    }
+
     public static void Build(GameObject campPrefab, GameObject buildingPrefab, GameObject purchasePrefab, GameObject cottagePurchasePrefab, GameObject panelPrefab)
     {
         camp = campPrefab;
-        Blank.name = "Blank";
 
         // One class per CharacterClass, in its order: class i fights with WeaponType i + 1 (PlayerManager.AddNewCharacter).
         Classes = new List<ClassCharacter>

@@ -142,7 +142,8 @@ public class CharacterData
         equippedItems = new List<ItemData>();
 
         talents = new Dictionary<Talent, int>();
-        for (int i = 0; i < Enum.GetValues(typeof(Talent)).GetLength(0); i++)
+        int totTalents = Enum.GetValues(typeof(Talent)).GetLength(0);
+        for (int i = 0; i < totTalents; i++)
         {
             talents[(Talent)i] = i < data.talentLevels.Length ? data.talentLevels[i] : 0;
         }
@@ -154,13 +155,14 @@ public class CharacterData
         }
 
         abilityLevels = new Dictionary<Ability, int>();
-        for (int i = 0; i < Enum.GetValues(typeof(Ability)).GetLength(0); i++)
+        int totAbilities = Enum.GetValues(typeof(Ability)).GetLength(0);
+        for (int i = 0; i < totAbilities; i++)
         {
             abilityLevels[(Ability)i] = i < data.abilityLevels.Length ? data.abilityLevels[i] : 0;
         }
 
         abilityExperience = new Dictionary<Ability, int>();
-        for (int i = 0; i < Enum.GetValues(typeof(Ability)).GetLength(0); i++)
+        for (int i = 0; i < totAbilities; i++)
         {
             abilityExperience[(Ability)i] = i < data.abilityExperience.Length ? data.abilityExperience[i] : 0;
         }
