@@ -488,7 +488,7 @@ namespace GameSparks
             return slot >= 0 && slot < VillageSlots ? slot : throw Error("INVALID SLOT " + slot);
         }
 
-        // Charges nothing: the client charges the price itself (gamesparks.md 2.4).
+        // Charges nothing: the client charges the price itself.
         private static JObject ConstructBuilding(Player p, JObject r)
         {
             int slot = Slot(r);

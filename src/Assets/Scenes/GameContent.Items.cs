@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The item jobs' content: a third prefix and suffix (ItemManager.AddPropertyToItem fills up to three of each) and the
+// The item screens' content: a third prefix and suffix (ItemManager.AddPropertyToItem fills up to three of each) and the
 // prices of the quality and property buttons: (Prices + PricesPerLevel·level)·exponent^level, at the level each button asks.
 public static partial class GameContent
 {

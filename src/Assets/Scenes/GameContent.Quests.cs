@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-// The Maester's resource task (offered after the wood task) and the two achievements the code checks (J51, J53).
+// The Maester's resource task (offered after the wood task) and the two achievements the code checks.
 public static partial class GameContent
 {
     public static List<ResourceCollectionTaskData> ResourceTasks;

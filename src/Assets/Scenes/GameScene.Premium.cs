@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-// In-app purchases (J55), the idle reward's buttons (J56), rewarded ads with their buff icons (J57), the permanent ad
-// milestones' panel (J58) and the time warp (J59).
+// In-app purchases, the idle reward's buttons, rewarded ads with their buff icons, the permanent ad
+// milestones' panel and the time warp.
 public static partial class GameScene
 {
     const string Bundle = "bundle_premium";

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The Maester (his NPC button and task dialogue), the tutorial's later steps, the tip panel and the achievements (J51–J54).
+// The Maester (his NPC button and task dialogue), the tutorial's later steps, the tip panel and the achievements.
 public static partial class GameScene
 {
     static void Quests(GameObject game, UIManager ui, ProgressManager progress)

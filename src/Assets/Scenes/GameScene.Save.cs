@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Prestige (J60) and deleting the save (J61) in panels the options toggle (PrestigeButton reads the highest level when first
-// shown; DeleteSaveButton hides its confirmation), and the local save file (J62): SaveManager on the game root, its dropdown,
+// Prestige and deleting the save in panels the options toggle (PrestigeButton reads the highest level when first
+// shown; DeleteSaveButton hides its confirmation), and the local save file: SaveManager on the game root, its dropdown,
 // and its read and clear buttons.
 public static partial class GameScene
 {

@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The village and economy (J42-J50): the Alchemist's purchase entry and panel (potions, research, demolition), the potion
+// The village and economy: the Alchemist's purchase entry and panel (potions, research, demolition), the potion
 // and time buttons it opens on the HUD, a server timer, the mine stone, the merchant and the resource cheat.
 public static partial class GameScene
 {
@@ -55,7 +55,7 @@ public static partial class GameScene
         owner.cottageText = Text(owner.transform, "Text");
         owner.buildingReference = cottage.panelPrefab.GetComponent<BuildingReference>();
 
-        // A server timer started by its button (J46).
+        // A server timer started by its button.
         ServerTimer timer = Add<ServerTimer>(g, "Village/Timer");
         timer.timerKey = "VillageTimer";
         timer.totalTime = 60;
