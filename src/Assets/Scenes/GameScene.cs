@@ -137,7 +137,7 @@ public static partial class GameScene
         slotButton.AddComponent<VillageSlotButton>();
 
         Map(g, lm, route, ui, progress);
-        Map2(g, lm, route, ui);
+        MapButtons(g, lm, route, ui);
 
         ui.PartyPanel = At(g, "PartyPanel").transform;
         ui.CharacterPortraitTabs = Add<TabHighlight>(g, "PartyPortraits");

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 // portal: an upgradable PortalManager listing a waypoint (TravelButton) per 10 levels.
 public static partial class GameScene
 {
-    static void Map2(Transform g, LocationManager lm, RouteManager route, UIManager ui)
+    static void MapButtons(Transform g, LocationManager lm, RouteManager route, UIManager ui)
     {
         Transform map = lm.TerrainButtonWrapper.parent;
         TogglePanelButton mapButton = ui.MapButton.gameObject.AddComponent<TogglePanelButton>();
