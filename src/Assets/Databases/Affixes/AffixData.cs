@@ -13,11 +13,11 @@ public class AffixData : ScriptableObject
 
 	public int itemTier;
 
-	public void init(int _tier, int savedValue = -1, int savedMinValue = -1)
+	public void init(int _tier, int savedMaxValue = -1, int savedMinValue = -1)
 	{
 		itemTier = _tier;
 		affixStat = statData.affixStat;
-		if (savedValue == -1)
+		if (savedMaxValue == -1)
 		{
 			rolledMinValue = statData.GetLowRoll(itemTier);
 			rolledMaxValue = statData.GetHighRoll(itemTier);
@@ -25,7 +25,7 @@ public class AffixData : ScriptableObject
 		else
 		{
 			rolledMinValue = savedMinValue;
-			rolledMaxValue = savedValue;
+			rolledMaxValue = savedMaxValue;
 		}
 	}
 

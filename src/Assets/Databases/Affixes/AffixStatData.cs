@@ -33,21 +33,21 @@ public class AffixStatData : ScriptableObject
 
 	public int GetLowRoll(int itemTier)
 	{
-		int num = Random.Range(lowRangeMin, lowRangeMax + 1);
+		int roll = Random.Range(lowRangeMin, lowRangeMax + 1);
 		if (scaleWithItemTier)
 		{
-			num *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);
+			roll *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);
 		}
-		return num;
+		return roll;
 	}
 
 	public int GetHighRoll(int itemTier)
 	{
-		int num = Random.Range(highRangeMin, highRangeMax + 1);
+		int roll = Random.Range(highRangeMin, highRangeMax + 1);
 		if (scaleWithItemTier)
 		{
-			num *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);
+			roll *= (int)(Mathf.Pow(itemTier, tierExponent) * tierMultiplier);
 		}
-		return num;
+		return roll;
 	}
 }
