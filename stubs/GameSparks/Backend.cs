@@ -30,7 +30,7 @@ namespace GameSparks
         {
             public string Id;
             public string DisplayName;
-            public Dictionary<string, int> Currency = Codes.ToDictionary(c => c, c => 0);
+            public Dictionary<string, int> Currency = CurrencyCodes.ToDictionary(c => c, c => 0);
             public bool GotStarterCurrency;
             public int HighestLevelReached;
             public int? CurrentZone;
@@ -62,11 +62,11 @@ namespace GameSparks
             public double Clock;  // the server time of the last save, so that a restart never goes back in time
         }
 
-        private static readonly string[] Codes = { "GD", "FD", "WD", "OR", "GM", "CR" };  // ServerManager.cs:43-48
-        private const int VillageSlots = 9;  // BuildingManager.NUM_BUILDINGS, BuildingManager.cs:10
-        private const int ContainerSize = 20;  // mule and warehouse hold 20 items, PlayerManager.AddItemToMule/AddItemToWarehouse, PlayerManager.cs:517-566
-        private const int Cottage = 1;  // FinalizeCharacterButton.cs:47 builds the Cottage as BuildingType 1
-        // Progress_Manager.cs:259 promises "enough spare [wood] to build your first cottage"; the Cottage price lives in the content (BuildingData), which must ask no more.
+        private static readonly string[] CurrencyCodes = { "GD", "FD", "WD", "OR", "GM", "CR" };  // ServerManager.ServerResourceCodes
+        private const int VillageSlots = 9;  // BuildingManager.NUM_BUILDINGS
+        private const int ContainerSize = 20;  // mule and warehouse hold 20 items, PlayerManager.AddItemToMule/AddItemToWarehouse
+        private const int Cottage = 1;  // FinalizeCharacterButton builds the Cottage as BuildingType 1
+        // ProgressManager.BuildMaesterCottageTask promises "enough spare [wood] to build your first cottage"; the Cottage price lives in the content (BuildingData), which must ask no more.
         public const int StarterWood = 100;
         private static readonly string[] CharacterArrays = { "attributeLevels", "talentLevels", "abilityLevels", "abilityExperience", "cottageLevels" };
         private static readonly JsonSerializerSettings Json = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace, Formatting = Formatting.Indented };
@@ -169,7 +169,7 @@ namespace GameSparks
 
         private static int Int(JObject r, string key) => (int?)r[key] ?? 0;
 
-        // Array attributes arrive as JsonUtility strings {"array":[...]} (JsonHelper.cs:12-17) and are kept unwrapped.
+        // Array attributes arrive as JsonUtility strings {"array":[...]} (JsonHelper.arrayToJson) and are kept unwrapped.
         private static JArray Arr(JObject r, string key) => r[key] == null ? new JArray() : (JArray)JObject.Parse((string)r[key])["array"] ?? new JArray();
 
         private static string Hash(string password) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(password ?? "")));
@@ -179,11 +179,11 @@ namespace GameSparks
             switch (requestClass)
             {
                 case ".DeviceAuthenticationRequest":
-                    return Find(store.Devices, Str(r, "deviceId"), Str(r, "displayName"));
+                    return FindOrAddPlayer(store.Devices, Str(r, "deviceId"), Str(r, "displayName"));
                 case ".FacebookConnectRequest":
-                    return Find(store.FacebookTokens, Str(r, "accessToken"), "");
+                    return FindOrAddPlayer(store.FacebookTokens, Str(r, "accessToken"), "");
                 case ".GooglePlusConnectRequest":
-                    return Find(store.GoogleCodes, Str(r, "code"), "");
+                    return FindOrAddPlayer(store.GoogleCodes, Str(r, "code"), "");
                 case ".RegistrationRequest":
                     if (Str(r, "userName") == "" || store.Users.ContainsKey(Str(r, "userName")))
                     {
@@ -203,7 +203,7 @@ namespace GameSparks
             }
         }
 
-        private static string Find(Dictionary<string, string> index, string key, string displayName)
+        private static string FindOrAddPlayer(Dictionary<string, string> index, string key, string displayName)
         {
             if (key == "")
             {
@@ -273,7 +273,7 @@ namespace GameSparks
             return null;
         }
 
-        // isPrestige 1 (PrestigeButton): the reward is highestLevelReached / 10 Gems, as PrestigeButton.cs:26 shows; Gems, purchases, privacy consent,
+        // isPrestige 1 (PrestigeButton): the reward is highestLevelReached / 10 Gems, as PrestigeButton shows; Gems, purchases, privacy consent,
         // options, ads and achievements stay, the rest starts over. isPrestige 0 (DeleteSaveButton): all but purchases and privacy consent starts over.
         private static JObject ResetPlayer(Player p, JObject r)
         {
@@ -290,7 +290,7 @@ namespace GameSparks
             return null;
         }
 
-        // CurrentZone and Potions are left out until saved: the client then keeps its own defaults (ServerManager.cs:30, PotionManager).
+        // CurrentZone and Potions are left out until saved: the client then keeps its own defaults (ServerManager.currentZoneIndex, PotionManager).
         private static JObject GetStartupPlayerSaveData(Player p, JObject r)
         {
             var counts = new int[p.BuildingLocations.Max() + 1];
@@ -325,11 +325,11 @@ namespace GameSparks
             return data;
         }
 
-        private static JArray CurrencyList(Player p) => new JArray(Codes.Select(c => new JObject { ["code"] = c, ["amt"] = p.Currency[c] }));
+        private static JArray CurrencyList(Player p) => new JArray(CurrencyCodes.Select(c => new JObject { ["code"] = c, ["amt"] = p.Currency[c] }));
 
         private static JArray ServerTimers(Player p) => new JArray(p.Timers.Select(t => new JObject { ["timerKey"] = t.Key, ["duration"] = t.Value.Duration, ["secondsSince"] = Now() - t.Value.Start }));
 
-        // The last three ads, most recent first, as whole seconds since (AdManager.SetAdsWatched, AdManager.cs:64-158).
+        // The last three ads, most recent first, as whole seconds since (AdManager.SetAdsWatched).
         private static JObject AdsWatched(Player p) => new JObject { ["AdWatchTimes"] = new JArray(p.AdWatchTimes.Select(t => (int)(Now() - t))), ["TotalWatched"] = p.TotalWatched };
 
         // A new character when characterId is empty; an unknown id (a save that raced a dismissal or reset) is an error rather than a ghost character.
@@ -352,7 +352,7 @@ namespace GameSparks
             return new JObject { ["character"] = character };
         }
 
-        // The client has already removed the character and its cottage (Character.cs:968-981); its equipped items go with it.
+        // The client has already removed the character and its cottage (Character.Dismiss); its equipped items go with it.
         private static JObject DismissCharacter(Player p, JObject r)
         {
             string id = Str(r, "characterId");
@@ -434,7 +434,7 @@ namespace GameSparks
             return null;
         }
 
-        // Three request shapes (ServerManager.cs:685-805). The new instance has no affixList until the client's SaveItemAffixes rolls one.
+        // Three request shapes (ServerManager.CraftItem through DropStarterWeapon). The new instance has no affixList until the client's SaveItemAffixes rolls one.
         private static JObject DropItem(Player p, JObject r)
         {
             string characterId = Str(r, "characterId");
@@ -453,21 +453,21 @@ namespace GameSparks
             }
             else
             {
-                // A full mule gets nothing: the client would drop the item from view (PlayerManager.cs:519).
+                // A full mule gets nothing: the client would drop the item from view (PlayerManager.AddItemToMule).
                 if (p.Items.Values.Count(i => (string)i["place"] == "mule") >= ContainerSize)
                 {
                     return null;
                 }
                 if (r["itemTier"] != null)
                 {
-                    // Craft: the tier asked for (CraftTier.value + 1, ItemManager.cs:494-522) in the slot asked for, quality 1 (the crafting price depends on the tier only, ItemManager.GetCraftingPrice).
+                    // Craft: the tier asked for (CraftTier.value + 1, ItemManager.CraftItem) in the slot asked for, quality 1 (the crafting price depends on the tier only, ItemManager.GetCraftingPrice).
                     item["itemId"] = $"T{Math.Clamp(Int(r, "itemTier"), 1, 4)}Q1Item";
                     item["itemSlot"] = Int(r, "itemSlot");
                 }
                 else
                 {
-                    // Loot: tier = the zone level's act + 1 (LocationManager.GetActByLevel, LocationManager.cs:136-148; TieredItems has tiers 1-4, ItemManager.cs:66-69),
-                    // quality = 1 + party luck (PlayerManager.GetPartyLuck, PlayerManager.cs:616-625: 2 under a blood moon); the client picks slot and base.
+                    // Loot: tier = the zone level's act + 1 (LocationManager.GetActByLevel; ItemManager.TieredItems has tiers 1-4),
+                    // quality = 1 + party luck (PlayerManager.GetPartyLuck: 2 under a blood moon); the client picks slot and base.
                     item["itemId"] = $"T{Math.Clamp(Int(r, "dropLevel") % 120 / 30 + 1, 1, 4)}Q{Math.Clamp(1 + Int(r, "luck"), 1, 99)}Item";
                 }
                 item["place"] = "mule";
@@ -544,7 +544,7 @@ namespace GameSparks
             return null;
         }
 
-        // One timestamp per real ad (amount 1, UnityAdsButton.cs:97); a paid bonus (amount N) only adds to the total.
+        // One timestamp per real ad (amount 1, UnityAdsButton.HandleShowResult); a paid bonus (amount N) only adds to the total.
         private static JObject SaveWatchedAds(Player p, JObject r)
         {
             int amount = Int(r, "amount");
