@@ -67,7 +67,7 @@ public class SaveManager : MonoBehaviour {
         PartySaveData partySD = new PartySaveData();
         List<CharacterSaveData> characterSaveDatas = new List<CharacterSaveData>();
         foreach (Character character in ApplicationManager.instance.gameManager.playerManager.GetCharacters()) {
-            partySD.characters.Add((CharacterSaveData)character.characterData.GetSaveData());
+            partySD.characters.Add(character.characterData.GetSaveData());
         }
         partySD.inventory.Items = GetListOfItemSaveData(ApplicationManager.instance.gameManager.playerManager.InventoryItems);
         partySD.SaveTime = System.DateTime.Now;

@@ -159,9 +159,9 @@ public class LocationManager : MonoBehaviour
 
         if(startLoc == -1){
             if(chosenStartLoc>0){
-                //get col by starting loc then set it
-                int colIndex = (chosenStartLoc -1) * NumColumns;
-                currentLocationIndex = colIndex + startLocLocation;
+                //get row by starting loc then set it
+                int rowStartIndex = (chosenStartLoc -1) * NumColumns;
+                currentLocationIndex = rowStartIndex + startLocLocation;
                 offset = new Vector2(0.0f, chosenStartLoc);
             }else{
                 if(highestLevelReached > normalTimeHighestLvl){
@@ -181,8 +181,8 @@ public class LocationManager : MonoBehaviour
             if(zoneIndex > -1){
                 currentLocationIndex = zoneIndex;
             }else{
-                int colIndex = startLoc * NumColumns;
-                currentLocationIndex = colIndex + startLocLocation;
+                int rowStartIndex = startLoc * NumColumns;
+                currentLocationIndex = rowStartIndex + startLocLocation;
             }
             chosenStartLoc = startLoc + 1;
             offset = new Vector2(0.0f, startLoc);
@@ -469,13 +469,13 @@ public class LocationManager : MonoBehaviour
         }
         
         List<float[,]> eventMaps = new List<float[,]>();
-        int i = 1000;
+        int seedOffset = 1000;
         //set event positions
         foreach(LocationData data in EventLocationData)
         {
             NoiseData nData = data.baseLocationData.noiseData;
-            eventMaps.Add(NoiseUtil.GenerateNoiseMap(NumColumns,1,baseSeed + i,nData.noiseScale,nData.octaves,nData.persistance,nData.lacunarity, offset + nData.offset, NoiseUtil.NormalizeMode.Local) );
-            i++;
+            eventMaps.Add(NoiseUtil.GenerateNoiseMap(NumColumns,1,baseSeed + seedOffset,nData.noiseScale,nData.octaves,nData.persistance,nData.lacunarity, offset + nData.offset, NoiseUtil.NormalizeMode.Local) );
+            seedOffset++;
         }
         bool validRow = true;
         int level = levelByOffset(offset);
@@ -743,7 +743,7 @@ public class LocationManager : MonoBehaviour
             {
                 if((!tileAnalysis.topLess && !tileAnalysis.leftLess) || tileAnalysis.c1Less2)
                 {
-                    GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform) as GameObject;
+                    GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform);
                     if(tileAnalysis.c1Less2){
                         go.transform.SetAsFirstSibling();
                         go.GetComponent<Image>().sprite = ActList[actIndex].baseLocationDataList[heightIndex -1].groundSprites[1];
@@ -759,7 +759,7 @@ public class LocationManager : MonoBehaviour
             {
                 if((!tileAnalysis.topLess && !tileAnalysis.rightLess) || tileAnalysis.c2Less2)
                 {
-                        GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform) as GameObject;
+                        GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform);
                         if(tileAnalysis.c2Less2){
                             go.transform.SetAsFirstSibling();
                             go.GetComponent<Image>().sprite = ActList[actIndex].baseLocationDataList[heightIndex -1].groundSprites[1];
@@ -773,7 +773,7 @@ public class LocationManager : MonoBehaviour
             {
                 if((!tileAnalysis.botLess && !tileAnalysis.leftLess) || tileAnalysis.c3Less2)
                 {
-                        GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform) as GameObject;
+                        GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform);
                         if(tileAnalysis.c3Less2){
                             go.transform.SetAsFirstSibling();
                             go.GetComponent<Image>().sprite = ActList[actIndex].baseLocationDataList[heightIndex -1].groundSprites[1];
@@ -789,7 +789,7 @@ public class LocationManager : MonoBehaviour
             {
                 if((!tileAnalysis.botLess && !tileAnalysis.rightLess) || tileAnalysis.c4Less2)
                 {
-                        GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform) as GameObject;
+                        GameObject go = GameObject.Instantiate(TileCornerPrefab, parentTile.transform);
                         if(tileAnalysis.c4Less2){
                             go.transform.SetAsFirstSibling();
                             go.GetComponent<Image>().sprite = ActList[actIndex].baseLocationDataList[heightIndex -1].groundSprites[1];
@@ -862,7 +862,7 @@ public class LocationManager : MonoBehaviour
 
         GameObject newObj = GameObject.Instantiate(ActList[actIndex].castleData.eventPrefab);
 
-        newObj.transform.SetParent(TerrainDetailLayers[9].transform.transform.transform, false);
+        newObj.transform.SetParent(TerrainDetailLayers[9].transform, false);
         newObj.transform.localPosition = new Vector2(-((locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, (offset.y * 32) - (currentLevel*32) + 32);
         newObj.GetComponent<Image>().sprite = ActList[actIndex].castleData.detailSprites[0];
         LocationGraphics.Add(newObj);
@@ -880,7 +880,7 @@ public class LocationManager : MonoBehaviour
 
         GameObject newObj = GameObject.Instantiate(ActList[actIndex].fortData.eventPrefab);
 
-        newObj.transform.SetParent(TerrainDetailLayers[9].transform.transform.transform, false);
+        newObj.transform.SetParent(TerrainDetailLayers[9].transform, false);
         newObj.transform.localPosition = new Vector2(-((locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, (offset.y * 32) - (currentLevel*32) + 32);
         newObj.GetComponent<Image>().sprite = ActList[actIndex].fortData.detailSprites[0];
         LocationGraphics.Add(newObj);
