@@ -77,7 +77,7 @@ public class ProgressManager : MonoBehaviour {
 	private void FoodTutorialComplete() {
 		AddNewTask(BuildCollectWoodTask());
 		AddNewTask(BuildCollectResourcesTask());
-		AddNewTask(BuildFortTask());
+		AddNewTask(BuildAttackCastleTask());
 	}
 	
 	public void Prestige() {
@@ -388,7 +388,7 @@ public class ProgressManager : MonoBehaviour {
 
 	}
 	
-	public NPCTask BuildFortTask() {
+	public NPCTask BuildAttackCastleTask() {
 
 		string taskKey = "Act1Castle";
 		
@@ -450,7 +450,7 @@ public class ProgressManager : MonoBehaviour {
 
 		dialogChain2.statements.Add(statement5);
 		
-		if(!CompletedTasks.Contains("Act1Castle"))
+		if(!CompletedTasks.Contains(taskKey))
 			task.dialogs.Add(dialogChain);
 		
 		task.dialogs.Add(dialogChain2);

@@ -24,15 +24,15 @@ public class ServerTimer : MonoBehaviour
 
     public void ReadUpdateFromServer()
     {
-        float response = ApplicationManager.instance.gameManager.serverTimerManager.GetSecondsSinceStart(timerKey);
+        float secondsSinceStart = ApplicationManager.instance.gameManager.serverTimerManager.GetSecondsSinceStart(timerKey);
 
-        if (response > 0.0f && response < totalTime)
+        if (secondsSinceStart > 0.0f && secondsSinceStart < totalTime)
         {
-            timer = totalTime - response;
+            timer = totalTime - secondsSinceStart;
             started = true;
             complete = false; 
         }
-        else if(response > totalTime)
+        else if(secondsSinceStart > totalTime)
             Complete(); 
     }
 

@@ -83,17 +83,17 @@ public class AdventureState_Fighting : StateGroup
         base.Behave();
 
         ApplicationManager.instance.gameManager.locationManager.IsWalking = false;
-        bool dontFlip = true;
+        bool allDead = true;
         for (int i = 0; i < creatures.Count; i++)
         {
             Creature creature = creatures[i];
             if (creature.creatureData.Health > 0)
             {
-                dontFlip = false;
+                allDead = false;
             }
         }
 
-        if (dontFlip)
+        if (allDead)
         {
             for (int i = 0; i < characters.Count; i++)
             {

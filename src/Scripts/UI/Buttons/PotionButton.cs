@@ -17,10 +17,10 @@ public class PotionButton : MonoBehaviour
         btn.onClick.AddListener (Clicked);
     }
 
-    public void UpdatePotionCount(int num)
+    public void UpdatePotionCount(int count)
     {
         btn = GetComponent<Button>();
-        if (num >= 1)
+        if (count >= 1)
         {
             potionIcon.sprite = FullSprite;
             btn.interactable = true;
@@ -29,7 +29,7 @@ public class PotionButton : MonoBehaviour
             potionIcon.sprite = EmptySprite;
             btn.interactable = false;
         }
-        potionCountText.text = num.ToString();
+        potionCountText.text = count.ToString();
     }
 
     void Clicked()

@@ -46,7 +46,7 @@ public class AudioManager : MonoBehaviour
 
     Dictionary<string, SfxrSynth> synthDict = new Dictionary<string, SfxrSynth>();
     private List<string> SoundsPlayedThisFrame = new List<string>();
-    private int isPlayingCount = 0;
+    private int silentFrames = 0;
     private int currSynth = 0;
 
     void Awake()
@@ -73,8 +73,8 @@ public class AudioManager : MonoBehaviour
         
         if (Application.isFocused && !MusicPlayer.isPlaying)
         {
-            isPlayingCount++;
-            if(isPlayingCount > 1)
+            silentFrames++;
+            if(silentFrames > 1)
             {
                 UnityEngine.Random.InitState(Time.frameCount);
                 if (songToPlay >= MusicTracks.Count) {
@@ -85,7 +85,7 @@ public class AudioManager : MonoBehaviour
             }
         }
         else
-            isPlayingCount = 0;
+            silentFrames = 0;
 
         MusicPlayer.mute = muteMusic;
         MusicPlayer.volume = musicVolume;

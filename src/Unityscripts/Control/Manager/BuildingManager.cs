@@ -55,9 +55,9 @@ public class BuildingManager : MonoBehaviour
         
         for (int i = 0; i < NUM_BUILDINGS; i++)
         {
-            GameObject village = Instantiate(VillageSlotPrefab);
-            village.transform.SetParent(VillageSlotParent, false);
-            GameObject button = village.transform.Find("Button").gameObject;
+            GameObject villageSlot = Instantiate(VillageSlotPrefab);
+            villageSlot.transform.SetParent(VillageSlotParent, false);
+            GameObject button = villageSlot.transform.Find("Button").gameObject;
             button.GetComponent<TogglePanelButton>().Panel = PurchaseBuildingPanel;
             button.GetComponent<EnablePanelButton>().Panel = MainMenuButtonsWrap;
         }
