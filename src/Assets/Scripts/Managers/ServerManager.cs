@@ -15,7 +15,7 @@ public class ServerManager : MonoBehaviour
     public string currentLoggedInUserId = string.Empty;
     public string TitleId = "YOUR_TITLE_ID";
     private Dictionary<ResourceType, int> UnsentCurrency = new Dictionary<ResourceType, int>();
-    private Dictionary<ResourceType, int> UnspentCurrency = new Dictionary<ResourceType, int>();
+    private Dictionary<ResourceType, int> UnsentSpentCurrency = new Dictionary<ResourceType, int>();
     public float SaveCurrencyRate = 5f;
     public float SaveGameRate = 60f;
 
@@ -54,7 +54,7 @@ public class ServerManager : MonoBehaviour
 		ServerResourceCodeToType.Add(ServerResourceCodes[ResourceType.Crystal], ResourceType.Crystal);
         for (int i = 0; i < Enum.GetValues(typeof(ResourceType)).GetLength(0); i++) {
             UnsentCurrency.Add((ResourceType)i, 0);
-            UnspentCurrency.Add((ResourceType)i, 0);
+            UnsentSpentCurrency.Add((ResourceType)i, 0);
         }
         GS.GameSparksAvailable += GsServiceHandler;
     }
@@ -317,7 +317,6 @@ public class ServerManager : MonoBehaviour
     }
 
     public void SaveCharacters(CharacterSaveData[] cObjs, Action<LogEventResponse> callback) {
-        var request = new LogEventRequest();
         foreach(CharacterSaveData cObj in cObjs) {
             SaveCharacter(cObj, callback);
         }
@@ -750,7 +749,7 @@ public class ServerManager : MonoBehaviour
         request.SetEventKey("DropItem");
         request.SetEventAttribute("itemId", "T1Q1Item");
         request.SetEventAttribute("itemTierIndex", (int)characterData.characterClass);
-        request.SetEventAttribute("itemSlot", 7);
+        request.SetEventAttribute("itemSlot", (int)ItemSlot.Weapon1);
         request.SetEventAttribute("isRandom", 0);
         request.SetEventAttribute("isStatic", 0);
         request.SetEventAttribute("characterId", characterData.characterId);
@@ -769,7 +768,7 @@ public class ServerManager : MonoBehaviour
         request.SetEventKey("DropItem");
         request.SetEventAttribute("itemId", "T1Q1Item");
         request.SetEventAttribute("itemTierIndex", 0);
-        request.SetEventAttribute("itemSlot", 2);
+        request.SetEventAttribute("itemSlot", (int)ItemSlot.Chest);
         request.SetEventAttribute("isRandom", 0);
         request.SetEventAttribute("isStatic", 0);
         request.SetEventAttribute("characterId", characterData.characterId);
@@ -788,7 +787,7 @@ public class ServerManager : MonoBehaviour
         request.SetEventKey("DropItem");
         request.SetEventAttribute("itemId", "T1Q1Item");
         request.SetEventAttribute("itemTierIndex", 0);
-        request.SetEventAttribute("itemSlot", 4);
+        request.SetEventAttribute("itemSlot", (int)ItemSlot.Boot);
         request.SetEventAttribute("isRandom", 0);
         request.SetEventAttribute("isStatic", 0);
         request.SetEventAttribute("characterId", characterData.characterId);
@@ -848,11 +847,11 @@ public class ServerManager : MonoBehaviour
         {
             int i = 0;
             ApplicationManager.instance.gameManager.buildingManager.BuildingLocations.Clear();
-            foreach (int o in data)
+            foreach (int buildingType in data)
             {
-                if (o >= 0)
+                if (buildingType >= 0)
                 {
-                    ApplicationManager.instance.gameManager.buildingManager.BuildingLocations.Add(i, (BuildingType)o);
+                    ApplicationManager.instance.gameManager.buildingManager.BuildingLocations.Add(i, (BuildingType)buildingType);
                 }
                 i++;
             }
@@ -868,13 +867,13 @@ public class ServerManager : MonoBehaviour
         {
             for (int i = 0; i < data.Count; i++)
             {
-                int c = data[i];
-                if (c >= 0)
+                int buildingCount = data[i];
+                if (buildingCount >= 0)
                 {
                     ApplicationManager.instance.gameManager.buildingManager.Init();
                     if (ApplicationManager.instance.gameManager.buildingManager.IncrementorDict.ContainsKey((BuildingType)i))
                     {
-                        ApplicationManager.instance.gameManager.buildingManager.IncrementorDict[(BuildingType)i].SetLevel(c);
+                        ApplicationManager.instance.gameManager.buildingManager.IncrementorDict[(BuildingType)i].SetLevel(buildingCount);
                     }
                 }
             }
@@ -907,10 +906,10 @@ public class ServerManager : MonoBehaviour
         {
             for (int i = 0; i < data.Count; i++)
             {
-                int c = data[i];
-                if (c >= 0)
+                int level = data[i];
+                if (level >= 0)
                 {
-                    ApplicationManager.instance.gameManager.incrementorManager.UpgradeLevels[(UpgradeType)i] = c;
+                    ApplicationManager.instance.gameManager.incrementorManager.UpgradeLevels[(UpgradeType)i] = level;
                 }
             }
         }
@@ -941,7 +940,7 @@ public class ServerManager : MonoBehaviour
                 });
             }
             UnsentCurrency[resource] = 0;
-            amt = UnspentCurrency[resource];
+            amt = UnsentSpentCurrency[resource];
             if (amt > 0)
             {
                 var request = new LogEventRequest();
@@ -960,7 +959,7 @@ public class ServerManager : MonoBehaviour
                     }
                 });
             }
-            UnspentCurrency[resource] = 0;
+            UnsentSpentCurrency[resource] = 0;
         }
     }
 
