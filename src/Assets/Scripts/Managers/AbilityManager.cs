@@ -103,7 +103,7 @@ using UnityEngine;
                     ApplicationManager.instance.audioManager.PlaySound(ability.abilityObject.shootAudioData);
                     if (ability.abilityObject.trailPrefab != null)
                     {
-                        GameObject trail = Instantiate(ability.abilityObject.trailPrefab, projectile.transform);
+                        Instantiate(ability.abilityObject.trailPrefab, projectile.transform);
                     }
                 }
                 else
@@ -180,7 +180,7 @@ using UnityEngine;
                 ApplicationManager.instance.audioManager.PlaySound(projectileData.shootAudioData);
                 if (projectileData.trailPrefab != null)
                 {
-                    GameObject trail = Instantiate(projectileData.trailPrefab, o.transform);
+                    Instantiate(projectileData.trailPrefab, o.transform);
                 }
             }
         }
@@ -210,7 +210,7 @@ using UnityEngine;
                 ApplicationManager.instance.audioManager.PlaySound(projectileData.shootAudioData);
                 if (projectileData.trailPrefab != null)
                 {
-                    GameObject trail = Instantiate(projectileData.trailPrefab, o.transform);
+                    Instantiate(projectileData.trailPrefab, o.transform);
                 }
             }
         }
@@ -263,8 +263,7 @@ using UnityEngine;
                 {
                     element = ElementType.Physical;
                 }
-                AbilityObjectData data = weaponTypeProjectiles[type][element];
-                return data;
+                return weaponTypeProjectiles[type][element];
             }
             return null;
         }

@@ -35,8 +35,8 @@ using UnityEngine.UI;
             TownHallPanelContent = townHall;
             foreach (AchievementData a in AchievementList)
             {
-                GameObject achievementListItemPrefab = Instantiate(AchievementListItemPrefab, TownHallPanelContent);
-                AchievementListItem achievementListItemComponent = achievementListItemPrefab.GetComponent<AchievementListItem>();
+                GameObject achievementListItem = Instantiate(AchievementListItemPrefab, TownHallPanelContent);
+                AchievementListItem achievementListItemComponent = achievementListItem.GetComponent<AchievementListItem>();
                 achievementListItemComponent.SetAchievementData(a);
             }
         }
@@ -53,10 +53,9 @@ using UnityEngine.UI;
         {
             int[] earned = new int[this.EarnedAchievements.Count];
             int counter = 0;
-            foreach (AchievementEnum i in this.EarnedAchievements)
+            foreach (AchievementEnum achievement in this.EarnedAchievements)
             {
-                int j = (int)i;
-                earned[counter] = j;
+                earned[counter] = (int)achievement;
                 counter++;
             }
             ApplicationManager.instance.serverManager.SaveAchievements(earned);

@@ -52,8 +52,7 @@ public class AdManager : MonoBehaviour
         ammoText.text = ammo.ToString();
         if (ammo < maxAmmo)
         {
-            float fillAmount = timer / cooldownTime;
-            progressImage.fillAmount = fillAmount;
+            progressImage.fillAmount = timer / cooldownTime;
         }
         else
         {
@@ -121,14 +120,14 @@ public class AdManager : MonoBehaviour
 
         int rows = System.Enum.GetValues(typeof(PermanentAdRewards)).GetLength(0);
 
-        bool unlockedEverythingAlready = false;
+        bool reachedLockedReward = false;
         for (int i = 0; i < rows; i++)
         {
             PermanentAdRewards row = (PermanentAdRewards)i;
 
             int requirement = (int)row * 2 + 3;
 
-            if (!unlockedEverythingAlready)
+            if (!reachedLockedReward)
             {
                 if (requirement <= unlockedCounter)
                 {
@@ -142,7 +141,7 @@ public class AdManager : MonoBehaviour
                 {
                     this.unlockedAdRewards.Add(row, false);
                     this.BuffRows[i].SetData(row.ToString(), requirement, unlockedCounter);
-                    unlockedEverythingAlready = true;
+                    reachedLockedReward = true;
                     this.BuffRows[i].SetVisible(true);
                     this.BuffRows[i].SetComplete(false);
                 }

@@ -41,9 +41,9 @@ public class ChannelingAbility : MonoBehaviour
 
         if (payLoad != null)
         {
-            GameObject obj = Instantiate(payLoad, ApplicationManager.instance.gameManager.abilityManager.AbilityPayloadParentTransform);
-            obj.transform.localPosition = transform.localPosition;
-            AbilityAction action = obj.GetComponent<AbilityAction>();
+            GameObject payloadInstance = Instantiate(payLoad, ApplicationManager.instance.gameManager.abilityManager.AbilityPayloadParentTransform);
+            payloadInstance.transform.localPosition = transform.localPosition;
+            AbilityAction action = payloadInstance.GetComponent<AbilityAction>();
             action.character = character;
             action.creature = creature;
             action.TapDmg = character.characterData.CurrentTapDamage;

@@ -508,8 +508,8 @@ public class PlayerManager : MonoBehaviour
 
     private void OnCreatedCharacter(GameSparks.Api.Responses.LogEventResponse result)
     {
-        GSData CharacterData = result.ScriptData.GetGSData("character");
-        CharacterSaveData charData = ApplicationManager.instance.serverManager.GetCharacterSaveDataFromServerData(CharacterData);
+        GSData characterServerData = result.ScriptData.GetGSData("character");
+        CharacterSaveData charData = ApplicationManager.instance.serverManager.GetCharacterSaveDataFromServerData(characterServerData);
         CharacterData cData = new CharacterData();
         cData.LoadSaveData(charData);
         cData.rests = 0;
@@ -631,12 +631,12 @@ public class PlayerManager : MonoBehaviour
 
     public int GetSalvageInventoryPrice()
     {
-        int rtn = 0;
+        int price = 0;
         for (int i = 0; i < InventoryItems.Count; i++)
         {
-            rtn += (int)Mathf.Pow( InventoryItems[i].Quality * InventoryItems[i].itemTier,2);
+            price += (int)Mathf.Pow( InventoryItems[i].Quality * InventoryItems[i].itemTier,2);
         }
-        return rtn;
+        return price;
     }
 
     public void SalvageAllInventory()

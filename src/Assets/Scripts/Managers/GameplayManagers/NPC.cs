@@ -174,7 +174,7 @@ public class NPCStatement
     public void ShowStatement()
     {
         text = getStatementText();
-        int canView = 0;
+        int visibleChoiceCount = 0;
         for (int i = 0; i < ChoiceTexts.Count; i++)
         {
             ChoiceTexts[i].transform.parent.gameObject.SetActive(false);
@@ -189,7 +189,7 @@ public class NPCStatement
                 if (dialogChoices[i].CanView())
                 {
                     ChoiceTexts[i].transform.parent.gameObject.SetActive(true);
-                    canView++;
+                    visibleChoiceCount++;
                 }
             }
             else
@@ -198,7 +198,7 @@ public class NPCStatement
             }
         }
 
-        if (canView == 0)
+        if (visibleChoiceCount == 0)
         {
             ChoiceTexts[ChoiceTexts.Count - 1].transform.parent.gameObject.SetActive(true);
         }

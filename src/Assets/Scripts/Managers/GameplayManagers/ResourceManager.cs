@@ -120,25 +120,25 @@ public class ResourceManager : MonoBehaviour
     {
         float increase = 0;
         PartyBuff buffType = PartyBuff.GemIncome;
-        bool subPerk = false;
+        bool hasIncomeBuff = false;
 
         if (type == ResourceType.Food)
         {
             buffType = PartyBuff.FoodIncome;
-            subPerk = true;
+            hasIncomeBuff = true;
         }
         else if(type == ResourceType.Gold)
         {
             buffType = PartyBuff.GoldIncome;
-            subPerk = true;
+            hasIncomeBuff = true;
         }
         else if(type == ResourceType.Wood)
         {
             buffType = PartyBuff.WoodIncome;
-            subPerk = true;
+            hasIncomeBuff = true;
         }
 
-        if (subPerk &&  ApplicationManager.instance.gameManager.playerManager.ActiveBuffs.ContainsKey(buffType))
+        if (hasIncomeBuff &&  ApplicationManager.instance.gameManager.playerManager.ActiveBuffs.ContainsKey(buffType))
         {
             increase += ApplicationManager.instance.gameManager.playerManager.ActiveBuffs[buffType];
         }
@@ -148,7 +148,7 @@ public class ResourceManager : MonoBehaviour
 
     public void AddResources(ResourceType type, int amt, bool spawnExplosion = false, Vector3 explosionPosition = default(Vector3))
     {
-        amt = (int)((float)amt * (1 + ResourceProductionModifiers[type]) * (1 + GetIncreaseFromBuff(type)));
+        amt = (int)(amt * (1 + ResourceProductionModifiers[type]) * (1 + GetIncreaseFromBuff(type)));
 
         if (type == ResourceType.Gold && goldMultiplier)
         {

@@ -270,7 +270,6 @@ public class RouteManager : MonoBehaviour
         }
 
         //Reset tiles
-        int numksy = ApplicationManager.instance.gameManager.locationManager.LocationTiles.Count;
 
         foreach (int key in ApplicationManager.instance.gameManager.locationManager.LocationTiles.Keys)
         {

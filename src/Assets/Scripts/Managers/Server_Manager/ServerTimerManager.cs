@@ -29,10 +29,10 @@ public class ServerTimerManager : MonoBehaviour
     {
         if (!ServerTimers.ContainsKey(timerKey))
         {
-            GameObject timer = new GameObject();
-            timer.name = timerKey;
-            timer.transform.SetParent(timerParent);
-            ServerTimer serverTimer = timer.AddComponent<ServerTimer>();
+            GameObject timerObject = new GameObject();
+            timerObject.name = timerKey;
+            timerObject.transform.SetParent(timerParent);
+            ServerTimer serverTimer = timerObject.AddComponent<ServerTimer>();
             serverTimer.started = false;
             serverTimer.timerKey = timerKey;
             serverTimer.totalTime = duration;
