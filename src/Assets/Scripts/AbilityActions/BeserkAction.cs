@@ -27,7 +27,7 @@ public class BeserkAction : AbilityAction
     {
         if (creature.creatureData.Health > 0)
         {
-            Random.InitState((int)Time.frameCount);
+            Random.InitState(Time.frameCount);
             jumpTimer = 0;
             lastPosition = creature.transform.position + new Vector3(0, -1);
             offset = new Vector3((Random.value - 0.5f), (Random.value - 0.5f), 0);

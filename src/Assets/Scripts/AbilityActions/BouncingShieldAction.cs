@@ -72,10 +72,10 @@ public class BouncingShieldAction : AbilityAction
 
         chainLocations.Add(ApplicationManager.instance.gameManager.playerManager.PartyPlacementPositions[character.characterData.fightIndex] + new Vector2(0, -2.5f));
 
-        int randIndex = 0;
+        int firstTargetIndex = 0;
         if (creatures.Count > creature.creatureData.fightIndex)
         {
-            randIndex = creature.creatureData.fightIndex;
+            firstTargetIndex = creature.creatureData.fightIndex;
             CharacterAnimator anim = creature.GetComponent<CharacterAnimator>();
 
             if (anim != null)
@@ -103,7 +103,7 @@ public class BouncingShieldAction : AbilityAction
                 break;
             }
 
-            if (i == randIndex)
+            if (i == firstTargetIndex)
             {
                 continue;
             }
@@ -123,7 +123,7 @@ public class BouncingShieldAction : AbilityAction
         List<Creature> creatures = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
         List<Character> characters = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
-        Random.InitState((int)Time.frameCount);
+        Random.InitState(Time.frameCount);
 
         int hits = 0;
         int maxHits = 3;

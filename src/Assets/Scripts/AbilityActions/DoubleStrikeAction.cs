@@ -33,7 +33,7 @@ public class DoubleStrikeAction : AbilityAction
     {
         if (creature.creatureData.Health > 0)
         {
-            Random.InitState((int)Time.frameCount);
+            Random.InitState(Time.frameCount);
             DamagingHit dmgValue = character.characterData.GetWeaponStrike(false);
             dmgValue.damage[ElementType.Physical] *= (1 + 0.1f * character.characterData.abilityLevels[Ability.DoubleStrike]);
             dmgValue.damage[ElementType.Physical] += TapDmg;

@@ -13,7 +13,7 @@ public class FireBombAction : AbilityAction
         List<Creature> creatures = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
         List<Character> characters = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
-        Random.InitState((int)Time.frameCount);
+        Random.InitState(Time.frameCount);
 
         foreach(Creature creature in creatures)
         {

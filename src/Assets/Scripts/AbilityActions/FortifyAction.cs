@@ -14,9 +14,9 @@ public class FortifyAction : AbilityAction
     {
         List<Character> characters = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
-        foreach (Character character1 in characters)
+        foreach (Character ally in characters)
         {
-            if (character1.characterData.Health > 0)
+            if (ally.characterData.Health > 0)
             {
                 CharacterModifier fortify = new CharacterModifier();
                 fortify.type = CharacterStateModifierType.BUFF;
@@ -25,8 +25,8 @@ public class FortifyAction : AbilityAction
                 fortify.buffAmt = 2f * (1 + 0.1f * character.characterData.abilityLevels[Ability.Fortify]);
                 fortify.behaviour = new TimedState(10);
                 fortify.preventsAction = false;
-                character1.characterData.AddStateModifier(fortify);
-                character1.AddBuffEffect(CharacterStatus.Fortified, buffEffectPrefab, 10);
+                ally.characterData.AddStateModifier(fortify);
+                ally.AddBuffEffect(CharacterStatus.Fortified, buffEffectPrefab, 10);
             }
         }
 

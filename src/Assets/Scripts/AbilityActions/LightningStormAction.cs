@@ -60,10 +60,10 @@ public class LightningStormAction : AbilityAction
         List<Creature> creatures = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
 
         List<Creature> living = creatures.FindAll(c => c.creatureData.Health > 0);
-        int randIndex = 0;
+        int firstTargetIndex = 0;
         {
             Creature enemy = living.Count > 0 ? living[Random.Range(0, living.Count)] : creature;
-            randIndex = enemy.creatureData.fightIndex;
+            firstTargetIndex = enemy.creatureData.fightIndex;
             CharacterAnimator anim = enemy.GetComponent<CharacterAnimator>();
 
             if (anim != null)
@@ -92,7 +92,7 @@ public class LightningStormAction : AbilityAction
                 break;
             }
 
-            if (i == randIndex)
+            if (i == firstTargetIndex)
             {
                 continue;
             }

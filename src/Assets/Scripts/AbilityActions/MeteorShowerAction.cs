@@ -22,7 +22,7 @@ public class MeteorShowerAction : AbilityAction
 
     public override void Init()
     {
-        Random.InitState((int)Time.frameCount);
+        Random.InitState(Time.frameCount);
         float xRand = Random.value * 3 - 1.5f;
         float yRand = Random.value * 3 - 1.5f;
         transform.position = new Vector3(xRand, 6.5f + yRand,0);

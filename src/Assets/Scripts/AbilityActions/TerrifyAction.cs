@@ -14,19 +14,19 @@ public class TerrifyAction : AbilityAction
     {
         List<Creature> creatures = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
 
-        foreach (Creature creature1 in creatures)
+        foreach (Creature enemy in creatures)
         {
-            if (creature1.creatureData.Health > 0)
+            if (enemy.creatureData.Health > 0)
             {
-                CharacterModifier fortify = new CharacterModifier();
-                fortify.type = CharacterStateModifierType.BUFF;
-                fortify.buff = CharacterStatus.Terrified;
-                fortify.buffStat = AffixStat.incDefense;
-                fortify.buffAmt = -0.5f * (1 + 0.1f * character.characterData.abilityLevels[Ability.Terrify]);
-                fortify.behaviour = new TimedState(11);
-                fortify.preventsAction = false;
-                creature1.creatureData.AddStateModifier(fortify);
-                creature1.AddBuffEffect(CharacterStatus.Terrified, buffEffectPrefab, 10);
+                CharacterModifier terrify = new CharacterModifier();
+                terrify.type = CharacterStateModifierType.BUFF;
+                terrify.buff = CharacterStatus.Terrified;
+                terrify.buffStat = AffixStat.incDefense;
+                terrify.buffAmt = -0.5f * (1 + 0.1f * character.characterData.abilityLevels[Ability.Terrify]);
+                terrify.behaviour = new TimedState(11);
+                terrify.preventsAction = false;
+                enemy.creatureData.AddStateModifier(terrify);
+                enemy.AddBuffEffect(CharacterStatus.Terrified, buffEffectPrefab, 10);
             }
         }
 

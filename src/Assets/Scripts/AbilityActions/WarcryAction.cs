@@ -14,9 +14,9 @@ public class WarcryAction : AbilityAction
     {
         List<Character> characters = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
-        foreach(Character character1 in characters)
+        foreach(Character ally in characters)
         {
-            if (character1.characterData.Health > 0)
+            if (ally.characterData.Health > 0)
             {
                 CharacterModifier haste = new CharacterModifier();
                 haste.type = CharacterStateModifierType.BUFF;
@@ -25,8 +25,8 @@ public class WarcryAction : AbilityAction
                 haste.buffAmt = 1.5f * (1 + 0.1f * character.characterData.abilityLevels[Ability.Warcry]);
                 haste.behaviour = new TimedState(10);
                 haste.preventsAction = false;
-                character1.characterData.AddStateModifier(haste);
-                character1.AddBuffEffect(CharacterStatus.Haste, buffEffectPrefab, 10);
+                ally.characterData.AddStateModifier(haste);
+                ally.AddBuffEffect(CharacterStatus.Haste, buffEffectPrefab, 10);
             }
         }
 
