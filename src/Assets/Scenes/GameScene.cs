@@ -60,7 +60,7 @@ public static partial class GameScene
         im.ItemList = GameContent.Items;
         im.prefixList = GameContent.Prefixes;
         im.suffixList = GameContent.Suffixes;
-        im.implixitList = GameContent.Implicits;
+        im.implicitList = GameContent.Implicits;
         im.QualityColors = new List<Color> { Color.white, Color.green, new Color(0f, 0.4f, 1f), Color.magenta, Color.yellow, Color.red, new Color(0f, 1f, 1f) };
         game.GetComponent<AbilityManager>().AbilityList = GameContent.Abilities;
         progress.CompletedTasks = new List<string>();

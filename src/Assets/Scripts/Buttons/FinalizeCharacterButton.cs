@@ -44,7 +44,7 @@ public class FinalizeCharacterButton : MonoBehaviour
 
     {
         ApplicationManager.instance.audioManager.PlaySound(ApplicationManager.instance.audioManager.selectItemBlipAudioData);
-		ApplicationManager.instance.serverManager.ConstructBuilding(new ConstructBuildingRequest(){Name = BuildingType.Cottage.ToString(), BuildingType = 1, SlotIndex = ApplicationManager.instance.gameManager.buildingManager.currentPurchaseBuildingSlotIndex}, ApplicationManager.instance.gameManager.buildingManager.OnConstructedBuilding);
+		ApplicationManager.instance.serverManager.ConstructBuilding(new ConstructBuildingRequest(){Name = BuildingType.Cottage.ToString(), BuildingType = (int)BuildingType.Cottage, SlotIndex = ApplicationManager.instance.gameManager.buildingManager.currentPurchaseBuildingSlotIndex}, ApplicationManager.instance.gameManager.buildingManager.OnConstructedBuilding);
 
 
 

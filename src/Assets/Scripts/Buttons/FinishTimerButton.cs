@@ -73,7 +73,7 @@ public class FinishTimerButton : MonoBehaviour
 
 	{
 
-		int curPrice  = (int)((float)incrementor.data.GetPrice(ResourceType.Wood) * ((float)incrementor.serverTimer.timer/(float)incrementor.serverTimer.totalTime));
+		int curPrice  = (int)(incrementor.data.GetPrice(ResourceType.Wood) * (incrementor.serverTimer.timer/incrementor.serverTimer.totalTime));
 
 		price.Prices[0] = curPrice;
 

@@ -108,7 +108,7 @@ public class LevelUpButton : MonoBehaviour
 
 		}
 
-		PriceText.text = UIManager.abbreviate(cost).ToString();
+		PriceText.text = UIManager.abbreviate(cost);
 
 	}
 

@@ -12,7 +12,7 @@ public class ItemManager : MonoBehaviour
 
   public List<AffixStatData> prefixList;
   public List<AffixStatData> suffixList;
-  public List<AffixStatData> implixitList;
+  public List<AffixStatData> implicitList;
 
   public Color SuccessColor;
   public Color FailColor;
@@ -87,9 +87,9 @@ public class ItemManager : MonoBehaviour
     {
       suffixList[i].affixIndex = i;
     }
-    for (int i = 0; i < implixitList.Count; i++)
+    for (int i = 0; i < implicitList.Count; i++)
     {
-      implixitList[i].affixIndex = i;
+      implicitList[i].affixIndex = i;
     }
   }
 
@@ -194,8 +194,7 @@ public class ItemManager : MonoBehaviour
     if (itemInstance.GetGSDataList("affixList") == null)
        {
          // generate and save item first
-         ItemData itemData = GenerateAndSaveItem(itemInstance);
-         return itemData;
+         return GenerateAndSaveItem(itemInstance);
        }
 
        ItemSlot itemSlot = (ItemSlot) itemInstance.GetInt("itemSlot").Value;
@@ -214,21 +213,21 @@ public class ItemManager : MonoBehaviour
       buildItem.init(defaultItem);
       buildItem.Quality = itemQuality;
 
-      List<GSData> implicitList = itemInstance.GetGSDataList("implicitList");
+      List<GSData> implicitDataList = itemInstance.GetGSDataList("implicitList");
 
-      if (implicitList != null)
+      if (implicitDataList != null)
       {
-      foreach (GSData affixData in implicitList)
+      foreach (GSData affixData in implicitDataList)
       {
         AffixData newAffix = ScriptableObject.CreateInstance<AffixData>();
 
-        if (affixData.GetInt("prefixSuffix").Value == 2)
+        if (affixData.GetInt("prefixSuffix").Value == (int)PrefixOrSuffix.Implicit)
         {
           int affixIndex = affixData.GetInt("affixIndex").Value;
 
-          if (implixitList.Count > affixIndex)
+          if (implicitList.Count > affixIndex)
           {
-            newAffix.statData = implixitList[affixIndex];
+            newAffix.statData = implicitList[affixIndex];
           }
           else
           {
@@ -253,7 +252,7 @@ public class ItemManager : MonoBehaviour
       {
         AffixData newAffix = ScriptableObject.CreateInstance<AffixData>();
 
-        if (affixData.GetInt("prefixSuffix").Value == 0)
+        if (affixData.GetInt("prefixSuffix").Value == (int)PrefixOrSuffix.Prefix)
         {
           int affixIndex = affixData.GetInt("affixIndex").Value;
 
@@ -410,9 +409,9 @@ public class ItemManager : MonoBehaviour
   {
     Debug.Log("Creating Item Of Type " + slot.ToString());
 
-    int random = (int)(DateTime.Now.Ticks/4);
+    int seed = (int)(DateTime.Now.Ticks/4);
 
-    UnityEngine.Random.InitState(random);
+    UnityEngine.Random.InitState(seed);
     Debug.Log("itemInstanceId: " + itemInstanceId);
     int itemQuality = setQuality;
 
