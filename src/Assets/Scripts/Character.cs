@@ -503,8 +503,7 @@ public class Character : MonoBehaviour
 
     public bool isSlotEmpty(ItemSlot slot)
     {
-        bool isEmpty = !EquippedItems.ContainsKey(slot) || EquippedItems[slot] == null;
-        return isEmpty;
+        return !EquippedItems.ContainsKey(slot) || EquippedItems[slot] == null;
     }
 
     public ItemData GetEquippedItem(ItemSlot slot)
@@ -715,8 +714,7 @@ public class Character : MonoBehaviour
         foreach (ItemSlot slot in EquippedSlots.Keys) { 
             if (EquippedItems.ContainsKey(slot) && EquippedItems[slot] != null)
             {
-                ItemData i = EquippedItems[slot];
-                itemData.Add(i);
+                itemData.Add(EquippedItems[slot]);
             }
         }
         characterData.equippedItems = itemData;

@@ -13,9 +13,9 @@ public class CharacterState_Adventuring : StateLoop
 	{
 		base.Reset();
 		stateList.Clear();
-		AdventureState_Walking item = new AdventureState_Walking();
-		AdventureState_Encounter item2 = new AdventureState_Encounter();
-		stateList.Add(item);
-		stateList.Add(item2);
+		AdventureState_Walking walking = new AdventureState_Walking();
+		AdventureState_Encounter encounter = new AdventureState_Encounter();
+		stateList.Add(walking);
+		stateList.Add(encounter);
 	}
 }

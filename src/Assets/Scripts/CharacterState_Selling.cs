@@ -18,28 +18,28 @@ public class CharacterState_Selling : TimedState
 		{
 			return;
 		}
-		int num = 0;
+		int goldEarned = 0;
 		foreach (ItemData item in ApplicationManager.instance.gameManager.playerManager.InventoryItems)
 		{
 			if (!character.EquippedItems.ContainsKey(item.slot) || item.Quality > character.EquippedItems[item.slot].Quality)
 			{
 				if (character.EquippedItems.ContainsKey(item.slot) && !character.EquippedItems[item.slot].wasCrafted)
 				{
-					num += character.EquippedItems[item.slot].Quality * 2;
+					goldEarned += character.EquippedItems[item.slot].Quality * 2;
 				}
 				character.EquipItem(item, saveToCharacterData: true);
 			}
 			else if (character.EquippedItems.ContainsKey(item.slot) && !item.wasCrafted)
 			{
-				num += item.Quality * 2;
+				goldEarned += item.Quality * 2;
 			}
 		}
-		ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Gold, num, false, default(Vector3));
+		ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Gold, goldEarned, false, default(Vector3));
 		ApplicationManager.instance.gameManager.playerManager.InventoryItems.Clear();
-		int num2 = ApplicationManager.instance.gameManager.uiManager.BackpackPanel.transform.Find("ItemList").childCount;
-		for (int num3 = num2 - 1; num3 >= 0; num3--)
+		int itemCount = ApplicationManager.instance.gameManager.uiManager.BackpackPanel.transform.Find("ItemList").childCount;
+		for (int i = itemCount - 1; i >= 0; i--)
 		{
-			Object.Destroy(ApplicationManager.instance.gameManager.uiManager.BackpackPanel.transform.Find("ItemList").GetChild(num3).gameObject);
+			Object.Destroy(ApplicationManager.instance.gameManager.uiManager.BackpackPanel.transform.Find("ItemList").GetChild(i).gameObject);
 		}
 	}
 }

@@ -21,18 +21,18 @@ public class Creature : MonoBehaviour
 	{
 		creatureData.ActiveBuffs.Clear();
 		shouldAttack = true;
-		for (int num = creatureData.stateModifiers.Count - 1; num >= 0; num--)
+		for (int i = creatureData.stateModifiers.Count - 1; i >= 0; i--)
 		{
-			CharacterModifier characterModifier = creatureData.stateModifiers[num];
+			CharacterModifier characterModifier = creatureData.stateModifiers[i];
 			characterModifier.DoBehaviour();
 			if (characterModifier.behaviour.isComplete)
 			{
-				if (BuffEffects.ContainsKey(creatureData.stateModifiers[num].buff))
+				if (BuffEffects.ContainsKey(creatureData.stateModifiers[i].buff))
 				{
-					Object.Destroy(BuffEffects[creatureData.stateModifiers[num].buff]);
-					BuffEffects.Remove(creatureData.stateModifiers[num].buff);
+					Object.Destroy(BuffEffects[creatureData.stateModifiers[i].buff]);
+					BuffEffects.Remove(creatureData.stateModifiers[i].buff);
 				}
-				creatureData.stateModifiers.RemoveAt(num);
+				creatureData.stateModifiers.RemoveAt(i);
 			}
 			else if (characterModifier.type == CharacterStateModifierType.BUFF)
 			{
@@ -53,20 +53,20 @@ public class Creature : MonoBehaviour
 		if (ApplicationManager.instance.gameManager.playerManager.adventuring)
 		{
 			rageTimer += Time.deltaTime;
-			float num2 = 1f;
+			float rageTimeMultiplier = 1f;
 			if (creatureData.isFort)
 			{
-				num2 = 5f;
+				rageTimeMultiplier = 5f;
 			}
 			else if (creatureData.isCastle)
 			{
-				num2 = 10f;
+				rageTimeMultiplier = 10f;
 			}
-			if (rageTimer > rageTime * num2)
+			if (rageTimer > rageTime * rageTimeMultiplier)
 			{
 				creatureData.isRage = true;
 			}
-			if (rageTimer > rageTime * 2f * num2)
+			if (rageTimer > rageTime * 2f * rageTimeMultiplier)
 			{
 				creatureData.isInsane = true;
 			}

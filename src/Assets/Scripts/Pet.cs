@@ -34,19 +34,19 @@ public class Pet : MonoBehaviour
 	{
 		if (ApplicationManager.instance.gameManager.tapObjectManager.CurrentSpawnedObjects.Count > 0)
 		{
-			GameObject gameObject = ApplicationManager.instance.gameManager.tapObjectManager.CurrentSpawnedObjects[0];
+			GameObject spawnedObject = ApplicationManager.instance.gameManager.tapObjectManager.CurrentSpawnedObjects[0];
 			for (int i = 0; i < ApplicationManager.instance.gameManager.tapObjectManager.CurrentSpawnedObjects.Count; i++)
 			{
-				gameObject = ApplicationManager.instance.gameManager.tapObjectManager.CurrentSpawnedObjects[i];
-				if (!(gameObject != null))
+				spawnedObject = ApplicationManager.instance.gameManager.tapObjectManager.CurrentSpawnedObjects[i];
+				if (spawnedObject == null)
 				{
 					continue;
 				}
-				TappableObject component = gameObject.GetComponent<TappableObject>();
-				if (!component.startDestruction && !chaseItem && !returnHome && gameObject.transform.position.y < 3f && gameObject.transform.position.y > base.transform.position.y - 2f)
+				TappableObject tappable = spawnedObject.GetComponent<TappableObject>();
+				if (!tappable.startDestruction && !chaseItem && !returnHome && spawnedObject.transform.position.y < 3f && spawnedObject.transform.position.y > base.transform.position.y - 2f)
 				{
 					chaseItem = true;
-					target = gameObject;
+					target = spawnedObject;
 					break;
 				}
 			}
@@ -72,10 +72,10 @@ public class Pet : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = new Vector3(1f, -5f);
+		Vector3 homePosition = new Vector3(1f, -5f);
 		float maxDistanceDelta2 = speed * Time.deltaTime;
-		base.transform.localPosition = Vector3.MoveTowards(base.transform.localPosition, vector, maxDistanceDelta2);
-		if ((base.transform.localPosition - vector).magnitude < 0.2f)
+		base.transform.localPosition = Vector3.MoveTowards(base.transform.localPosition, homePosition, maxDistanceDelta2);
+		if ((base.transform.localPosition - homePosition).magnitude < 0.2f)
 		{
 			chaseItem = false;
 			returnHome = false;

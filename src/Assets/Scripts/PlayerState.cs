@@ -12,8 +12,8 @@ public class PlayerState : StateList
 	public void Adventure()
 	{
 		Reset();
-		CharacterState_Adventuring item = new CharacterState_Adventuring();
-		stateList.Add(item);
+		CharacterState_Adventuring adventuring = new CharacterState_Adventuring();
+		stateList.Add(adventuring);
 	}
 
 	public void HealParty()

@@ -121,16 +121,16 @@ public class TapManager : MonoBehaviour
 
     void SpawnParticle(GameObject particle, Character character)
     {
-        GameObject obj = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(particle);
-        obj.transform.SetParent(effectParent);
+        GameObject particleObject = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(particle);
+        particleObject.transform.SetParent(effectParent);
 
         Vector3 pos = new Vector3();
         pos = Camera.main.ScreenToWorldPoint(Input.mousePosition) * 2;
 
         pos += new Vector3(Random.value - 0.5f, Random.value - 0.5f);
 
-        obj.transform.localPosition = pos;
-        MoveToPosition move = obj.GetComponent<MoveToPosition>();
+        particleObject.transform.localPosition = pos;
+        MoveToPosition move = particleObject.GetComponent<MoveToPosition>();
         move.pooled = true;
         move.SetTargetLocation(ApplicationManager.instance.gameManager.playerManager.PartyPlacementPositions[character.characterData.fightIndex] + new Vector2(0, -5));
     }

@@ -13,19 +13,19 @@ public class ListenerManager : MonoBehaviour
     private Dictionary<ListenerName, OneArgumentEvent> listenerDict =
         new Dictionary<ListenerName, OneArgumentEvent>();
 
-    private Dictionary<ListenerName, UnityEvent> listenerDict2 =
+    private Dictionary<ListenerName, UnityEvent> noArgumentListenerDict =
         new Dictionary<ListenerName, UnityEvent>();
 
     public void Reset()
     {
       listenerDict.Clear();
-      listenerDict2.Clear();
+      noArgumentListenerDict.Clear();
     }
 
     public void StartListening(ListenerName listenerName, UnityAction listener)
     {
       UnityEvent thisEvent = null;
-      if (listenerDict2.TryGetValue(listenerName, out thisEvent))
+      if (noArgumentListenerDict.TryGetValue(listenerName, out thisEvent))
       {
         thisEvent.AddListener(listener);
       }
@@ -33,14 +33,14 @@ public class ListenerManager : MonoBehaviour
       {
         thisEvent = new UnityEvent();
         thisEvent.AddListener(listener);
-        listenerDict2.Add(listenerName, thisEvent);
+        noArgumentListenerDict.Add(listenerName, thisEvent);
       }
     }
 
     public void StopListening(ListenerName listenerName, UnityAction listener)
     {
       UnityEvent thisEvent = null;
-      if (listenerDict2.TryGetValue(listenerName, out thisEvent))
+      if (noArgumentListenerDict.TryGetValue(listenerName, out thisEvent))
       {
         thisEvent.RemoveListener(listener);
       }
@@ -80,7 +80,7 @@ public class ListenerManager : MonoBehaviour
         else
         {
           UnityEvent thisEvent2 = null;
-          if (listenerDict2.TryGetValue(listenerName, out thisEvent2))
+          if (noArgumentListenerDict.TryGetValue(listenerName, out thisEvent2))
           {
             thisEvent2.Invoke();
           }

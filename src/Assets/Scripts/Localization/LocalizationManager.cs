@@ -37,9 +37,8 @@ public class LocalizationManager : MonoBehaviour
 		File.Delete(filePath);
 		if (!File.Exists(filePath))
 		{
-			string dataAsJson = string.Empty;
-			dataAsJson = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
-			WWW fileData = new WWW(dataAsJson);
+			string fileUrl = "jar:file://" + Application.dataPath + "!/assets/" + fileName;
+			WWW fileData = new WWW(fileUrl);
 			while (!fileData.isDone) ;
 			if (string.IsNullOrEmpty(fileData.error))
 			{

@@ -5,7 +5,7 @@ using System.Linq;
 
 public class CharacterData
 {
-    private const float REGEN_DAMPEN = .1f;
+    private const float AD_DAMAGE_INCREASE = .1f;
     public string characterId;
     public int Level;
     private string myCharName;
@@ -346,7 +346,7 @@ public class CharacterData
             float globalDamageIncrease = 0;
             if (ApplicationManager.instance.gameManager.adManager.unlockedAdRewards[PermanentAdRewards.damageIncrease1])
             {
-                globalDamageIncrease = REGEN_DAMPEN;
+                globalDamageIncrease = AD_DAMAGE_INCREASE;
             }
 
             return (BaseOffense + flatDamage) * (1 + damageIncrease) * (1 + dmgIncreaseFromTalents) * (1 + dmgIncreaseFromBuffs) * (1 + globalDamageIncrease);

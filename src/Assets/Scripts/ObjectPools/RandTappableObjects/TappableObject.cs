@@ -86,15 +86,15 @@ public class TappableObject : MonoBehaviour
         {
             return;
         }
-        ItemData data = ApplicationManager.instance.gameManager.itemManager.ReadItemResponse(response);
+        ItemData item = ApplicationManager.instance.gameManager.itemManager.ReadItemResponse(response);
 
-        ApplicationManager.instance.gameManager.playerManager.AddItemToMule(data, null, false);
+        ApplicationManager.instance.gameManager.playerManager.AddItemToMule(item, null, false);
 
-        GameObject obj = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(itemExplosionPrefab);
-        obj.GetComponent<SpriteRenderer>().sprite = data.icon;
-        obj.transform.SetParent(ApplicationManager.instance.gameManager.uiManager.resourceExplosionParent, false);
-        obj.transform.localPosition = transform.localPosition + new Vector3(0, 1);
+        GameObject explosion = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(itemExplosionPrefab);
+        explosion.GetComponent<SpriteRenderer>().sprite = item.icon;
+        explosion.transform.SetParent(ApplicationManager.instance.gameManager.uiManager.resourceExplosionParent, false);
+        explosion.transform.localPosition = transform.localPosition + new Vector3(0, 1);
 
-        obj.GetComponent<CharacterAnimator>().SetPosition(transform.localPosition + new Vector3(0, 1));
+        explosion.GetComponent<CharacterAnimator>().SetPosition(transform.localPosition + new Vector3(0, 1));
     }
 }
