@@ -170,7 +170,7 @@ public class MapTests
         Assert.Contains("The way is locked", Boot.Find(Game + "RetreatPanel/Content/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.Equal(new[] { 0, 9, 19 }, Boot.Game.routeManager.GetRetreatOptions());
         Assert.False(Boot.Game.playerManager.adventuring);
-        Assert.True(EventSystem.Click(Boot.Game.uiManager.RetreateButtonParent.GetChild(2).gameObject));
+        Assert.True(EventSystem.Click(Boot.Game.uiManager.RetreatButtonParent.GetChild(2).gameObject));
         Engine.Run(0.5f);
         Assert.Equal(245, map.currentLocationIndex);
         Assert.Null(GameObject.Find(Game + "RetreatPanel"));

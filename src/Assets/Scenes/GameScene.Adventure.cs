@@ -45,7 +45,7 @@ public static partial class GameScene
         // When every hero rests the party retreats: one button per checkpoint, the second (or only) taken after 10 s.
         ui.RetreatPanel = Hidden(At(g, "RetreatPanel")).transform;
         Text(ui.RetreatPanel, "Content/Text");
-        ui.RetreateButtonParent = At(ui.RetreatPanel, "Content/Buttons").transform;
+        ui.RetreatButtonParent = At(ui.RetreatPanel, "Content/Buttons").transform;
         RetreatAutoSelect autoRetreat = ui.RetreatPanel.gameObject.AddComponent<RetreatAutoSelect>();
         autoRetreat.RetreatTime = 10;
         autoRetreat.TimerText = Text(ui.RetreatPanel, "Content/Timer");
@@ -67,7 +67,7 @@ public static partial class GameScene
         hero.StrikePrefab = cm.StrikePrefab;
         CreatureInfoPanel info = Add<CreatureInfoPanel>(hud, "CreatureInfo");
         Hidden(info.gameObject);
-        info.name = Text(info.transform, "Name");  // CreatureInfoPanel's own "name" text field
+        info.nameText = Text(info.transform, "Name");
         info.description = Text(info.transform, "Description");
         info.damageTypeText = Text(info.transform, "DamageType");
         HidePanelButton close = Btn(info.transform, "CloseButton").gameObject.AddComponent<HidePanelButton>();

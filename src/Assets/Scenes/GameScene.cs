@@ -187,7 +187,7 @@ public static partial class GameScene
         Hidden(talk.gameObject);
         ui.conversationPanel = talk;
         talk.Portrait = Add<Image>(talk.transform, "Portrait");
-        talk.name = Text(talk.transform, "Name");  // ConversationPanel's own "name" text field
+        talk.nameText = Text(talk.transform, "Name");
         talk.text = Text(talk.transform, "Text");
         Button response = Btn(talk.transform, "ResponseButton");
         talk.responseText = Text(response.transform, "Text");

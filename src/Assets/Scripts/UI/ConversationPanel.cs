@@ -6,7 +6,7 @@ public class ConversationPanel : MonoBehaviour
 {
     public Image Portrait;
     public TextMeshProUGUI text;
-    public TextMeshProUGUI name;
+    public TextMeshProUGUI nameText;
     public TextMeshProUGUI responseText;
     public ConversationData data;
 
@@ -20,7 +20,7 @@ public class ConversationPanel : MonoBehaviour
     {
         data = _data;
         text.text = ApplicationManager.instance.localizationManager.GetLocalizedValue(data.textKey);
-        name.text = data.characterName;
+        nameText.text = data.characterName;
         responseText.text = UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue(data.playerResponseKey), false);
         Portrait.sprite = data.Portrait;
         ApplicationManager.instance.gameManager.playerManager.PauseAdventure();

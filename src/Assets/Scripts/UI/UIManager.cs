@@ -95,7 +95,7 @@ public class UIManager : MonoBehaviour
     public ScreenShake ActionScreen;
     public Transform ConfirmWindowParent;
     public Transform RetreatPanel;
-    public Transform RetreateButtonParent;
+    public Transform RetreatButtonParent;
     public GameObject RetreatButtonPrefab;
     public Transform ZoneCompletePanel;
     public ResourceValue ZoneCompleteReward1;
@@ -213,7 +213,7 @@ public class UIManager : MonoBehaviour
         {
             if (creature.Health > 0)
             {
-                float amt = (float)creature.Health / (float)creature.TotalHealth;
+                float amt = creature.Health / creature.TotalHealth;
                 CreatureHealthText.text = "Level " + creature.Rank + " " + creature.Name + " - " + Mathf.RoundToInt(creature.Health) + " / " + creature.TotalHealth + " (" + Mathf.RoundToInt(amt * 100).ToString() + "%)";
                 SetProgressBar(amt, CreatureHealthPanel, CreatureHealthBarImage);
             }
@@ -243,12 +243,12 @@ public class UIManager : MonoBehaviour
         }
     }
 
-    public void ShowNPCDialog(NPCType taskType)
+    public void ShowNPCDialog(NPCType npcType)
     {
         Debug.Log("Get current statement");
-        NPCStatement ns = ApplicationManager.instance.gameManager.progressManager.GetNPCCurrentStatement(taskType);
-        ns.ShowStatement();
-        NPCDialogText.text = ns.text;
+        NPCStatement statement = ApplicationManager.instance.gameManager.progressManager.GetNPCCurrentStatement(npcType);
+        statement.ShowStatement();
+        NPCDialogText.text = statement.text;
         NPCPortraitImage.sprite = MaesterPortrait;
     }
 
@@ -399,7 +399,6 @@ public class UIManager : MonoBehaviour
                     ItemData currentItem = CurrentShownCharacter.GetEquippedItem(slot.itemData.slot);
                     if (currentItem != null)
                     {
-                        ItemData compareItem = slot.itemData;
                         if (currentItem.affixes.ContainsKey(ad.affixStat))
                         {
                             AffixData currentAffix = currentItem.affixes[ad.affixStat];
@@ -436,7 +435,6 @@ public class UIManager : MonoBehaviour
                     ItemData currentItem = CurrentShownCharacter.GetEquippedItem(slot.itemData.slot);
                     if (currentItem != null)
                     {
-                        ItemData compareItem = slot.itemData;
                         if (currentItem.affixes.ContainsKey(ad.affixStat))
                         {
                             AffixData currentAffix = currentItem.affixes[ad.affixStat];
@@ -517,7 +515,7 @@ public class UIManager : MonoBehaviour
         int[] levelsToRetreatTo = ApplicationManager.instance.gameManager.routeManager.GetRetreatOptions();
         foreach (int lvl in levelsToRetreatTo)
         {
-            GameObject go = GameObject.Instantiate(RetreatButtonPrefab, RetreateButtonParent);
+            GameObject go = GameObject.Instantiate(RetreatButtonPrefab, RetreatButtonParent);
             go.GetComponent<RetreatButton>().level = lvl;
             go.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = string.Format("{0} {1}", ApplicationManager.instance.localizationManager.GetLocalizedValue("level"), (lvl + 1).ToString());
             RetreatButtons.Add(go);
@@ -719,11 +717,11 @@ public class UIManager : MonoBehaviour
         double fNum = num;
         if (num >= 1000)
         {
-            fNum = (float)num / 1000f;
+            fNum = num / 1000f;
             abbrv = "k";
             if (num >= 1000000)
             {
-                fNum = (float)num / 1000000f;
+                fNum = num / 1000000f;
                 abbrv = "m";
             }
             fNum = SetSigFigs(fNum, 2);

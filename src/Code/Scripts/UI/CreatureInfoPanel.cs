@@ -5,7 +5,7 @@ public class CreatureInfoPanel : MonoBehaviour {
     private CreatureData creature;
 
     public TextMeshProUGUI description;
-    public TextMeshProUGUI name;
+    public TextMeshProUGUI nameText;
     public TextMeshProUGUI damageTypeText;
 
     public CreatureInfoPanel() {
@@ -22,7 +22,7 @@ public class CreatureInfoPanel : MonoBehaviour {
 
     public void SetCreatureData(CreatureData data) {
         creature = data;
-        name.text = creature.Name;
+        nameText.text = creature.Name;
         description.text = string.Format("Difficulty: {0}\r\nDamage: {1}\r\nDefense: {2}\r\nSpeed: {3}\r\nResists: <color=red>{4}</color> / <color=blue>{5}</color> / <color=yellow>{6}</color> / <color=green>{7}</color> \r\n",
             creature.BaseDifficulty, creature.BaseDamage, creature.BaseDefense, creature.BaseSpeed,
             creature.BaseFireResist, creature.BaseWaterResist, creature.BaseElectricResist, creature.BaseToxicResist,
