@@ -16,8 +16,8 @@ public class CraftingPriceUpdate : MonoBehaviour
 
         void ValueChanged(int val)
         {
-                PriceData buildingPriceData = ApplicationManager.instance.gameManager.itemManager.GetCraftingPrice(val+1);
-                Dictionary<ResourceType, int> prices = buildingPriceData.GetPrices(0);
+                PriceData craftingPriceData = ApplicationManager.instance.gameManager.itemManager.GetCraftingPrice(val+1);
+                Dictionary<ResourceType, int> prices = craftingPriceData.GetPrices(0);
                 oreAmt.SetResource(ResourceType.Ore, prices[ResourceType.Ore]);
         }
 }

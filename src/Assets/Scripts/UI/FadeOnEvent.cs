@@ -13,7 +13,7 @@ public class FadeOnEvent : MonoBehaviour
         public delegate void DoOnCompleteDelegate();
         public DoOnCompleteDelegate doOnComplete;
         public bool disableOnComplete = true;
-        private bool living = true;
+        private bool idle = true;
         // Start is called before the first frame update
         void Awake()
         {
@@ -28,7 +28,7 @@ public class FadeOnEvent : MonoBehaviour
 
         private void OnEnable()
         {
-            living = true; 
+            idle = true; 
         }
 
         public void Trigger(DoOnCompleteDelegate callback)
@@ -39,7 +39,7 @@ public class FadeOnEvent : MonoBehaviour
 
         private void Triggered()
         {
-                living = false;
+                idle = false;
                 timer = 0;
                 SetColor();
         }
@@ -54,7 +54,7 @@ public class FadeOnEvent : MonoBehaviour
         // Update is called once per frame
         void Update()
         {
-                if (!living)
+                if (!idle)
                 {
 
                         if (timer <= timeToRun)
@@ -65,7 +65,7 @@ public class FadeOnEvent : MonoBehaviour
                         }
                         else
                         {
-                                living = true;
+                                idle = true;
                                 if (doOnComplete != null)
                                 {
                                     doOnComplete();

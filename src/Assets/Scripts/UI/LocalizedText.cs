@@ -17,16 +17,16 @@ public class LocalizedText : MonoBehaviour
         void SetText()
         {
                 TextMeshProUGUI text = GetComponent<TextMeshProUGUI>();
-                string [] formattedKeys = new string[keys.Length];
+                string [] localizedWords = new string[keys.Length];
                 int i = 0;
                 foreach (string key in keys)
                 {
-                    formattedKeys[i] = ApplicationManager.instance.localizationManager.GetLocalizedValue(key);
+                    localizedWords[i] = ApplicationManager.instance.localizationManager.GetLocalizedValue(key);
                     if (capitalize)
-                        formattedKeys[i] = UIManager.Capitalize(formattedKeys[i], capitalizeAll);
+                        localizedWords[i] = UIManager.Capitalize(localizedWords[i], capitalizeAll);
                     i++;
                 }
-                text.text = string.Format(format, formattedKeys).Replace("\\n", "\n").Trim();
+                text.text = string.Format(format, localizedWords).Replace("\\n", "\n").Trim();
         }
 
 }

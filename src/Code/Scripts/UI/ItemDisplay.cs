@@ -14,8 +14,8 @@ public class ItemDisplay : MonoBehaviour {
     void Start() {
         Clear();
 
-        ApplicationManager.instance.listenerManager.StartListening(ListenerName.StartedItemSwap, new UnityEngine.Events.UnityAction(StartedSwap));
-        ApplicationManager.instance.listenerManager.StartListening(ListenerName.CompletedItemSwap, new UnityEngine.Events.UnityAction(CompletedSwap));
+        ApplicationManager.instance.listenerManager.StartListening(ListenerName.StartedItemSwap, StartedSwap);
+        ApplicationManager.instance.listenerManager.StartListening(ListenerName.CompletedItemSwap, CompletedSwap);
     }
 
     void StartedSwap() {
@@ -52,12 +52,12 @@ public class ItemDisplay : MonoBehaviour {
             ImplicitText.text = itemData.Offense + " / " + itemData.Defense;
             ImplicitText.color = Color.white;
             foreach (AffixData ad in itemData.implicitList) {
-                GameObject obj = Instantiate(AffixImplicitPrefab);
-                CreateAffix(ad, obj);
+                GameObject affixObj = Instantiate(AffixImplicitPrefab);
+                CreateAffix(ad, affixObj);
             }
             foreach (AffixData ad in itemData.affixList) {
-                GameObject obj = Instantiate(AffixPrefab);
-                CreateAffix(ad, obj);
+                GameObject affixObj = Instantiate(AffixPrefab);
+                CreateAffix(ad, affixObj);
             }
         }
     }

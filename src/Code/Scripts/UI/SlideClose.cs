@@ -9,7 +9,7 @@ public class SlideClose : MonoBehaviour {
     public Vector2 finalPos;
     public Transform Panel;
     Button btn;
-    bool living = true;
+    bool idle = true;
 
     private void Awake() {
         finalPos = Panel.GetComponent<SlideOnEnable>().finalPos;
@@ -22,13 +22,13 @@ public class SlideClose : MonoBehaviour {
     }
 
     private void OnEnable() {
-        living = true;
+        idle = true;
         btn = this.GetComponent<Button>();
         btn.interactable = true;
     }
 
     private void Clicked() {
-        living = false;
+        idle = false;
         timer = 0;
         btn.interactable = false;
         SetPos();
@@ -43,7 +43,7 @@ public class SlideClose : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        if (!living) {
+        if (!idle) {
             if (timer <= timeToRun) {
                 timer += Time.deltaTime;
                 SetPos();

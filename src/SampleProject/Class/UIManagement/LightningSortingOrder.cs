@@ -8,8 +8,8 @@ public class LightningSortingOrder : MonoBehaviour
 
     void Start()
     {
-        ParticleSystemRenderer tr = GetComponent<ParticleSystemRenderer>();
-        tr.sortingOrder = sortingOrder;
-        tr.sortingLayerName = layerName;
+        ParticleSystemRenderer particleRenderer = GetComponent<ParticleSystemRenderer>();
+        particleRenderer.sortingOrder = sortingOrder;
+        particleRenderer.sortingLayerName = layerName;
     }
 }

@@ -39,12 +39,12 @@ public class TalentButton : MonoBehaviour
         character = ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter;
         if (character != null && talentData != null)
         {
-            int i = (int)talentData.talent / 3;
+            int tier = (int)talentData.talent / 3;
 
-            if(character.characterData.talents[talentData.talent] >= 1 || character.characterData.Level < (i + 1) * 10)
+            if(character.characterData.talents[talentData.talent] >= 1 || character.characterData.Level < (tier + 1) * 10)
             {
                 //If this is the selected talent
-                if (character.characterData.talents[talentData.talent] >= 1 || selectedTalentHighlights.ContainsKey(i+1))
+                if (character.characterData.talents[talentData.talent] >= 1 || selectedTalentHighlights.ContainsKey(tier+1))
                 {
                     Button tb = talentSelectButtons[(int)talentData.talent].GetComponent<Button>();
                     ColorBlock tbcb = tb.colors;
@@ -79,34 +79,34 @@ public class TalentButton : MonoBehaviour
         selectedTalentHighlights.Clear();
         ResetBtns();
 
-        int totalValue = System.Enum.GetValues(typeof(Talent)).Length;
-        for (int i = 0; i < totalValue / 3; i++)
+        int talentCount = System.Enum.GetValues(typeof(Talent)).Length;
+        for (int i = 0; i < talentCount / 3; i++)
         {
             int firstIndex = i * 3;
             int secondIndex = firstIndex + 1;
             int thirdIndex = secondIndex + 1;
 
-            GameObject obj;
+            GameObject highlight;
 
             if (character.characterData.talents[(Talent)firstIndex] > 0)
             {
-                obj = Instantiate(SelectedTalentHighlightPrefab);
-                obj.transform.SetParent(talentSelectButtons[firstIndex].transform, false);
-                selectedTalentHighlights.Add(i, obj);
+                highlight = Instantiate(SelectedTalentHighlightPrefab);
+                highlight.transform.SetParent(talentSelectButtons[firstIndex].transform, false);
+                selectedTalentHighlights.Add(i, highlight);
                 TurnOnButton(firstIndex);
             }
             else if (character.characterData.talents[(Talent)secondIndex] > 0)
             {
-                obj = Instantiate(SelectedTalentHighlightPrefab);
-                obj.transform.SetParent(talentSelectButtons[secondIndex].transform, false);
-                selectedTalentHighlights.Add(i, obj);
+                highlight = Instantiate(SelectedTalentHighlightPrefab);
+                highlight.transform.SetParent(talentSelectButtons[secondIndex].transform, false);
+                selectedTalentHighlights.Add(i, highlight);
                 TurnOnButton(secondIndex);
             }
             else if (character.characterData.talents[(Talent)thirdIndex] > 0)
             {
-                obj = Instantiate(SelectedTalentHighlightPrefab);
-                obj.transform.SetParent(talentSelectButtons[thirdIndex].transform, false);
-                selectedTalentHighlights.Add(i, obj);
+                highlight = Instantiate(SelectedTalentHighlightPrefab);
+                highlight.transform.SetParent(talentSelectButtons[thirdIndex].transform, false);
+                selectedTalentHighlights.Add(i, highlight);
                 TurnOnButton(thirdIndex);
             }
         }
@@ -134,8 +134,8 @@ public class TalentButton : MonoBehaviour
 
         ApplicationManager.instance.audioManager.PlaySound(sound);
 
-        int i = (int)talentData.talent / 3;
-        int firstIndex = i * 3;
+        int tier = (int)talentData.talent / 3;
+        int firstIndex = tier * 3;
         int secondIndex = firstIndex + 1;
         int thirdIndex = secondIndex + 1;
 
@@ -145,18 +145,18 @@ public class TalentButton : MonoBehaviour
 
         character.IncreaseTalentLevel(talentData.talent);
 
-        GameObject obj;
-        if (selectedTalentHighlights.ContainsKey(i))
+        GameObject highlight;
+        if (selectedTalentHighlights.ContainsKey(tier))
         {
-            obj = selectedTalentHighlights[i];
+            highlight = selectedTalentHighlights[tier];
         }
         else
         {
-            obj = Instantiate(SelectedTalentHighlightPrefab);
-            selectedTalentHighlights.Add(i, obj);
+            highlight = Instantiate(SelectedTalentHighlightPrefab);
+            selectedTalentHighlights.Add(tier, highlight);
         }
 
-        obj.transform.SetParent(talentSelectButtons[(int)talentData.talent].transform, false);
+        highlight.transform.SetParent(talentSelectButtons[(int)talentData.talent].transform, false);
 
         ResetBtns();
     }

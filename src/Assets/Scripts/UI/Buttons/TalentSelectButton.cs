@@ -49,15 +49,15 @@ public class TalentSelectButton : MonoBehaviour
         ApplicationManager.instance.audioManager.PlaySound(sound);
 
         talentChooseButton.talentData = talentData;
-        talentName.text = UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue(talentData.TalentNameKey.ToString()));
+        talentName.text = UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue(talentData.TalentNameKey));
 
-        string[] arr = new string[talentData.TalentDescriptionKeys.Length];
+        string[] localizedDescriptions = new string[talentData.TalentDescriptionKeys.Length];
         int i = 0;
         foreach (string key in talentData.TalentDescriptionKeys)
         {
-            arr[i] = UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue(key));
+            localizedDescriptions[i] = UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue(key));
             i++;
         }
-        talentDescription.text = string.Format(talentData.descriptionFormat, arr);
+        talentDescription.text = string.Format(talentData.descriptionFormat, localizedDescriptions);
     }
 }
